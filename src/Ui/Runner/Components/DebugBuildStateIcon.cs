@@ -1,0 +1,16 @@
+using osu.Framework.Graphics;
+using osu.Framework.Graphics.Colour;
+using osu.Framework.Graphics.Sprites;
+
+namespace MahoLator.Game.Ui.Runner.Components;
+
+public class DebugBuildStateIcon : StateIcon
+{
+    public DebugBuildStateIcon()
+        : base(FontAwesome.Solid.Code, "Non-optimized (debug) emulator build")
+    {
+        Colour = Colour4.OrangeRed;
+        // Expire(false) with no transforms removes this icon once its lifetime ends.
+        Expire(false);
+    }
+}
