@@ -1,0 +1,38 @@
+// Stand-in for osu!framework's shapes and edge effects: plain drawables, nothing is drawn.
+using osuTK;
+
+namespace osu.Framework.Graphics.Shapes
+{
+    public class Box : Drawable
+    {
+        public Vector2 EdgeSmoothness { get; set; }
+    }
+
+    public class Circle : Box
+    {
+    }
+
+    public class EquilateralTriangle : Box
+    {
+    }
+}
+
+namespace osu.Framework.Graphics.Effects
+{
+    public enum EdgeEffectType
+    {
+        None,
+        Shadow,
+        Glow,
+    }
+
+    public struct EdgeEffectParameters
+    {
+        public EdgeEffectType Type;
+        public Colour4 Colour;
+        public float Radius;
+        public float Roundness;
+        public bool Hollow;
+        public Vector2 Offset;
+    }
+}

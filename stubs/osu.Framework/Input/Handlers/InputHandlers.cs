@@ -1,0 +1,63 @@
+// Stand-in for osu!framework's input handlers: settings holders, no devices are read.
+using osu.Framework.Bindables;
+
+namespace osu.Framework.Input.Handlers
+{
+    public abstract class InputHandler
+    {
+        public virtual string Description => GetType().Name.Replace("Handler", string.Empty);
+        public BindableBool Enabled { get; } = new BindableBool(true);
+        public virtual bool IsActive => true;
+    }
+}
+
+namespace osu.Framework.Input.Handlers.Keyboard
+{
+    public class KeyboardHandler : InputHandler
+    {
+    }
+}
+
+namespace osu.Framework.Input.Handlers.Mouse
+{
+    public class MouseHandler : InputHandler
+    {
+    }
+}
+
+namespace osu.Framework.Input.Handlers.Touch
+{
+    public class TouchHandler : InputHandler
+    {
+    }
+}
+
+namespace osu.Framework.Input.Handlers.Midi
+{
+    public class MidiHandler : InputHandler
+    {
+    }
+}
+
+namespace osu.Framework.Input.Handlers.Joystick
+{
+    public class JoystickHandler : InputHandler
+    {
+        public BindableFloat DeadzoneThreshold { get; } = new BindableFloat(0.1f) { MinValue = 0, MaxValue = 0.95f, Precision = 0.005f };
+    }
+}
+
+namespace osu.Framework.Input.Handlers.Tablet
+{
+    public class TabletInfo
+    {
+        public string Name { get; }
+        public TabletInfo(string name) => Name = name;
+    }
+
+    public interface ITabletHandler
+    {
+        BindableBool Enabled { get; }
+        IBindable<TabletInfo> Tablet { get; }
+    }
+}
