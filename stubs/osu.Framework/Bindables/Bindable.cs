@@ -4,7 +4,7 @@ using System.Reflection;
 
 namespace osu.Framework.Bindables;
 
-public class Bindable<T> : IBindable<T>
+public class Bindable<T> : IBindable<T>, IParseable
 {
     public event Action<ValueChangedEvent<T>>? ValueChanged;
     public event Action<bool>? DisabledChanged;
@@ -208,5 +208,5 @@ public class Bindable<T> : IBindable<T>
         }
     }
 
-    public override string ToString() => value?.ToString() ?? string.Empty;
+    public override string ToString() => Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty;
 }

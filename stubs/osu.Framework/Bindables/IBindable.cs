@@ -17,6 +17,12 @@ public interface IBindable<T>
     void UnbindAll();
 }
 
+/// <summary>Something whose value can be set from text or a boxed value (config files).</summary>
+public interface IParseable
+{
+    void Parse(object? input);
+}
+
 public class ValueChangedEvent<T>(T oldValue, T newValue)
 {
     public readonly T OldValue = oldValue;
