@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.IO;
-using MahoLator.Jvm;
-using MahoTrans.Runtime;
 using osuTK;
 using osuTK.Graphics;
 
