@@ -1,7 +1,6 @@
 // Stand-in for the engine's general extension methods and its Color4, enum, list and object extensions.
 using System.ComponentModel;
 using osu.Framework.Localisation;
-using osuTK.Graphics;
 
 namespace osu.Framework.Extensions
 {
@@ -32,6 +31,11 @@ namespace osu.Framework.Extensions
             return ms.ToArray();
         }
     }
+}
+
+namespace osu.Framework.Extensions.Color4Extensions
+{
+    using osuTK.Graphics;
 
     public static class Color4Extensions
     {
