@@ -1,5 +1,4 @@
 using System.Linq;
-using MahoLator.Game;
 using osu.Framework;
 using osu.Framework.Platform;
 
@@ -11,6 +10,6 @@ public static class Program
     {
         using GameHost host = Host.GetSuitableDesktopHost("MahoLator");
         // The launch argument is a file to import.
-        host.Run(new MahoLatorGame(args.FirstOrDefault()));
+        host.Run(new DesktopGame(args.FirstOrDefault()));
     }
 }
