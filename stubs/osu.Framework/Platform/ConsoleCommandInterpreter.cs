@@ -1,0 +1,166 @@
+// Stand-in for the window: the console commands (dump, click, rclick, hover, key, type, drop, clip, wait, quit) that drive a host.
+using System.Globalization;
+using System.Text;
+using osu.Framework.Graphics;
+using osu.Framework.Graphics.Containers;
+using osu.Framework.Graphics.Cursor;
+using osu.Framework.Graphics.Sprites;
+using osu.Framework.Input.Bindings;
+using osu.Framework.Screens;
+using osuTK;
+using osuTK.Input;
+
+namespace osu.Framework.Platform;
+
+public class ConsoleCommandInterpreter
+{
+    private readonly GameHost host;
+    private readonly TextWriter output;
+
+    public ConsoleCommandInterpreter(GameHost host, TextWriter? output = null)
+    {
+        this.host = host;
+        this.output = output ?? host.Output;
+    }
+
+    /// <summary>Runs one command line, then one frame. False once the host is exiting.</summary>
+    public bool Execute(string line)
+    {
+        line = line.Trim();
+        int space = line.IndexOf(' ');
+        string command = (space < 0 ? line : line[..space]).ToLowerInvariant();
+        string arg = space < 0 ? string.Empty : line[(space + 1)..].Trim();
+
+        switch (command)
+        {
+            case "":
+                break;
+
+            case "dump":
+                output.Write(Dump());
+                break;
+
+            case "click":
+            case "rclick":
+            case "hover":
+                if (!Pointer(arg, command == "hover" ? null : command == "click" ? MouseButton.Left : MouseButton.Right))
+                    output.WriteLine($"nothing shows \"{arg}\"");
+                break;
+
+            case "key":
+                host.Root.PressCombination(ParseKeys(arg));
+                break;
+
+            case "type":
+                host.Root.TypeText(arg);
+                break;
+
+            case "drop":
+                (host.Window as ConsoleWindow)?.Drop(arg);
+                break;
+
+            case "clip":
+                host.Clipboard.SetText(arg);
+                break;
+
+            case "wait":
+                host.RunFor(double.Parse(arg, CultureInfo.InvariantCulture));
+                break;
+
+            case "quit":
+                host.Exit();
+                return false;
+
+            default:
+                output.WriteLine($"unknown command: {command}");
+                break;
+        }
+
+        host.RunFrame();
+        return !host.ExitRequested;
+    }
+
+    /// <summary>Parses "Control+V", "Enter", "F7" or "a" into keys.</summary>
+    public static IEnumerable<InputKey> ParseKeys(string combo) =>
+        combo.Split('+', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Select(k => k.ToLowerInvariant() switch
+        {
+            "ctrl" => InputKey.Control,
+            "esc" => InputKey.Escape,
+            "del" => InputKey.Delete,
+            "cmd" or "win" => InputKey.Super,
+            _ when k.Length == 1 && char.IsDigit(k[0]) => InputKey.Number0 + (k[0] - '0'),
+            _ => Enum.Parse<InputKey>(k, true),
+        }).ToList();
+
+    private static bool shown(Drawable d) => d.IsPresent && d.LoadState >= LoadState.Ready && !(d is IScreen s && !s.IsCurrentScreen());
+
+    /// <summary>Every shown drawable in draw order with its depth among shown texts.</summary>
+    private IEnumerable<Drawable> shownDrawables(Drawable root)
+    {
+        if (!shown(root)) yield break;
+        yield return root;
+        if (root is CompositeDrawable c)
+            foreach (var child in c.InternalChildren.ToList())
+            foreach (var d in shownDrawables(child))
+                yield return d;
+    }
+
+    private static string? textOf(Drawable d) => d is IHasText t && !string.IsNullOrEmpty(t.Text.ToString()) ? t.Text.ToString() : null;
+    private static string? tooltipOf(Drawable d) => d is IHasTooltip t && !string.IsNullOrEmpty(t.TooltipText.ToString()) ? t.TooltipText.ToString() : null;
+
+    /// <summary>The current screen's type, the title, then each shown text, indented by how many shown texts enclose it.</summary>
+    public string Dump()
+    {
+        var sb = new StringBuilder();
+        var stack = shownDrawables(host.Root).OfType<ScreenStack>().FirstOrDefault();
+        sb.AppendLine($"screen: {stack?.CurrentScreen?.GetType().Name ?? "none"}");
+        sb.AppendLine($"title: {host.Window?.Title ?? host.Name}");
+
+        var printed = new HashSet<Drawable>();
+        foreach (var d in shownDrawables(host.Root))
+        {
+            string? text = textOf(d), tip = tooltipOf(d);
+            if (text == null && tip == null) continue;
+
+            printed.Add(d);
+            int depth = 0;
+            for (var p = d.Parent; p != null; p = p.Parent)
+                if (printed.Contains(p))
+                    depth++;
+
+            sb.Append(' ', depth * 2).Append(d.GetType().Name).Append(": ").Append(text ?? string.Empty);
+            if (tip != null) sb.Append(text == null ? "" : " ").Append($"(tooltip: {tip})");
+            if (d.HasFocus) sb.Append(" [focused]");
+            sb.AppendLine();
+        }
+
+        return sb.ToString();
+    }
+
+    /// <summary>The drawable and its ancestors, nearest first.</summary>
+    private static List<Drawable> chain(Drawable d)
+    {
+        var list = new List<Drawable>();
+        for (Drawable? p = d; p != null; p = p.Parent) list.Add(p);
+        return list;
+    }
+
+    private static bool handlesClick(Drawable d) => d is ClickableContainer || d.HandlesClicks;
+
+    /// <summary>Finds the front-most shown drawable whose text or tooltip contains <paramref name="text"/>, preferring ones a click reaches; clicks it or only hovers.</summary>
+    public bool Pointer(string text, MouseButton? button)
+    {
+        var matches = shownDrawables(host.Root)
+                      .Where(d => (textOf(d) ?? string.Empty).Contains(text, StringComparison.OrdinalIgnoreCase)
+                                  || (tooltipOf(d) ?? string.Empty).Contains(text, StringComparison.OrdinalIgnoreCase))
+                      .Reverse().ToList();
+        if (matches.Count == 0) return false;
+
+        var target = matches.FirstOrDefault(m => chain(m).Any(c => button == null ? c.HandlePositionalInput : handlesClick(c))) ?? matches[0];
+        var targets = chain(target).Where(c => c.HandlePositionalInput || c == target).ToList();
+
+        host.Root.MoveMouseTo(target.ScreenSpaceDrawQuad.Centre, targets);
+        if (button != null) host.Root.Click(button.Value, targets);
+        return true;
+    }
+}
