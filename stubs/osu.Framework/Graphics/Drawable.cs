@@ -75,7 +75,17 @@ public abstract class Drawable : IDrawable, IDisposable
     public ColourInfo Colour { get => colour; set => colour = value; }
     public Anchor Anchor { get => anchor; set => set(ref anchor, value); }
     public Anchor Origin { get => origin; set => set(ref origin, value); }
-    public Axes RelativeSizeAxes { get => relativeSizeAxes; set => set(ref relativeSizeAxes, value); }
+    /// <summary>An axis that becomes relative with a size of 0 gets 1, so it fills the parent.</summary>
+    public Axes RelativeSizeAxes
+    {
+        get => relativeSizeAxes;
+        set
+        {
+            if ((value & Axes.X) != 0 && (relativeSizeAxes & Axes.X) == 0 && size.X == 0) size.X = 1;
+            if ((value & Axes.Y) != 0 && (relativeSizeAxes & Axes.Y) == 0 && size.Y == 0) size.Y = 1;
+            set(ref relativeSizeAxes, value);
+        }
+    }
     public Axes RelativePositionAxes { get => relativePositionAxes; set => set(ref relativePositionAxes, value); }
     public Axes BypassAutoSizeAxes { get; set; }
     public MarginPadding Margin { get => margin; set => set(ref margin, value); }

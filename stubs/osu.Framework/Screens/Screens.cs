@@ -74,6 +74,15 @@ public class ScreenStack : CompositeDrawable
     public event ScreenChangedDelegate? ScreenExited;
 
     private readonly List<Screen> stack = new List<Screen>();
+    private readonly List<Screen> pending = new List<Screen>();
+
+    /// <summary>Screens pushed before the stack loaded are pushed once it has its dependencies.</summary>
+    private protected override void LoadChildren()
+    {
+        base.LoadChildren();
+        foreach (var s in pending.ToList()) Push(null, s);
+        pending.Clear();
+    }
 
     public ScreenStack()
     {
@@ -94,12 +103,16 @@ public class ScreenStack : CompositeDrawable
     {
         if (newScreen is not Screen screen) throw new ArgumentException("Screens must derive from Screen.", nameof(newScreen));
         if (screen.Stack != null) throw new InvalidOperationException("A screen can be pushed only once.");
+        if (LoadState == LoadState.NotLoaded)
+        {
+            pending.Add(screen);
+            return;
+        }
 
         var last = CurrentScreen;
         screen.Stack = this;
 
-        if (source is Drawable from && from.LoadState >= LoadState.Ready) screen.Load(from.Dependencies);
-        else if (LoadState >= LoadState.Ready) screen.Load(Dependencies);
+        screen.Load(source is Drawable from && from.LoadState >= LoadState.Ready ? from.Dependencies : Dependencies);
 
         if (!screen.ValidForPush) return;
 
