@@ -70,7 +70,7 @@ public class DependencyContainer : IReadOnlyDependencyContainer
 
     public void Cache(object instance) => CacheAs(instance.GetType(), instance);
 
-    public void CacheAs<T>(T instance) where T : class => CacheAs(typeof(T), instance);
+    public void CacheAs<T>(T instance) => CacheAs(typeof(T), instance);
 
     public void CacheAs(Type type, object? instance)
     {
@@ -159,8 +159,12 @@ public static class DependencyActivator
         }
     }
 
-    private static bool isNullable(Type type, Func<NullabilityState> state) =>
-        Nullable.GetUnderlyingType(type) != null || (!type.IsValueType && state() == NullabilityState.Nullable);
+    private static bool isNullable(Type type, Func<NullabilityState> state)
+    {
+        if (Nullable.GetUnderlyingType(type) != null) return true;
+        if (type.IsValueType) return false;
+        lock (nullability) return state() == NullabilityState.Nullable;
+    }
 
     private static object? resolve(Type owner, IReadOnlyDependencyContainer deps, Type type, bool nullable)
     {
