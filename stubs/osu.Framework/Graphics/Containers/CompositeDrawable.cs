@@ -85,6 +85,7 @@ public abstract class CompositeDrawable : Drawable
         if (drawable.Parent != null) throw new InvalidOperationException($"{drawable} already has a parent ({drawable.Parent}).");
 
         drawable.Parent = this;
+        drawable.RootClock = null;
         addOrder[drawable] = ++addCounter;
         internalChildren.Add(drawable);
         SortInternal();
