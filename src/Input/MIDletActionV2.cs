@@ -9,6 +9,30 @@ namespace MahoLator.Game.Input
     {
         public readonly int KeyCode;
 
+        // Nokia key codes; digits, star and pound use their character codes.
+        public static readonly MIDletActionV2 NokiaUp = new(-1);
+        public static readonly MIDletActionV2 NokiaDown = new(-2);
+        public static readonly MIDletActionV2 NokiaLeft = new(-3);
+        public static readonly MIDletActionV2 NokiaRight = new(-4);
+        public static readonly MIDletActionV2 NokiaFire = new(-5);
+        public static readonly MIDletActionV2 NokiaSoft1 = new(-6);
+        public static readonly MIDletActionV2 NokiaSoft2 = new(-7);
+        public static readonly MIDletActionV2 NokiaClear = new(-8);
+        public static readonly MIDletActionV2 NokiaAccept = new(-10);
+        public static readonly MIDletActionV2 NokiaSoft3 = new(-12);
+        public static readonly MIDletActionV2 One = new('1');
+        public static readonly MIDletActionV2 Two = new('2');
+        public static readonly MIDletActionV2 Three = new('3');
+        public static readonly MIDletActionV2 Four = new('4');
+        public static readonly MIDletActionV2 Five = new('5');
+        public static readonly MIDletActionV2 Six = new('6');
+        public static readonly MIDletActionV2 Seven = new('7');
+        public static readonly MIDletActionV2 Eight = new('8');
+        public static readonly MIDletActionV2 Nine = new('9');
+        public static readonly MIDletActionV2 Zero = new('0');
+        public static readonly MIDletActionV2 Star = new('*');
+        public static readonly MIDletActionV2 Pound = new('#');
+
         public MIDletActionV2(int keyCode)
         {
             KeyCode = keyCode;

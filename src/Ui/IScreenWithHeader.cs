@@ -1,16 +1,12 @@
-using MahoLator.Jvm;
 using osu.Framework.Allocation;
 using osu.Framework.Extensions.ObjectExtensions;
 using osu.Framework.Graphics;
 using osu.Framework.Screens;
-using MahoLator.Game.Ui.Components;
 using osu.Framework.Graphics.Containers;
-using MahoLator.Game.Ui.Components.Resources;
 using osu.Framework.Bindables;
 using MahoLator.Game.Models;
 using MahoLator.Game.Ui.Runner.Components;
 using osu.Framework.Input.Events;
-using MahoLator.Game.Toolkits.Emulation;
 using osu.Framework.Graphics.UserInterface;
 using osu.Framework.Extensions;
 using osu.Framework.Input;

@@ -5,7 +5,6 @@ using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle;
 using MahoLator.Game.Graphics.Belle.Menu;
 using MahoLator.Game.Input;
-using MahoLator.Game.Input.Handlers;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
@@ -76,7 +75,7 @@ public abstract class ScreenWithHeader<T> : Screen, IScreenWithHeader
     protected virtual void OnExitButton()
         => this.Exit();
 
-    protected readonly GlobalKeyBindings GlobalKeyBindings = new(Implicit: false);
+    protected readonly GlobalKeyBindings GlobalKeyBindings = new(prioritised: false);
 
     public override void OnEntering(ScreenTransitionEvent e)
     {

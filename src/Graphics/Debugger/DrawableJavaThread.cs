@@ -1,4 +1,3 @@
-using MahoLator.Game.ClrHost;
 using MahoLator.Game.Graphics.Belle.Bases;
 using MahoTrans.Runtime;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MahoLator.Game.Graphics.Lcdui.Dispatchers;
-using MahoLator.Game.Graphics.Ui;
 using MahoLator.Game.Input;
 using MahoLator.Game.Models;
 using MahoLator.Game.Toolkits.Display;

@@ -1,6 +1,5 @@
 using System;
 using MahoLator.Game.Graphics;
-using MahoLator.Game.Graphics.Belle.Bases;
 using MahoLator.Game.Graphics.Belle.Buttons;
 using MahoLator.Game.Graphics.Belle.Fields;
 using MahoLator.Game.Graphics.Belle.Forms;

@@ -12,7 +12,6 @@ using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle;
 using MahoLator.Game.Graphics.Belle.Fields;
 using MahoLator.Game.Graphics.Belle.Forms;
-using MahoLator.Game.IO;
 
 namespace MahoLator.Game.Ui.Menu;
 

@@ -8,7 +8,6 @@ using MahoLator.Game.Input;
 using MahoLator.Game.IO;
 using MahoLator.Game.Models;
 using MahoLator.Game.Ui.About;
-using MahoLator.Game.Ui.Onboarding;
 using MahoLator.Game.Ui.Settings;
 using osu.Framework.Allocation;
 using osu.Framework.Bindables;

@@ -1,8 +1,6 @@
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle;
 using MahoLator.Game.Graphics.Belle.Bodies;
-using MahoLator.Game.Graphics.Belle.Texts;
-using MahoLator.Game.Graphics.Containers;
 using MahoLator.Game.Models;
 using MahoLator.Game.Ui.Runner.Components;
 using osu.Framework.Allocation;

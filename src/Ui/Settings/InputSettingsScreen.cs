@@ -1,13 +1,9 @@
-using MahoLator.Assets;
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle.Buttons;
 using MahoLator.Game.Graphics.Belle.Forms;
-using MahoLator.Game.Graphics.Belle.Text;
-using MahoLator.Game.Graphics.Toast;
 using MahoLator.Game.Input;
 using MahoLator.Game.Input.Binding;
 using MahoLator.Game.Ui.Settings.MIDletBindings;
-using MahoLator.Resources;
 using osu.Framework.Allocation;
 using osu.Framework.Bindables;
 using osu.Framework.Configuration;

@@ -4,7 +4,6 @@ using osu.Framework.Graphics.Colour;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Shapes;
 using osuTK;
-using MahoLator.Game.Graphics.Belle.Bodies.Sources;
 
 namespace MahoLator.Game.Graphics.Belle.Bodies;
 

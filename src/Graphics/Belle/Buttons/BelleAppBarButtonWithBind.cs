@@ -3,7 +3,6 @@ using osu.Framework.Graphics;
 using osu.Framework.Input.Bindings;
 using osu.Framework.Input.Events;
 using MahoLator.Game.Input;
-using MahoLator.Game.Utilities;
 
 namespace MahoLator.Game.Graphics.Belle.Buttons;
 

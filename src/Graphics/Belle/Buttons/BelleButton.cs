@@ -3,7 +3,6 @@ using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Sprites;
 using osu.Framework.Input.Events;
 using MahoLator.Game.Graphics.Belle.Bodies;
-using MahoLator.Game.Graphics.Belle.Bodies.Sources;
 
 namespace MahoLator.Game.Graphics.Belle.Buttons;
 

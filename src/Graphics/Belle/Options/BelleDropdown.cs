@@ -1,6 +1,5 @@
 using MahoLator.Game.Graphics.Belle.Bases;
 using MahoLator.Game.Graphics.Belle.Bodies;
-using MahoLator.Game.Graphics.Belle.Bodies.Wrappers;
 using MahoLator.Game.Graphics.Belle.Lists;
 using MahoLator.Game.Graphics.Belle.Options.Dropdown;
 using osu.Framework.Allocation;

@@ -52,7 +52,7 @@ public partial class DrawableAlert : DrawableDisplayable
                 Bottom = midlet.SoftKeysPanelHeight.Value,
             },
             RelativeSizeAxes = Axes.Both,
-            Child = new MLScrollContainer(direction: osu.Framework.Graphics.Direction.Vertical)
+            Child = new MLScrollContainer(scrollDirection: osu.Framework.Graphics.Direction.Vertical)
             {
                 RelativeSizeAxes = Axes.Both,
                 Child = new Container

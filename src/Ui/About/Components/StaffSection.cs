@@ -20,21 +20,21 @@ public partial class StaffSection : FillFlowContainer
         Drawable[] row =
         [
             // Контрибьюторы
-            new MajorContributorPanel("Nordwind", "Ilan Vesper", aliases: null, avatarFilename: "sh.png",
+            new MajorContributorPanel("Nordwind", "Ilan Vesper", altNames: null, avatar: "sh.png",
                 "KEmulator nnmod, JTube, MPGram Web developer",
                 "J2ME API expert, design references manager",
-                stores: [("Telegram", "https://t.me/nordwind_dev")],
-                src: [("GitHub", "https://github.com/nordwind-dev")]
+                contacts: [("Telegram", "https://t.me/nordwind_dev")],
+                links: [("GitHub", "https://github.com/nordwind-dev")]
             ),
             
-            new MajorContributorPanel("Quillix", null, aliases: null, avatarFilename: "avatar_q.png",
+            new MajorContributorPanel("Quillix", null, altNames: null, avatar: "avatar_q.png",
                 "TASVideos administrator", "TAS expert, community manager"
             ),
             
-            new MajorContributorPanel("DoubleGapRun", null, aliases: ["doublegap"], avatarFilename: "ts.jpg",
+            new MajorContributorPanel("DoubleGapRun", null, altNames: ["doublegap"], avatar: "ts.jpg",
                 "Mobile games speedrunner", "Testing & QA",
-                stores: [("Telegram", "https://t.me/DoubleGapRun")],
-                src: [("YouTube", "https://www.youtube.com/@doublegap"), 
+                contacts: [("Telegram", "https://t.me/DoubleGapRun")],
+                links: [("YouTube", "https://www.youtube.com/@doublegap"), 
                     ("Twitch", "https://twitch.tv/DoubleGapRun"), 
                     ("Speedrun.com", "https://www.speedrun.com/users/DoubleGapRun")]
             ),

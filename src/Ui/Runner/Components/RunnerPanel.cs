@@ -6,7 +6,6 @@ using MahoLator.Game.Graphics.Belle.Bodies;
 using MahoLator.Game.Graphics.Toasts;
 using MahoLator.Game.Input;
 using MahoLator.Game.Models;
-using MahoLator.Game.TiledViews;
 using MahoLator.Game.Utils;
 using MahoTrans.Runtime;
 using osu.Framework.Allocation;

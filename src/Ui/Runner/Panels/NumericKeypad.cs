@@ -4,7 +4,6 @@ using MahoLator.Game.EventsV2;
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle;
 using MahoLator.Game.Graphics.Belle.Bodies;
-using MahoLator.Game.Graphics.Belle.Cards;
 using MahoLator.Game.Graphics.Belle.Forms;
 using MahoLator.Game.Ui.Runner.Components;
 using osu.Framework.Allocation;

@@ -1,5 +1,4 @@
 using MahoLator.Game.Graphics;
-using MahoLator.Game.Graphics.Transitions;
 using MahoLator.Game.Ui.Runner.Panels;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics;

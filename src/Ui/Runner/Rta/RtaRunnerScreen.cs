@@ -1,7 +1,6 @@
 using System;
 using MahoLator.Game.EventsV2;
 using MahoLator.Game.Graphics.Lcdui;
-using MahoLator.Game.Resources;
 using MahoLator.Game.Ui.Runner.Panels;
 using MahoLator.Game.Ui.Runner.Snapshots;
 using osu.Framework.Allocation;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MahoLator.Game.Graphics.Belle.Application;
 using MahoLator.Game.Graphics.Belle.Fields;
 using MahoLator.Game.Graphics.Lists;
 using osu.Framework.Allocation;

@@ -12,7 +12,6 @@ using osu.Framework.Graphics.Cursor;
 using osu.Framework.Graphics.Effects;
 using osu.Framework.Graphics.UserInterface;
 using osu.Framework.Input.Events;
-using MahoLator.Resources;
 
 namespace MahoLator.Game.Graphics.Belle.Options.Dropdown;
 

@@ -9,7 +9,6 @@ using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Cursor;
 using osu.Framework.Graphics.Sprites;
 using osu.Framework.Localisation;
-using MahoLator.Assets;
 
 namespace MahoLator.Game.Ui.Runner.Windows.WatcherComponents;
 
