@@ -21,6 +21,9 @@ public class InputManager : Container
     public InputState CurrentState { get; } = new InputState();
 
     private readonly List<Drawable> hovered = new List<Drawable>();
+
+    /// <summary>The drawables under the mouse that took hover, front-most first.</summary>
+    public IReadOnlyList<Drawable> HoveredDrawables => hovered;
     private readonly Dictionary<MouseButton, List<Drawable>> mouseDownQueues = new Dictionary<MouseButton, List<Drawable>>();
 
     public InputManager() => RelativeSizeAxes = Axes.Both;

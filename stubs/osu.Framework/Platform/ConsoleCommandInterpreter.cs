@@ -5,6 +5,7 @@ using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Cursor;
 using osu.Framework.Graphics.Sprites;
+using osu.Framework.Input;
 using osu.Framework.Input.Bindings;
 using osu.Framework.Screens;
 using osuTK;
@@ -116,25 +117,29 @@ public class ConsoleCommandInterpreter
         sb.AppendLine($"screen: {stack?.CurrentScreen?.GetType().Name ?? "none"}");
         sb.AppendLine($"title: {host.Window?.Title ?? host.Name}");
 
-        var printed = new HashSet<Drawable>();
-        foreach (var d in shownDrawables(host.Root))
+        dump(host.Root, 0, sb);
+        return sb.ToString();
+    }
+
+    private void dump(Drawable d, int depth, StringBuilder sb)
+    {
+        if (!shown(d)) return;
+
+        string? text = textOf(d), tip = tooltipOf(d);
+        if (text != null || tip != null)
         {
-            string? text = textOf(d), tip = tooltipOf(d);
-            if (text == null && tip == null) continue;
-
-            printed.Add(d);
-            int depth = 0;
-            for (var p = d.Parent; p != null; p = p.Parent)
-                if (printed.Contains(p))
-                    depth++;
-
-            sb.Append(' ', depth * 2).Append(d.GetType().Name).Append(": ").Append(text ?? string.Empty);
+            sb.Append(' ', depth++ * 2).Append(d.GetType().Name).Append(": ").Append(text ?? string.Empty);
             if (tip != null) sb.Append(text == null ? "" : " ").Append($"(tooltip: {tip})");
             if (d.HasFocus) sb.Append(" [focused]");
             sb.AppendLine();
         }
 
-        return sb.ToString();
+        // A text box with text shows it on its own line; its character sprites are not repeated.
+        if (d is ITextInputTarget && text != null) return;
+
+        if (d is CompositeDrawable c)
+            foreach (var child in c.InternalChildren.ToList())
+                dump(child, depth, sb);
     }
 
     /// <summary>The drawable and its ancestors, nearest first.</summary>

@@ -18,14 +18,6 @@ public enum Visibility
     Visible,
 }
 
-public enum DrawSizePreservationStrategy
-{
-    Minimum,
-    Maximum,
-    Average,
-    Separate,
-}
-
 public enum GridSizeMode
 {
     Distributed,
