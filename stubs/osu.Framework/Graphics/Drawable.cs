@@ -47,7 +47,7 @@ public abstract class Drawable : IDrawable, IDisposable
     private Anchor anchor = Anchor.TopLeft, origin = Anchor.TopLeft;
     private Axes relativeSizeAxes, relativePositionAxes;
     private MarginPadding margin;
-    private FillMode fillMode;
+    private FillMode fillMode = FillMode.Stretch;
     private ColourInfo colour = Colour4.White;
     private bool alwaysPresent;
     private Drawable? proxy;
