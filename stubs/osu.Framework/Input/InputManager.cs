@@ -41,7 +41,7 @@ public class InputManager : Container
             if (d.IsDisposed || d.LoadState < LoadState.Ready) return;
             if (positional ? !d.PropagatePositionalInputSubTree : !d.PropagateNonPositionalInputSubTree) return;
 
-            if (positional ? d.HandlePositionalInput && (at == null || d.ReceivePositionalInputAt(at.Value)) : d.HandleNonPositionalInput || d is KeyBindingContainer)
+            if (d is KeyBindingContainer || (positional ? d.HandlePositionalInput && (at == null || d.ReceivePositionalInputAt(at.Value)) : d.HandleNonPositionalInput))
                 pre.Add(d);
 
             if (d is CompositeDrawable c)
@@ -159,7 +159,7 @@ public class InputManager : Container
 
         var q = targets?.ToList() ?? positionalQueue();
         var newHovered = new List<Drawable>();
-        foreach (var d in q)
+        foreach (var d in q.Where(d => d is not KeyBindingContainer || d.HandlePositionalInput))
         {
             newHovered.Add(d);
             if (d.IsHovered) continue;
@@ -176,7 +176,7 @@ public class InputManager : Container
         hovered.Clear();
         hovered.AddRange(newHovered);
 
-        foreach (var d in q)
+        foreach (var d in newHovered)
             if (d.TriggerEvent(new MouseMoveEvent(CurrentState, delta)))
                 break;
     }
@@ -196,11 +196,12 @@ public class InputManager : Container
         CurrentState.Mouse.Buttons.Add(button);
         CurrentState.Keys.Add(KeyCombination.FromMouseButton(button));
 
+        var mouseKey = KeyCombination.FromMouseButton(button);
         var downQueue = new List<Drawable>();
         foreach (var d in q)
         {
             downQueue.Add(d);
-            if (d.TriggerEvent(new MouseDownEvent(CurrentState, button, pos))) break;
+            if (d is KeyBindingContainer kbc ? kbc.HandleKeyDown(CurrentState, mouseKey) : d.TriggerEvent(new MouseDownEvent(CurrentState, button, pos))) break;
         }
 
         if (button == MouseButton.Left)
@@ -208,17 +209,21 @@ public class InputManager : Container
 
         CurrentState.Mouse.Buttons.Remove(button);
         CurrentState.Keys.Remove(KeyCombination.FromMouseButton(button));
-        foreach (var d in downQueue) d.TriggerEvent(new MouseUpEvent(CurrentState, button, pos));
+        foreach (var d in downQueue)
+        {
+            if (d is KeyBindingContainer kbc) kbc.HandleKeyUp(CurrentState, mouseKey);
+            else d.TriggerEvent(new MouseUpEvent(CurrentState, button, pos));
+        }
 
         foreach (var d in q)
-            if (d.TriggerEvent(new ClickEvent(CurrentState, button, pos)))
+            if (d is not KeyBindingContainer && d.TriggerEvent(new ClickEvent(CurrentState, button, pos)))
                 break;
     }
 
     public void Scroll(Vector2 delta, IEnumerable<Drawable>? targets = null)
     {
         foreach (var d in targets?.ToList() ?? positionalQueue())
-            if (d.TriggerEvent(new ScrollEvent(CurrentState, delta)))
+            if (d is not KeyBindingContainer && d.TriggerEvent(new ScrollEvent(CurrentState, delta)))
                 break;
     }
 }

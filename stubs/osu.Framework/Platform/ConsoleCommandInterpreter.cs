@@ -162,7 +162,7 @@ public class ConsoleCommandInterpreter
         if (matches.Count == 0) return false;
 
         var target = matches.FirstOrDefault(m => chain(m).Any(c => button == null ? c.HandlePositionalInput : handlesClick(c))) ?? matches[0];
-        var targets = chain(target).Where(c => c.HandlePositionalInput || c == target).ToList();
+        var targets = chain(target).Where(c => c.HandlePositionalInput || c == target || c is KeyBindingContainer).ToList();
 
         host.Root.MoveMouseTo(target.ScreenSpaceDrawQuad.Centre, targets);
         if (button != null) host.Root.Click(button.Value, targets);
