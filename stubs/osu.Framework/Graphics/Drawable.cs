@@ -506,6 +506,10 @@ public abstract class Drawable : IDrawable, IDisposable
         }
     }
 
+    /// <summary>Sets the property or field (public or not) named <paramref name="propertyOrField"/> at the end of the duration.</summary>
+    public TransformSequence<Drawable> TransformTo<TValue>(string propertyOrField, TValue newValue, double duration = 0, Easing easing = Easing.None) =>
+        new TransformSequence<Drawable>(this).TransformTo(propertyOrField, newValue, duration, easing);
+
     public void ClearTransforms(bool propagateChildren = false, string? targetMember = null)
     {
         transforms.RemoveAll(t => targetMember == null || t.TargetMember == targetMember);

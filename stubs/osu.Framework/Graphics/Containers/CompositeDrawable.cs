@@ -29,10 +29,10 @@ public abstract class CompositeDrawable : Drawable
     /// <summary>Bumped whenever the child list changes, so typed views can refresh.</summary>
     private protected int ChildrenVersion;
 
-    protected internal IReadOnlyList<Drawable> InternalChildren
+    public IReadOnlyList<Drawable> InternalChildren
     {
         get => internalChildren;
-        set
+        protected internal set
         {
             ClearInternal();
             AddRangeInternal(value);

@@ -1,4 +1,5 @@
 // Stand-in for osu!framework's shapes and edge effects: plain drawables, nothing is drawn.
+using osu.Framework.Graphics.Containers;
 using osuTK;
 
 namespace osu.Framework.Graphics.Shapes
@@ -8,8 +9,9 @@ namespace osu.Framework.Graphics.Shapes
         public Vector2 EdgeSmoothness { get; set; }
     }
 
-    public class Circle : Box
+    public class Circle : CircularContainer
     {
+        public Circle() => InternalChild = new Box { RelativeSizeAxes = Axes.Both };
     }
 
     public class EquilateralTriangle : Box

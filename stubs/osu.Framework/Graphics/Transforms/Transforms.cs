@@ -148,7 +148,6 @@ namespace osu.Framework.Graphics
         public static TransformSequence<T> ResizeWidthTo<T>(this T d, float width, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeWidthTo(width, duration, easing);
         public static TransformSequence<T> ResizeHeightTo<T>(this T d, float height, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeHeightTo(height, duration, easing);
         public static TransformSequence<T> RotateTo<T>(this T d, float rotation, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).RotateTo(rotation, duration, easing);
-        public static TransformSequence<T> TransformTo<T, TValue>(this T d, string member, TValue value, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).TransformTo(member, value, duration, easing);
 
         public static TransformSequence<T> FadeTo<T>(this TransformSequence<T> s, float alpha, double duration = 0, Easing easing = Easing.None) where T : Drawable
             => s.Add(nameof(Drawable.Alpha), duration, () => s.Target.Alpha = alpha);
