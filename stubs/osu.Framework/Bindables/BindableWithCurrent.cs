@@ -15,14 +15,16 @@ public class BindableWithCurrent<T> : Bindable<T>, IHasCurrentValue<T>
     {
     }
 
+    private Bindable<T>? currentBound;
+
     public Bindable<T> Current
     {
         get => this;
         set
         {
             ArgumentNullException.ThrowIfNull(value);
-            UnbindBindings();
-            BindTo(value);
+            if (currentBound != null) UnbindFrom(currentBound);
+            BindTo(currentBound = value);
         }
     }
 }
@@ -40,14 +42,16 @@ public class BindableNumberWithCurrent<T> : BindableNumber<T>, IHasCurrentValue<
     {
     }
 
+    private Bindable<T>? currentBound;
+
     public Bindable<T> Current
     {
         get => this;
         set
         {
             ArgumentNullException.ThrowIfNull(value);
-            UnbindBindings();
-            BindTo(value);
+            if (currentBound != null) UnbindFrom(currentBound);
+            BindTo(currentBound = value);
         }
     }
 }

@@ -7,6 +7,7 @@ using osu.Framework.Graphics.Cursor;
 using osu.Framework.Graphics.Sprites;
 using osu.Framework.Input;
 using osu.Framework.Input.Bindings;
+using osu.Framework.Localisation;
 using osu.Framework.Screens;
 using osuTK;
 using osuTK.Input;
@@ -106,7 +107,25 @@ public class ConsoleCommandInterpreter
                 yield return d;
     }
 
-    private static string? textOf(Drawable d) => d is IHasText t && !string.IsNullOrEmpty(t.Text.ToString()) ? t.Text.ToString() : null;
+    private static readonly Dictionary<Type, System.Reflection.PropertyInfo?> labels = new Dictionary<Type, System.Reflection.PropertyInfo?>();
+
+    /// <summary>The drawable's own text: IHasText, else a public readable Text property (a button's label).</summary>
+    private static string? textOf(Drawable d)
+    {
+        string? text;
+        if (d is IHasText t) text = t.Text.ToString();
+        else
+        {
+            var type = d.GetType();
+            if (!labels.TryGetValue(type, out var p))
+                labels[type] = p = type.GetProperties().FirstOrDefault(x => x.Name == "Text" && x.GetMethod != null && x.GetIndexParameters().Length == 0
+                                                                             && (x.PropertyType == typeof(string) || x.PropertyType == typeof(LocalisableString)));
+            text = p?.GetValue(d)?.ToString();
+        }
+
+        return string.IsNullOrEmpty(text) ? null : text;
+    }
+
     private static string? tooltipOf(Drawable d) => d is IHasTooltip t && !string.IsNullOrEmpty(t.TooltipText.ToString()) ? t.TooltipText.ToString() : null;
 
     /// <summary>The current screen's type, the title, then each shown text, indented by how many shown texts enclose it.</summary>
@@ -121,17 +140,21 @@ public class ConsoleCommandInterpreter
         return sb.ToString();
     }
 
-    private void dump(Drawable d, int depth, StringBuilder sb)
+    private void dump(Drawable d, int depth, StringBuilder sb, string? shownAbove = null)
     {
         if (!shown(d)) return;
 
         string? text = textOf(d), tip = tooltipOf(d);
+        // Text that an enclosing line already shows (a text flow's words) is not repeated.
+        if (text != null && shownAbove != null && shownAbove.Contains(text)) text = null;
         if (text != null || tip != null)
         {
-            sb.Append(' ', depth++ * 2).Append(d.GetType().Name).Append(": ").Append(text ?? string.Empty);
+            string name = d.GetType().Name;
+            sb.Append(' ', depth++ * 2).Append(name.Split('`')[0]).Append(": ").Append(text ?? string.Empty);
             if (tip != null) sb.Append(text == null ? "" : " ").Append($"(tooltip: {tip})");
             if (d.HasFocus) sb.Append(" [focused]");
             sb.AppendLine();
+            if (text != null) shownAbove = text;
         }
 
         // A text box with text shows it on its own line; its character sprites are not repeated.
@@ -139,7 +162,7 @@ public class ConsoleCommandInterpreter
 
         if (d is CompositeDrawable c)
             foreach (var child in c.InternalChildren.ToList())
-                dump(child, depth, sb);
+                dump(child, depth, sb, shownAbove);
     }
 
     /// <summary>The drawable and its ancestors, nearest first.</summary>

@@ -89,7 +89,7 @@ public abstract class CompositeDrawable : Drawable
         addOrder[drawable] = ++addCounter;
         internalChildren.Add(drawable);
         SortInternal();
-        if (LoadState >= LoadState.Ready) drawable.Load(Dependencies);
+        if (LoadState >= LoadState.Loading) drawable.Load(Dependencies);
     }
 
     protected internal void AddRangeInternal(IEnumerable<Drawable> drawables)
