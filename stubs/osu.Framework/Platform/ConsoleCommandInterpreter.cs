@@ -28,10 +28,12 @@ public class ConsoleCommandInterpreter
     /// <summary>Runs one command line, then one frame. False once the host is exiting.</summary>
     public bool Execute(string line)
     {
-        line = line.Trim();
+        line = line.TrimStart().TrimEnd('\r', '\n');
         int space = line.IndexOf(' ');
         string command = (space < 0 ? line : line[..space]).ToLowerInvariant();
-        string arg = space < 0 ? string.Empty : line[(space + 1)..].Trim();
+        // Typed and clipboard text is kept as written after the one space that ends the command.
+        string raw = space < 0 ? string.Empty : line[(space + 1)..];
+        string arg = raw.Trim();
 
         switch (command)
         {
@@ -54,7 +56,7 @@ public class ConsoleCommandInterpreter
                 break;
 
             case "type":
-                host.Root.TypeText(arg);
+                host.Root.TypeText(raw);
                 break;
 
             case "drop":
@@ -62,7 +64,7 @@ public class ConsoleCommandInterpreter
                 break;
 
             case "clip":
-                host.Clipboard.SetText(arg);
+                host.Clipboard.SetText(raw);
                 break;
 
             case "wait":
