@@ -29,6 +29,9 @@ public abstract partial class TextBox : Container, IHasCurrentValue<string>, IHa
 
     public bool ReleaseFocusOnCommit { get; set; } = true;
 
+    /// <summary>The most characters the text may hold; null for no limit.</summary>
+    public int? LengthLimit { get; set; }
+
     protected virtual float LeftRightPadding => 5;
 
     protected virtual bool AllowIme => true;
@@ -101,6 +104,12 @@ public abstract partial class TextBox : Container, IHasCurrentValue<string>, IHa
         }
 
         var accepted = new string(text.Where(c => CanAddCharacter(c) || notifyRejected()).ToArray());
+        if (LengthLimit is int limit && Text.Length + accepted.Length > limit)
+        {
+            accepted = accepted[..Math.Max(0, limit - Text.Length)];
+            NotifyInputError();
+        }
+
         if (accepted.Length > 0) Text += accepted;
 
         bool notifyRejected()
