@@ -45,13 +45,13 @@ public partial class TextFlowContainer : FillFlowContainer
 
         for (int i = 0; i < lines.Length; i++)
         {
-            if (i > 0) Add(new NewLineContainer(false));
-            if (lines[i].Length == 0) continue;
-
             var sprite = new SpriteText { Text = lines[i], Anchor = TextAnchor, Origin = TextAnchor };
             defaultCreationParameters?.Invoke(sprite);
             creationParameters?.Invoke(sprite);
-            Add(sprite);
+
+            // The break is one line high, so an empty line keeps its height.
+            if (i > 0) Add(new NewLineContainer(false) { Height = sprite.Font.Size });
+            if (lines[i].Length > 0) Add(sprite);
         }
     }
 
