@@ -7,6 +7,7 @@ using osuTK;
 namespace osu.Framework.Graphics.Containers;
 
 public abstract partial class RearrangeableListContainer<TModel> : CompositeDrawable
+    where TModel : notnull
 {
     public readonly BindableList<TModel> Items = new();
 
@@ -35,7 +36,7 @@ public abstract partial class RearrangeableListContainer<TModel> : CompositeDraw
 
     protected abstract RearrangeableListItem<TModel> CreateDrawable(TModel item);
 
-    private void itemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+    private void itemsChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
         foreach (var model in itemMap.Keys.Except(Items).ToArray())
         {
