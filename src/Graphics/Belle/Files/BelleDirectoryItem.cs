@@ -1,3 +1,4 @@
+using System.IO;
 using MahoLator.Game.Graphics.Belle.Bodies;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Sprites;
