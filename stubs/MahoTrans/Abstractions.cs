@@ -1,0 +1,207 @@
+// Stands in for the JVM library: the toolkit interfaces the program implements, and their data types.
+using MahoTrans.Handles;
+using MahoTrans.Runtime;
+
+namespace MahoTrans.Abstractions;
+
+public interface IToolkit;
+
+public abstract class Clock : IToolkit
+{
+    /// <summary>CLR ticks one bunch of 1024 cycles stands for.</summary>
+    public long TicksPerCycleStep { get; protected set; }
+
+    public abstract void Init();
+    public abstract long GetCurrentMs(long currentTick);
+    public abstract long GetCurrentJvmMs(long currentTick);
+    public abstract long GetCurrentClrTicks(long currentCycle);
+    public abstract long GetPassedClrTicks(long currentCycle);
+}
+
+public interface ISystem : IToolkit
+{
+    void PrintException(Reference t);
+    void PrintOut(byte b);
+    void PrintErr(byte b);
+    string? GetProperty(string name);
+    string TimeZone { get; }
+}
+
+public interface IDisplay : IToolkit
+{
+    DisplayableHandle Register(Reference displayable);
+    void Release(DisplayableHandle handle);
+    void SetCurrent(DisplayableHandle handle);
+    void SetNullCurrent();
+    int GetWidth(DisplayableHandle handle);
+    int GetHeight(DisplayableHandle handle);
+    DisplayableType GetType(DisplayableHandle handle);
+    void SetFullscreen(DisplayableHandle handle, bool state);
+    void SetTitle(DisplayableHandle handle, string title);
+    void CommandsUpdated(DisplayableHandle handle, List<Reference> commands, Reference selectCommand);
+    void TickerUpdated();
+    void ContentUpdated(DisplayableHandle handle);
+    void Flush(DisplayableHandle handle);
+    void Flush(DisplayableHandle handle, int x, int y, int width, int height);
+    GraphicsHandle GetGraphics(DisplayableHandle handle);
+    void ItemUpdated(DisplayableHandle displayable, Reference item);
+    void FocusItem(DisplayableHandle displayable, Reference item);
+}
+
+public interface IMedia : IToolkit
+{
+    void PlayTone(int note, int duration, int volume);
+    MediaHandle Create(ReadOnlySpan<sbyte> data, string contentType, Reference callbacks);
+    MediaHandle Create(string mrl, Reference callbacks);
+    string[] GetSupportedContentTypes(string protocol);
+    string[] GetSupportedProtocols(string contentType);
+    void Prefetch(MediaHandle media);
+    void Dispose(MediaHandle media);
+    string GetContentType(MediaHandle media);
+    void Start(MediaHandle media);
+    void Stop(MediaHandle media);
+    long? GetDuration(MediaHandle media);
+    long? GetTime(MediaHandle media);
+    long SetTime(MediaHandle media, long time);
+    void SetLoopCount(MediaHandle media, int count);
+    MediaControls GetAvailableControls(MediaHandle media);
+    int GetVolume(MediaHandle media);
+    void SetVolume(MediaHandle media, int value);
+    bool GetMute(MediaHandle media);
+    void SetMute(MediaHandle media, bool value);
+    long GetStopTime(MediaHandle media);
+    void SetStopTime(MediaHandle media, long time);
+    int GetRate(MediaHandle media);
+    void SetRate(MediaHandle media, int rate);
+    int MinRate { get; }
+    int MaxRate { get; }
+}
+
+public interface IRecordStore : IToolkit
+{
+    string[] ListStores();
+    bool OpenStore(string name, bool createIfNotExists);
+    void CloseStore(string name);
+    bool DeleteStore(string name);
+    int AddRecord(string name, ReadOnlySpan<byte> data);
+    bool DeleteRecord(string name, int id);
+    int GetSize(string name);
+    int? GetSize(string name, int id);
+    byte[]? GetRecord(string name, int id);
+    bool SetRecord(string name, int id, ReadOnlySpan<byte> data);
+    int GetNextId(string name);
+    int GetCount(string name);
+    int[] GetAllRecordIds(string name);
+    int AvailableMemory { get; }
+}
+
+public interface ILoadLogger : IToolkit
+{
+    void Log(LoadIssueType level, string className, string message);
+    void ReportLinkProgress(int num, int total, string name);
+    void ReportCompileProgress(int num, int total, string name);
+}
+
+public interface IAmsCallbacks : IToolkit
+{
+    void MidletPaused();
+    void AskForResume();
+    void Exited(int code);
+    void PlatformRequest(string url);
+}
+
+/// <summary>Image slot: keeps the MIDlet's images; the JVM never calls it itself.</summary>
+public interface IImageManager : IToolkit;
+
+/// <summary>Fonts slot: the JVM never calls it itself.</summary>
+public interface IFontManager : IToolkit;
+
+/// <summary>A drawing context handed out through GraphicsHandle.</summary>
+public interface IGraphics;
+
+/// <summary>Debug log of the JVM: events by category and thrown or caught Java exceptions.</summary>
+public interface ILogger : IToolkit
+{
+    void LogEvent(EventCategory category, string message);
+    void LogExceptionThrow(Reference t);
+    void LogExceptionCatch(Reference t);
+}
+
+/// <summary>Told of every object the heap takes in.</summary>
+public interface IHeapDebugger : IToolkit
+{
+    void ObjectCreated(Reference obj);
+}
+
+public enum DisplayableType
+{
+    Canvas,
+    GameCanvas,
+    Form,
+    TextBox,
+    List,
+    Alert,
+    FullscreenCanvas = GameCanvas,
+}
+
+public enum EventCategory
+{
+    Loader,
+    Threading,
+    Events,
+    Gc,
+    Profiler,
+}
+
+public enum MTLogLevel
+{
+    Inform,
+    Warn,
+    Fail,
+    Info = Inform,
+    Warning = Warn,
+    Error = Fail,
+}
+
+public enum LoadIssueType
+{
+    MissingClass,
+    MissingMethod,
+    MissingField,
+    BrokenResource,
+    RemovedByJump,
+    ClassWarning,
+}
+
+[Flags]
+public enum MediaControls
+{
+    None = 0,
+    Volume = 1,
+    Tone = 2,
+    Rate = 4,
+    Stop = 8,
+}
+
+public readonly record struct LogMsg(LoadIssueType Type, string ClassName, string Message)
+{
+    public MTLogLevel Level => Type switch
+    {
+        LoadIssueType.MissingClass or LoadIssueType.MissingMethod or LoadIssueType.MissingField => MTLogLevel.Fail,
+        LoadIssueType.BrokenResource or LoadIssueType.ClassWarning => MTLogLevel.Warn,
+        _ => MTLogLevel.Inform,
+    };
+}
+
+public struct GraphicsClip
+{
+    public int X, Y, Width, Height;
+
+    public GraphicsClip(int x, int y, int width, int height)
+    {
+        X = x;
+        Y = y;
+        Width = width;
+        Height = height;
+    }
+}
