@@ -110,14 +110,89 @@ public interface IAmsCallbacks : IToolkit
     void PlatformRequest(string url);
 }
 
-/// <summary>Image slot: keeps the MIDlet's images; the JVM never calls it itself.</summary>
-public interface IImageManager : IToolkit;
+/// <summary>Image slot: the MIDlet's images and the graphics drawing on them.</summary>
+public interface IImageManager : IToolkit
+{
+    ImageHandle CreateBuffer(int width, int height);
+    ImageHandle CreateBitmap(ReadOnlySpan<sbyte> file);
+    ImageHandle CreateBitmap(int[] argb, int width, int height, bool alpha);
+    ImageHandle CreateCopy(ImageHandle image);
+    void ReleaseImage(ImageHandle image);
+    int GetWidth(ImageHandle image);
+    int GetHeight(ImageHandle image);
+    bool IsMutable(ImageHandle image);
+    void CopyRgb(ImageHandle image, int[] target, int offset, int scanlength, int x, int y, int width, int height);
+    GraphicsHandle GetGraphics(ImageHandle image);
+    IGraphics ResolveGraphics(GraphicsHandle graphics);
+    void ReleaseGraphics(GraphicsHandle graphics);
+}
 
-/// <summary>Fonts slot: the JVM never calls it itself.</summary>
-public interface IFontManager : IToolkit;
+/// <summary>Fonts slot: text metrics.</summary>
+public interface IFontManager : IToolkit
+{
+    int GetFontHeight(FontSize size);
+    int GetBaseline(FontSize size);
+    int GetStringWidth(string text, FontStyle style, FontSize size);
+}
 
-/// <summary>A drawing context handed out through GraphicsHandle.</summary>
-public interface IGraphics;
+/// <summary>A drawing context handed out through GraphicsHandle; colours are 0xAARRGGBB.</summary>
+public interface IGraphics
+{
+    GraphicsClip Clip { get; set; }
+    uint DrawColor { get; set; }
+    void DrawLine(int x1, int y1, int x2, int y2);
+    void DrawRect(int x, int y, int width, int height);
+    void FillRect(int x, int y, int width, int height);
+    void DrawRoundRect(int x, int y, int width, int height, int arcWidth, int arcHeight);
+    void FillRoundRect(int x, int y, int width, int height, int arcWidth, int arcHeight);
+    void DrawArc(int x, int y, int width, int height, int startAngle, int arcAngle);
+    void FillArc(int x, int y, int width, int height, int startAngle, int arcAngle);
+    void FillTriangle(int x1, int y1, int x2, int y2, int x3, int y3);
+    void DrawString(string text, int x, int y, GraphicsAnchor anchor, FontStyle style, FontSize size);
+    void DrawImage(ImageHandle image, int x, int y, GraphicsAnchor anchor);
+    void DrawRegion(ImageHandle image, int xSrc, int ySrc, int width, int height, SpriteTransform transform, int xDst, int yDst, GraphicsAnchor anchor);
+    void DrawRgb(int[] rgb, int offset, int scanlength, int x, int y, int width, int height, bool alpha);
+}
+
+[Flags]
+public enum GraphicsAnchor
+{
+    HCenter = 1,
+    VCenter = 2,
+    Left = 4,
+    Right = 8,
+    Top = 16,
+    Bottom = 32,
+    Baseline = 64,
+}
+
+public enum SpriteTransform
+{
+    None = 0,
+    MirrorRot180 = 1,
+    Mirror = 2,
+    Rot180 = 3,
+    MirrorRot270 = 4,
+    Rot90 = 5,
+    Rot270 = 6,
+    MirrorRot90 = 7,
+}
+
+public enum FontSize
+{
+    Medium = 0,
+    Small = 8,
+    Large = 16,
+}
+
+[Flags]
+public enum FontStyle
+{
+    Plain = 0,
+    Bold = 1,
+    Italic = 2,
+    Underlined = 4,
+}
 
 /// <summary>Debug log of the JVM: events by category and thrown or caught Java exceptions.</summary>
 public interface ILogger : IToolkit

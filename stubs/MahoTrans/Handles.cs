@@ -15,3 +15,8 @@ public readonly record struct MediaHandle(int Id)
 {
     public static implicit operator int(MediaHandle h) => h.Id;
 }
+
+public readonly record struct ImageHandle(int Id)
+{
+    public static implicit operator int(ImageHandle h) => h.Id;
+}

@@ -17,6 +17,8 @@ public class JavaThread
     public Reference Model { get; }
     /// <summary>The frame being executed; null while the thread runs no Java code, as always here.</summary>
     public Frame? ActiveFrame { get; set; }
+    /// <summary>Frames on the thread's stack.</summary>
+    public int CallDepth { get; set; }
 }
 
 public class Frame
