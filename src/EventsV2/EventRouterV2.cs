@@ -592,7 +592,7 @@ public class EventRouterV2 : IDisposable
                 return;
 
             target.Schedule(new KeyEvent(
-                state: pressed,
+                pressed: pressed,
                 step: NextStep
             ));
         }

@@ -65,6 +65,26 @@ public sealed class ChoiceMultipleSelectTracker : Tracker<ChoiceMultipleSelectEv
         ScheduleAfterInternal(in ev);
     }
 
+    public override void TakeSnapshot(Stream stream)
+    {
+        using var data = new MemoryStream();
+        using (var w = new BinaryWriter(data, Encoding.UTF8, true))
+        {
+            w.Write(Events.Count);
+            foreach (var ev in Events)
+            {
+                w.Write(ev.Step);
+                w.Write(ev.Choice.Index);
+                w.Write(ev.Selection.Length);
+                foreach (var flag in ev.Selection)
+                    w.Write(flag);
+            }
+        }
+
+        stream.Write(BitConverter.GetBytes((int)data.Length));
+        data.WriteTo(stream);
+    }
+
     /// <summary>
     /// Snapshot layout: an int32 count, then for each event a uint64 tick, an int32 choice id, an
     /// int32 flag count and one byte per flag.

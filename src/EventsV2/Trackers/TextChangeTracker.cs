@@ -37,6 +37,24 @@ public sealed class TextChangeTracker : Tracker<TextChangeEvent>
         ScheduleAfterInternal(in ev);
     }
 
+    public override void TakeSnapshot(Stream stream)
+    {
+        using var data = new MemoryStream();
+        using (var w = new BinaryWriter(data, Encoding.UTF8, true))
+        {
+            w.Write(Events.Count);
+            foreach (var ev in Events)
+            {
+                w.Write(ev.Step);
+                w.Write(ev.TextBox.Index);
+                w.Write(ev.Text);
+            }
+        }
+
+        stream.Write(System.BitConverter.GetBytes((int)data.Length));
+        data.WriteTo(stream);
+    }
+
     /// <summary>
     /// Snapshot layout: an int32 count, then for each event a uint64 tick, an int32 box id and a
     /// BinaryReader length-prefixed UTF-8 string.

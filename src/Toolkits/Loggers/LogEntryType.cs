@@ -1,4 +1,3 @@
-using MahoLator.Jvm;
 using MahoTrans.Runtime;
 
 namespace MahoLator.Game.Toolkits.Loggers;

@@ -1,8 +1,6 @@
 using System.IO.Compression;
 using MahoLator.Game.Toolkits;
 using MahoLator.Game.Utils;
-using MahoLator.Jvm;
-using MahoLator.Resources;
 using MahoTrans.Runtime.Types;
 using Newtonsoft.Json;
 using osu.Framework.Graphics.Rendering;

@@ -10,6 +10,7 @@ using MahoLator.Game.Toolkits.Media;
 using MahoLator.Game.Toolkits.Skia;
 using MahoLator.Game.Ui.Runner.Snapshots;
 using MahoLator.Game.Utils;
+using MahoTrans;
 using MahoTrans.ToolkitImpls.Rms;
 using osu.Framework.Allocation;
 using osu.Framework.Bindables;

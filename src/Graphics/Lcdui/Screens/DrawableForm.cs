@@ -5,7 +5,6 @@ using MahoLator.Game.Graphics.Belle.Forms;
 using MahoLator.Game.Graphics.Lists;
 using MahoLator.Game.Models;
 using MahoTrans.Runtime;
-using Jvm;
 using osu.Framework.Allocation;
 using osu.Framework.Bindables;
 using osu.Framework.Graphics;

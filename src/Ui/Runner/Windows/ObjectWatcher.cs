@@ -12,6 +12,8 @@ using osu.Framework.Graphics.Colour;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Sprites;
 using String = System.String;
+using Object = java.lang.Object;
+using Array = java.lang.Array;
 
 namespace MahoLator.Game.Ui.Runner.Windows;
 
