@@ -109,7 +109,7 @@ public class ConsoleCommandInterpreter
                 yield return d;
     }
 
-    private static readonly Dictionary<Type, System.Reflection.PropertyInfo?> labels = new Dictionary<Type, System.Reflection.PropertyInfo?>();
+    private static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, System.Reflection.PropertyInfo?> labels = new System.Collections.Concurrent.ConcurrentDictionary<Type, System.Reflection.PropertyInfo?>();
 
     /// <summary>The drawable's own text: IHasText, else a public readable Text property (a button's label).</summary>
     private static string? textOf(Drawable d)
@@ -118,10 +118,8 @@ public class ConsoleCommandInterpreter
         if (d is IHasText t) text = t.Text.ToString();
         else
         {
-            var type = d.GetType();
-            if (!labels.TryGetValue(type, out var p))
-                labels[type] = p = type.GetProperties().FirstOrDefault(x => x.Name == "Text" && x.GetMethod != null && x.GetIndexParameters().Length == 0
-                                                                             && (x.PropertyType == typeof(string) || x.PropertyType == typeof(LocalisableString)));
+            var p = labels.GetOrAdd(d.GetType(), type => type.GetProperties().FirstOrDefault(x => x.Name == "Text" && x.GetMethod != null && x.GetIndexParameters().Length == 0
+                                                                                                && (x.PropertyType == typeof(string) || x.PropertyType == typeof(LocalisableString))));
             text = p?.GetValue(d)?.ToString();
         }
 
