@@ -1,4 +1,3 @@
-using System.IO;
 using MahoLator.Game.Graphics.Belle.Bodies;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Sprites;

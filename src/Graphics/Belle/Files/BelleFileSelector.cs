@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using MahoLator.Game.Graphics.Belle.Bodies;
 using MahoLator.Game.Graphics.Belle.Options;
 using MahoLator.Game.Graphics.Lists;
