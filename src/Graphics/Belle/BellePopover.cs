@@ -79,7 +79,7 @@ public partial class BellePopover : OverlayContainer, IKeyBindingHandler<GlobalA
     protected override bool OnKeyDown(KeyDownEvent e) => false;
 
     /// <summary>
-    /// Return closes the popover and PreviousLine/NextLine pass through, while every other global
+    /// Return closes the popover and MovePrev/MoveNext pass through, while every other global
     /// action is swallowed while it is visible.
     /// </summary>
     public bool OnPressed(KeyBindingPressEvent<GlobalAction> e)
@@ -90,8 +90,8 @@ public partial class BellePopover : OverlayContainer, IKeyBindingHandler<GlobalA
                 this.HideBellePopover();
                 return true;
 
-            case GlobalAction.PreviousLine:
-            case GlobalAction.NextLine:
+            case GlobalAction.MovePrev:
+            case GlobalAction.MoveNext:
                 return false;
 
             default:

@@ -13,7 +13,7 @@ public partial class DrawableActiveState : Box
 
     [Resolved] private DrawableTimeline timeline { get; set; }
 
-    public DrawableActiveState(ulong startStep, ulong? endStep)
+    public DrawableActiveState(ulong startStep, ulong? endStep = null)
     {
         this.startStep = startStep;
         this.endStep = endStep;

@@ -13,6 +13,33 @@ namespace MahoLator.Game.Ui.About
         private readonly MLScrollContainer scroll;
         private readonly NetworkSprite wallpaper;
 
+        public AboutScreen()
+        {
+            // Back to front: the wallpaper, the cogs layer that Update moves at half the scroll
+            // speed, then the scrolled content. The wallpaper is 1.2 screens tall, so it can rise
+            // by 0.2.
+            InternalChildren = new Drawable[]
+            {
+                wallpaper = new NetworkSprite("https://assets.example/ml/about/wallpaper.jpg")
+                {
+                    RelativeSizeAxes = Axes.Both,
+                    RelativePositionAxes = Axes.Y,
+                    Height = 1.2f,
+                },
+                screenBackground = new Container { RelativeSizeAxes = Axes.Both },
+                scroll = new MLScrollContainer
+                {
+                    RelativeSizeAxes = Axes.Both,
+                    Child = content = new FillFlowContainer
+                    {
+                        RelativeSizeAxes = Axes.X,
+                        AutoSizeAxes = Axes.Y,
+                        Direction = FillDirection.Vertical,
+                    },
+                },
+            };
+        }
+
         [BackgroundDependencyLoader]
         private void load()
         {

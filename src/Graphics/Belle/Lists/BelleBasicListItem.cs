@@ -11,7 +11,7 @@ public partial class BelleBasicListItem<TModel> : BelleListItem<TModel>
     /// </summary>
     private readonly System.Action action;
 
-    public BelleBasicListItem(TModel model, LocalisableString text, System.Action action)
+    public BelleBasicListItem(TModel model, LocalisableString text, System.Action? action = null)
         : base(model)
     {
         this.action = action;

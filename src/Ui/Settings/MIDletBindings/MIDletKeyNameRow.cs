@@ -206,5 +206,7 @@ public partial class MIDletKeyNameRow : FillFlowContainer
 				Icon = icon,
 			});
 		}
+
+		protected override void SelectAction() => _row._shortName.Value += _icon.Icon;
 	}
 }

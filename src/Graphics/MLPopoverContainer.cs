@@ -1,0 +1,182 @@
+using MahoLator.Game.Graphics.Belle;
+using osu.Framework.Allocation;
+using osu.Framework.Graphics;
+using osu.Framework.Graphics.Containers;
+using osu.Framework.Input.Events;
+using osuTK;
+
+namespace MahoLator.Game.Graphics;
+
+/// <summary>
+/// Shows one BellePopover at a time above its content, next to the drawable it belongs to. A click
+/// that no control takes opens the popover of the front-most drawable under the cursor that has
+/// one; while a popover is open, a click outside it only closes it.
+/// </summary>
+[Cached]
+public partial class MLPopoverContainer : Container
+{
+    private readonly Container content;
+    private readonly Container popoverLayer;
+
+    private Drawable? target;
+    private BellePopover? popover;
+
+    protected override Container<Drawable> Content => content;
+
+    public MLPopoverContainer()
+    {
+        // The catcher lies between the content and the popovers, so it sees clicks that miss the
+        // open popover before the content does.
+        AddInternal(content = new Container { RelativeSizeAxes = Axes.Both });
+        AddInternal(new OutsideClickCatcher(this));
+        AddInternal(popoverLayer = new Container { RelativeSizeAxes = Axes.Both });
+    }
+
+    /// <summary>
+    /// Replaces the open popover with the target's one; null only closes it. Nothing changes while
+    /// the open popover's CanClose says no, and a target that returns no popover leaves none open.
+    /// </summary>
+    public void SetTarget(IHasBellePopover? newTarget)
+    {
+        if (popover != null && !popover.CanClose())
+            return;
+
+        close();
+
+        var newPopover = newTarget?.GetPopover();
+        if (newPopover == null)
+            return;
+
+        target = (Drawable)newTarget!;
+        popover = newPopover;
+        popoverLayer.Add(popover);
+        updatePosition();
+        popover.Show();
+    }
+
+    private void close()
+    {
+        if (popover == null)
+            return;
+
+        // Kept until its closing fade ends.
+        popover.Hide();
+        popover.Expire();
+        popover = null;
+        target = null;
+    }
+
+    protected override bool OnClick(ClickEvent e)
+    {
+        var hit = findTargetAt(e.ScreenSpaceMousePosition);
+        if (hit == null)
+            return false;
+
+        SetTarget(hit);
+        return true;
+    }
+
+    /// <summary>
+    /// Searches front to back, so of nested or overlapping targets the one drawn on top wins.
+    /// </summary>
+    private IHasBellePopover? findTargetAt(Vector2 screenSpacePos)
+    {
+        IHasBellePopover? found = null;
+
+        void visit(Drawable d)
+        {
+            if (found != null || !d.IsPresent)
+                return;
+
+            if (d is CompositeDrawable composite)
+            {
+                var children = composite.InternalChildren;
+                for (int i = children.Count - 1; i >= 0 && found == null; i--)
+                    visit(children[i]);
+            }
+
+            if (found == null && d is IHasBellePopover candidate && d.ReceivePositionalInputAt(screenSpacePos))
+                found = candidate;
+        }
+
+        visit(content);
+        return found;
+    }
+
+    protected override void UpdateAfterChildren()
+    {
+        base.UpdateAfterChildren();
+
+        if (popover == null || target == null)
+            return;
+
+        // The popover follows its target as it scrolls or moves, and closes with it.
+        if (target.Parent == null || !target.IsPresent)
+            close();
+        else
+            updatePosition();
+    }
+
+    /// <summary>
+    /// The popover opens below a target in the upper half and above one in the lower half. It grows
+    /// rightwards from a target in the left third, leftwards from one in the right third, and is
+    /// centred otherwise.
+    /// </summary>
+    private void updatePosition()
+    {
+        var topLeft = target!.ToSpaceOfOtherDrawable(Vector2.Zero, popoverLayer);
+        var bottomRight = target.ToSpaceOfOtherDrawable(target.DrawSize, popoverLayer);
+        var centre = (topLeft + bottomRight) / 2;
+
+        bool below = centre.Y < popoverLayer.DrawHeight / 2;
+        float y = below ? bottomRight.Y : topLeft.Y;
+
+        if (centre.X < popoverLayer.DrawWidth / 3)
+        {
+            popover!.PopoverAnchor = below ? Anchor.TopLeft : Anchor.BottomLeft;
+            popover.Position = new Vector2(topLeft.X, y);
+        }
+        else if (centre.X > popoverLayer.DrawWidth * 2 / 3)
+        {
+            popover!.PopoverAnchor = below ? Anchor.TopRight : Anchor.BottomRight;
+            popover.Position = new Vector2(bottomRight.X, y);
+        }
+        else
+        {
+            popover!.PopoverAnchor = below ? Anchor.TopCentre : Anchor.BottomCentre;
+            popover.Position = new Vector2(centre.X, y);
+        }
+    }
+
+    private partial class OutsideClickCatcher : Drawable
+    {
+        private readonly MLPopoverContainer container;
+
+        /// <summary>
+        /// Keeps the catcher in place until the press that closed the popover has ended, so its
+        /// click reaches neither the content nor the target it would open again.
+        /// </summary>
+        private bool closingPress;
+
+        public OutsideClickCatcher(MLPopoverContainer container)
+        {
+            this.container = container;
+            RelativeSizeAxes = Axes.Both;
+            AlwaysPresent = true;
+        }
+
+        public override bool ReceivePositionalInputAt(Vector2 screenSpacePos)
+            => (container.popover != null || closingPress) && base.ReceivePositionalInputAt(screenSpacePos);
+
+        protected override bool OnMouseDown(MouseDownEvent e)
+        {
+            closingPress = true;
+            container.SetTarget(null);
+            return true;
+        }
+
+        protected override void OnMouseUp(MouseUpEvent e) => Schedule(() => closingPress = false);
+
+        protected override bool OnClick(ClickEvent e) => true;
+    }
+}
