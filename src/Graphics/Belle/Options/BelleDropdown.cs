@@ -4,10 +4,12 @@ using MahoLator.Game.Graphics.Belle.Lists;
 using MahoLator.Game.Graphics.Belle.Options.Dropdown;
 using osu.Framework.Allocation;
 using osu.Framework.Extensions;
+using osu.Framework.Bindables;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Sprites;
 using osu.Framework.Graphics.UserInterface;
 using osu.Framework.Input.Events;
+using osu.Framework.Localisation;
 
 namespace MahoLator.Game.Graphics.Belle.Options;
 

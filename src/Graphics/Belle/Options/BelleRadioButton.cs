@@ -1,10 +1,12 @@
 using MahoLator.Game.Graphics.Belle.Bases;
 using osu.Framework.Allocation;
+using osu.Framework.Bindables;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Colour;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Shapes;
 using osu.Framework.Graphics.Sprites;
+using osu.Framework.Localisation;
 
 namespace MahoLator.Game.Graphics.Belle.Options;
 

@@ -1,5 +1,6 @@
 using MahoLator.Game.Graphics.Belle.Forms;
 using osu.Framework.Allocation;
+using osu.Framework.Bindables;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Extensions;
