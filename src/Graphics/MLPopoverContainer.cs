@@ -3,6 +3,7 @@ using osu.Framework.Allocation;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Input.Events;
+using osu.Framework.Testing;
 using osuTK;
 
 namespace MahoLator.Game.Graphics;
@@ -77,30 +78,21 @@ public partial class MLPopoverContainer : Container
     }
 
     /// <summary>
-    /// Searches front to back, so of nested or overlapping targets the one drawn on top wins.
+    /// Of nested or overlapping targets, the one drawn last, on top, wins; targets in a hidden
+    /// subtree are skipped.
     /// </summary>
     private IHasBellePopover? findTargetAt(Vector2 screenSpacePos)
+        => content.ChildrenOfType<IHasBellePopover>().LastOrDefault(t => t is Drawable d && isShown(d) && d.ReceivePositionalInputAt(screenSpacePos));
+
+    private bool isShown(Drawable d)
     {
-        IHasBellePopover? found = null;
-
-        void visit(Drawable d)
+        for (Drawable? p = d; p != null && p != content; p = p.Parent)
         {
-            if (found != null || !d.IsPresent)
-                return;
-
-            if (d is CompositeDrawable composite)
-            {
-                var children = composite.InternalChildren;
-                for (int i = children.Count - 1; i >= 0 && found == null; i--)
-                    visit(children[i]);
-            }
-
-            if (found == null && d is IHasBellePopover candidate && d.ReceivePositionalInputAt(screenSpacePos))
-                found = candidate;
+            if (!p.IsPresent)
+                return false;
         }
 
-        visit(content);
-        return found;
+        return true;
     }
 
     protected override void UpdateAfterChildren()
