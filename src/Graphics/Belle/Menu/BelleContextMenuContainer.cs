@@ -137,7 +137,7 @@ namespace MahoLator.Game.Graphics.Belle.Menu
 
             // A focused drawable that offers a menu uses its positional items; otherwise the last
             // matching child in tree order with non-positional items is used.
-            if (focusable.Contains(focused))
+            if (focusable.Contains(focused as IHasMLMenu))
             {
                 var showable = (IHasMLMenu)focused!;
                 items = showable.PositionalContextMenuItems;
