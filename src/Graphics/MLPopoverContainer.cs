@@ -119,25 +119,31 @@ public partial class MLPopoverContainer : Container
         var topLeft = target!.ToSpaceOfOtherDrawable(Vector2.Zero, popoverLayer);
         var bottomRight = target.ToSpaceOfOtherDrawable(target.DrawSize, popoverLayer);
         var centre = (topLeft + bottomRight) / 2;
+        var size = popoverLayer.DrawSize;
 
-        bool below = centre.Y < popoverLayer.DrawHeight / 2;
-        float y = below ? bottomRight.Y : topLeft.Y;
+        bool below = centre.Y < size.Y / 2;
+        var point = new Vector2(centre.X, below ? bottomRight.Y : topLeft.Y);
+        Anchor anchor = below ? Anchor.TopCentre : Anchor.BottomCentre;
+        float side = 0.5f;
 
-        if (centre.X < popoverLayer.DrawWidth / 3)
+        if (centre.X < size.X / 3)
         {
-            popover!.PopoverAnchor = below ? Anchor.TopLeft : Anchor.BottomLeft;
-            popover.Position = new Vector2(topLeft.X, y);
+            anchor = below ? Anchor.TopLeft : Anchor.BottomLeft;
+            point.X = topLeft.X;
+            side = 0;
         }
-        else if (centre.X > popoverLayer.DrawWidth * 2 / 3)
+        else if (centre.X > size.X * 2 / 3)
         {
-            popover!.PopoverAnchor = below ? Anchor.TopRight : Anchor.BottomRight;
-            popover.Position = new Vector2(bottomRight.X, y);
+            anchor = below ? Anchor.TopRight : Anchor.BottomRight;
+            point.X = bottomRight.X;
+            side = 1;
         }
-        else
-        {
-            popover!.PopoverAnchor = below ? Anchor.TopCentre : Anchor.BottomCentre;
-            popover.Position = new Vector2(centre.X, y);
-        }
+
+        // The popover hangs from the same corner of this container, so its position counts from
+        // that corner.
+        popover!.Anchor = anchor;
+        popover.PopoverAnchor = anchor;
+        popover.Position = point - size * new Vector2(side, below ? 0 : 1);
     }
 
     private partial class OutsideClickCatcher : Drawable
