@@ -1,0 +1,128 @@
+using System.IO.Compression;
+using System.Text;
+using MahoLator.Game.IO;
+using MahoLator.Game.Models;
+using MahoTrans.Loader;
+using MahoTrans.ToolkitImpls.Stub;
+using osu.Framework.Allocation;
+using osu.Framework.Platform;
+using Xunit;
+
+namespace MahoLator.Game.Tests;
+
+public class LibraryTests : IDisposable
+{
+    private readonly string dir = Directory.CreateTempSubdirectory("ml-library").FullName;
+    private readonly GameHost host;
+
+    public LibraryTests() => host = TestHosts.Create(Path.Combine(dir, "data"));
+
+    public void Dispose()
+    {
+        host.Dispose();
+        Directory.Delete(dir, true);
+    }
+
+    [Fact]
+    public void ImportedJarIsListedAfterRestart()
+    {
+        var jar = writeJar("game.jar", "MIDlet-1: Snake, /icon.png, com.example.Snake", "com/example/Snake.class");
+        var midlets = manager();
+        var (setups, first) = midlets.Import(new ClassLoader(new StubLogger()), jar);
+        Assert.True(first);
+        setups[0].ScreenWidth.Value = 176;
+        midlets.SaveList();
+
+        var reloaded = manager().MIDletsList.Single();
+        Assert.Equal("Snake", reloaded.MIDletName);
+        Assert.Equal("Nokia", reloaded.Vendor);
+        Assert.Equal("com.example.Snake", reloaded.MIDletClass);
+        Assert.Equal(setups[0].JarSHA1, reloaded.JarSHA1);
+        Assert.Equal(jar, reloaded.JarPath);
+        Assert.Equal("Snake", reloaded.DisplayableName.Value);
+        Assert.Equal(176, reloaded.ScreenWidth.Value);
+    }
+
+    [Fact]
+    public void KnownJarIsNotAddedTwiceButFollowsItsNewPath()
+    {
+        var jar = writeJar("game.jar", "MIDlet-1: Snake, , com.example.Snake", "com/example/Snake.class");
+        var midlets = manager();
+        midlets.Import(new ClassLoader(new StubLogger()), jar);
+        var moved = Path.Combine(dir, "moved.jar");
+        File.Copy(jar, moved);
+
+        var (setups, first) = midlets.Import(new ClassLoader(new StubLogger()), moved);
+
+        Assert.False(first);
+        Assert.Same(midlets.MIDletsList.Single(), setups.Single());
+        Assert.Equal(moved, manager().MIDletsList.Single().JarPath);
+    }
+
+    [Fact]
+    public void JarWithoutItsMIDletClassIsRefused()
+    {
+        var noMidlets = writeJar("a.jar", "MIDlet-Name: Snake", "com/example/Snake.class");
+        var noClass = writeJar("b.jar", "MIDlet-1: Snake, , com.example.Snake", "com/example/Other.class");
+        var midlets = manager();
+
+        Assert.Throws<ArgumentException>(() => midlets.Import(new ClassLoader(new StubLogger()), noMidlets));
+        Assert.Throws<ArgumentException>(() => midlets.Import(new ClassLoader(new StubLogger()), noClass));
+        Assert.Empty(manager().MIDletsList);
+    }
+
+    [Fact]
+    public void DetachedCopyDoesNotTouchTheEntry()
+    {
+        var stored = new DatabasedMIDletInfo { JarSHA1 = "abc" };
+        stored.Clock.Value = ClockToolkit.Strict;
+
+        var run = stored.Detach();
+        run.Compilation.Value = CompilationMode.CrossRoutines;
+
+        Assert.Equal(ClockToolkit.Strict, run.Clock.Value);
+        Assert.True(run.StrictMode);
+        Assert.Equal(CompilationMode.Disabled, stored.Compilation.Value);
+    }
+
+    [Fact]
+    public void ReplaySettingsApplyOnlyToTheSameJarOnADeterministicClock()
+    {
+        var source = new DatabasedMIDletInfo { JarSHA1 = "abc" };
+        source.Clock.Value = ClockToolkit.Weak;
+        source.ScreenHeight.Value = 208;
+        var record = source.Detach().Capture();
+
+        var run = new DatabasedMIDletInfo { JarSHA1 = "abc" }.Detach();
+        run.Apply(record);
+        Assert.Equal(208, run.ScreenHeight.Value);
+        Assert.True(run.StrictMode);
+
+        Assert.Throws<HashMismatchException>(() => new DatabasedMIDletInfo { JarSHA1 = "def" }.Detach().Apply(record));
+        var realTime = new DatabasedMIDletInfo { JarSHA1 = "abc" }.Detach().Capture();
+        Assert.Throws<UncompatibleRunModeException>(() => run.Apply(realTime));
+    }
+
+    private MIDletManager manager()
+    {
+        var midlets = new MIDletManager();
+        var deps = new DependencyContainer();
+        deps.CacheAs(host);
+        deps.Inject(midlets);
+        midlets.LoadList();
+        return midlets;
+    }
+
+    private string writeJar(string name, string midletLine, string classEntry)
+    {
+        var path = Path.Combine(dir, name);
+        using var zip = ZipFile.Open(path, ZipArchiveMode.Create);
+        using (var manifest = new StreamWriter(zip.CreateEntry("META-INF/MANIFEST.MF").Open(), Encoding.UTF8))
+            manifest.Write($"Manifest-Version: 1.0\nMIDlet-Name: Snake\nMIDlet-Vendor: Nokia\nMIDlet-Version: 1.0\n{midletLine}\n");
+        using (var cls = zip.CreateEntry(classEntry).Open())
+            cls.Write([0xCA, 0xFE, 0xBA, 0xBE, 0, 0, 0, 46]);
+        using (var icon = zip.CreateEntry("icon.png").Open())
+            icon.Write([0x89, 0x50, 0x4E, 0x47]);
+        return path;
+    }
+}
