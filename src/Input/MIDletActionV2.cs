@@ -9,11 +9,6 @@ namespace MahoLator.Game.Input
     {
         public readonly int KeyCode;
 
-        public static readonly MIDletActionV2 NokiaUp = -1, NokiaDown = -2, NokiaLeft = -3, NokiaRight = -4, NokiaFire = -5;
-        public static readonly MIDletActionV2 NokiaSoft1 = -6, NokiaSoft2 = -7, NokiaClear = -8, NokiaAccept = -10, NokiaSoft3 = -12;
-        public static readonly MIDletActionV2 One = '1', Two = '2', Three = '3', Four = '4', Five = '5', Six = '6', Seven = '7', Eight = '8', Nine = '9';
-        public static readonly MIDletActionV2 Zero = '0', Star = '*', Pound = '#';
-
         public MIDletActionV2(int keyCode)
         {
             KeyCode = keyCode;
