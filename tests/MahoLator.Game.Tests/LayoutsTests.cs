@@ -12,7 +12,7 @@ public class LayoutsTests : IDisposable
     private readonly string dir = Directory.CreateTempSubdirectory("ml-layouts").FullName;
     private readonly GameHost host;
 
-    public LayoutsTests() => host = TestHosts.Create(dir);
+    public LayoutsTests() => host = new HeadlessGameHost("layouts", dir);
 
     public void Dispose()
     {

@@ -15,7 +15,7 @@ public class LibraryTests : IDisposable
     private readonly string dir = Directory.CreateTempSubdirectory("ml-library").FullName;
     private readonly GameHost host;
 
-    public LibraryTests() => host = TestHosts.Create(Path.Combine(dir, "data"));
+    public LibraryTests() => host = new HeadlessGameHost("library", Path.Combine(dir, "data"));
 
     public void Dispose()
     {
