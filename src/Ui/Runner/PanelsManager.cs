@@ -31,7 +31,7 @@ namespace MahoLator.Game.Ui.Runner
         [ResolvedAttribute]
         private RunnerScreen runner { get; set; } = null!;
 
-        public virtual (Type, IconUsage, RunnerAction, PanelPosition)[] AvailablePanels { get; } =
+        public virtual (Type Panel, IconUsage Icon, RunnerAction Action, PanelPosition Position)[] AvailablePanels { get; } =
         {
             (typeof(DebuggerPanel), FontAwesome.Solid.Bug, RunnerAction.ToggleDebugger, PanelPosition.Bottom),
             (typeof(StdoutPanel), FontAwesome.Solid.Terminal, RunnerAction.ToggleStdout, PanelPosition.Left),
@@ -130,6 +130,41 @@ namespace MahoLator.Game.Ui.Runner
                     sides.Add(p);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Opens the panel of this type at its stored position, or closes it if it is open and
+        /// allows closing.
+        /// </summary>
+        public void TogglePanel(Type type)
+        {
+            if (openedPanels.TryGetValue(type, out var panel))
+            {
+                if (!panel.CanClose)
+                {
+                    toasts.Push(ToastType.Info, "This panel can't be closed now.");
+                    return;
+                }
+
+                openedPanels.Remove(type);
+                removePanelFromScene(panel, true);
+                return;
+            }
+
+            panel = (RunnerPanel)Activator.CreateInstance(type)!;
+            openedPanels.Add(type, panel);
+            addPanelToScene(panel, positions[type].Value);
+        }
+
+        public Bindable<PanelPosition> GetPositionFor(RunnerPanel panel) => positions[panel.GetType()];
+
+        public bool OnPressed(KeyBindingPressEvent<RunnerAction> e)
+        {
+            if (e.Repeat || !panelsBinds.TryGetValue(e.Action, out var type))
+                return false;
+
+            TogglePanel(type);
+            return true;
         }
 
         public virtual bool AllowStateViewTools => true;

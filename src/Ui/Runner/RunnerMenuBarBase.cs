@@ -102,9 +102,9 @@ namespace MahoLator.Game.Ui.Runner
             LeftFlow.Add(new DebugBuildStateIcon());
             LeftFlow.Add(new DebuggerStateIcon());
             LeftFlow.Add(new StrictStateIcon());
-            // The cross icon is shown only when compilation is not definitely on and strict mode
-            // is off.
-            if (midlet.Compilation.Value != Tristate.True && !midlet.StrictMode)
+            // The cross icon is shown only when routines were cross-compiled and strict mode is
+            // off.
+            if (midlet.Compilation.Value == CompilationMode.CrossRoutines && !midlet.StrictMode)
                 LeftFlow.Add(new CrossStateIcon());
         }
     }

@@ -93,7 +93,7 @@ public abstract class RunnerScreen : Screen
     private RuntimeMIDletInfo midletInfo { get; set; } = null!;
 
     [Cached]
-    protected readonly SnapshotManager SnapshotManager;
+    protected readonly SnapshotManager SnapshotManager = new();
 
     [Cached]
     private readonly ScreenshotManager screenshotManager = new();

@@ -10,6 +10,11 @@ namespace MahoLator.Game.Ui.Runner.Components;
 [UsedImplicitly]
 public partial class LoadSnapshotButton : RunnerBarButton, IHasBellePopover
 {
+    public LoadSnapshotButton() : base(RunnerAction.LoadState)
+    {
+        Icon = osu.Framework.Graphics.Sprites.FontAwesome.Solid.Upload;
+    }
+
     [Resolved]
     private IToastsContainer toasts { get; set; } = null!;
 

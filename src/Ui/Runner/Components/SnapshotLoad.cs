@@ -118,7 +118,7 @@ public partial class SnapshotLoad : GridContainer
 		}
 		else
 		{
-			snapshotManager.LoadSnapshotFromStorage(snapshots[0].Key);
+			snapshotManager.LoadSnapshotFromStorage(snapshots[0].Item1, snapshotManager.LoadWithTimelineByDefault.Value == TimelineLoadBehaviour.WithTimeline);
 			toasts.Confirm(this);
 		}
 

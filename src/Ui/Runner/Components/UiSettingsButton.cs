@@ -9,6 +9,11 @@ namespace MahoLator.Game.Ui.Runner.Components;
 
 public partial class UiSettingsButton : RunnerBarButton, IHasBellePopover
 {
+    public UiSettingsButton() : base(Input.RunnerAction.OpenUiConfig)
+    {
+        Icon = FontAwesome.Solid.Cog;
+    }
+
     [Resolved]
     private RunnerScreen runner { get; set; } = null!;
 

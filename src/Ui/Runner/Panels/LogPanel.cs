@@ -182,6 +182,19 @@ public partial class LogPanel : RunnerPanel
     }
 
     /// <summary>
+    /// Called on the JVM thread; the drawable is built and added on the update thread.
+    /// </summary>
+    private void OnNewEntry(LogEntry entry) => Schedule(() =>
+    {
+        lock (lockObj)
+        {
+            var drawable = createLogEntry(entry);
+            if (drawable != null)
+                flow.Add(drawable);
+        }
+    });
+
+    /// <summary>
     /// Rebuilds the visible list from scratch using the current filters; an empty list leaves the
     /// flow empty.
     /// </summary>
