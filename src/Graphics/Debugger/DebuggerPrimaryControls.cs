@@ -1,4 +1,7 @@
 using System.Runtime.CompilerServices;
+using osu.Framework.Allocation;
+using osu.Framework.Graphics;
+using osu.Framework.Graphics.Sprites;
 
 namespace MahoLator.Game.Graphics.Debugger;
 

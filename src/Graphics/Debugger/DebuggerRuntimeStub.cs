@@ -3,6 +3,10 @@ namespace MahoLator.Game.Graphics.Debugger;
 using MahoLator.Game.Graphics.Belle.Buttons;
 using MahoLator.Game.Graphics.Belle.Forms;
 using MahoLator.Game.Input;
+using osu.Framework.Allocation;
+using osu.Framework.Graphics;
+using osu.Framework.Graphics.Containers;
+using osu.Framework.Graphics.Sprites;
 
 public partial class DebuggerRuntimeStub : CompositeDrawable
 {

@@ -1,6 +1,7 @@
 using MahoLator.Game.ClrHost;
 using MahoTrans.Runtime;
 using MahoTrans.Utils;
+using osu.Framework.Allocation;
 
 namespace MahoLator.Game.Graphics.Debugger;
 

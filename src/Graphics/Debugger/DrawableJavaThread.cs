@@ -1,5 +1,9 @@
 using MahoLator.Game.Graphics.Belle.Bases;
 using MahoTrans.Runtime;
+using osu.Framework.Allocation;
+using osu.Framework.Bindables;
+using osu.Framework.Graphics;
+using osu.Framework.Graphics.Sprites;
 
 namespace MahoLator.Game.Graphics.Debugger;
 

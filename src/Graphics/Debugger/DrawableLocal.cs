@@ -3,6 +3,8 @@ using MahoLator.Game.Graphics.Belle.Bodies;
 using MahoLator.Game.Ui.Runner;
 using MahoLator.Game.Ui.Runner.Windows;
 using MahoTrans.Runtime;
+using osu.Framework.Allocation;
+using osu.Framework.Input.Events;
 
 namespace MahoLator.Game.Graphics.Debugger;
 

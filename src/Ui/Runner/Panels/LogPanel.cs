@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle.Bodies;
