@@ -56,7 +56,6 @@ public class JvmWrapper
     /// </summary>
     public void StepWhile(Func<JvmState, bool> keepGoing) => start(true, () =>
     {
-        using var _ = new JvmContext(Jvm);
         while (!stepStop && keepGoing(Jvm))
             Jvm.ExecuteBunch();
     });
