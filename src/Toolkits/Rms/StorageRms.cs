@@ -1,3 +1,4 @@
+using System;
 using MahoLator.Game.IO;
 using MahoLator.Game.Models;
 using MahoTrans.Abstractions;
