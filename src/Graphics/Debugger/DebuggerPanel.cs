@@ -2,7 +2,6 @@ using MahoLator.Game.Graphics.Belle.Forms;
 using MahoLator.Game.Graphics.Debugger.Conditions;
 using MahoLator.Game.Ui.Runner.Components;
 using MahoTrans.Runtime;
-using System.Collections.Generic;
 using osu.Framework.Allocation;
 using osu.Framework.Bindables;
 using osu.Framework.Graphics;

@@ -1,4 +1,3 @@
-using System;
 using MahoLator.Game.IO;
 using MahoLator.Game.Models;
 using MahoTrans.Abstractions;

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle.Bodies;
