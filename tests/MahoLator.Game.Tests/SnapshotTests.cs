@@ -1,7 +1,9 @@
 using MahoLator.Game.Audio;
 using MahoLator.Game.EventsV2;
 using MahoLator.Game.EventsV2.Callbacks;
+using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Lcdui;
+using MahoLator.Game.Graphics.Toasts;
 using MahoLator.Game.Input;
 using MahoLator.Game.Models;
 using MahoLator.Game.Toolkits.Display;
@@ -64,9 +66,11 @@ public class SnapshotTests
             deps.CacheAs(new MIDletKeyboardLayout(Guid.NewGuid(), "Test"));
             deps.CacheAs<IBindable<Vector2I>>(size);
             deps.CacheAs<RunnerScreen>(new DefaultRunnerScreen(Jvm, new DrawableDisplay(), false));
+            var toasts = new ToastsContainer();
+            deps.CacheAs<IToastsContainer>(toasts);
             var screenshots = new ScreenshotManager();
             deps.CacheAs(screenshots);
-            Host.SetUp(new TestGame(deps) { Child = display });
+            Host.SetUp(new TestGame(deps) { Children = [display, toasts] });
             deps.Inject(screenshots);
             deps.Inject(Snapshots);
         }

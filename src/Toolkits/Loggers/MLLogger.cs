@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using MahoLator.Game.Models;
 using MahoTrans.Abstractions;
@@ -74,7 +75,7 @@ public class MLLogger : ILogger
         if (toConsole)
             Console.WriteLine(line);
         if (toClrDebugger)
-            System.Diagnostics.Debug.WriteLine(line);
+            Debug.WriteLine(line);
         if (toFile)
         {
             // Opened on the first entry, in the logs folder next to the program's own logs.
