@@ -158,9 +158,12 @@ public class JvmWrapper
         }
         finally
         {
+            // Under the lock, so a run started meanwhile can't be reported as stopped.
             lock (this)
+            {
                 thread = null;
-            JvmRunning.Value = false;
+                JvmRunning.Value = false;
+            }
         }
     }
 
