@@ -1,5 +1,4 @@
 using System;
-using MahoLator.Jvm;
 using SkiaSharp;
 
 namespace MahoLator.Game.Toolkits.Skia;

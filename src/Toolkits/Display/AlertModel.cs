@@ -1,0 +1,69 @@
+using System;
+using javax.microedition.lcdui;
+using MahoLator.Game.Graphics.Lcdui;
+using MahoLator.Game.Graphics.Lcdui.Screens;
+using MahoLator.Game.Toolkits.Skia;
+using MahoTrans.Abstractions;
+using MahoTrans.Handles;
+using MahoTrans.Runtime;
+using Newtonsoft.Json;
+using osu.Framework.Bindables;
+
+namespace MahoLator.Game.Toolkits.Display;
+
+public class AlertModel : DisplayableModelBase
+{
+    private DrawableAlert? drawable;
+
+    [JsonProperty] public readonly Bindable<AlertTypeEnum> AlertType = new(AlertTypeEnum.None);
+    [JsonProperty] public readonly Bindable<string> Text = new(string.Empty);
+
+    public AlertModel(Reference javaModel, SkiaImageToolkit images) : base(javaModel, images) { }
+
+    public override DrawableDisplayable GetOrCreateDrawable(JvmState jvmState)
+    {
+        if (drawable != null)
+            return drawable;
+
+        drawable = new DrawableAlert(JavaModel);
+        drawable.AlertType.BindTo(AlertType);
+        drawable.Text.BindTo(Text);
+
+        return drawable;
+    }
+
+    public override int Width => FullscreenSize.Value.X;
+    public override int Height => FullscreenSize.Value.Y;
+
+    public override DisplayableType Type => DisplayableType.Alert;
+
+    public override bool Fullscreen
+    {
+        set => throw new InvalidOperationException("Alert can't be fullscreen.");
+    }
+
+    /// <summary>
+    /// A null alert text is shown as an empty string.
+    /// </summary>
+    public override void TryRefresh()
+    {
+        var jvm = JvmContext.Jvm;
+        var alert = jvm.Resolve<Alert>(JavaModel);
+        AlertType.Value = alert.Type;
+        Text.Value = jvm.ResolveStringOrNull(alert.Text) ?? string.Empty;
+    }
+
+    public override GraphicsHandle? TryGetGraphics() => null;
+
+    public override void TryFlush()
+    {
+    }
+
+    public override void TryFlush(int x, int y, int w, int h)
+    {
+    }
+
+    public override void Dispose()
+    {
+    }
+}
