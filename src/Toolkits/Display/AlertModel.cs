@@ -7,7 +7,6 @@ using MahoTrans.Abstractions;
 using MahoTrans.Handles;
 using MahoTrans.Runtime;
 using Newtonsoft.Json;
-using osu.Framework.Bindables;
 
 namespace MahoLator.Game.Toolkits.Display;
 
@@ -15,8 +14,8 @@ public class AlertModel : DisplayableModelBase
 {
     private DrawableAlert? drawable;
 
-    [JsonProperty] public readonly Bindable<AlertTypeEnum> AlertType = new(AlertTypeEnum.None);
-    [JsonProperty] public readonly Bindable<string> Text = new(string.Empty);
+    [JsonProperty] public AlertTypeEnum AlertType;
+    [JsonProperty] public string Text = string.Empty;
 
     public AlertModel(Reference javaModel, SkiaImageToolkit images) : base(javaModel, images) { }
 
@@ -26,8 +25,8 @@ public class AlertModel : DisplayableModelBase
             return drawable;
 
         drawable = new DrawableAlert(JavaModel);
-        drawable.AlertType.BindTo(AlertType);
-        drawable.Text.BindTo(Text);
+        drawable.AlertType.Value = AlertType;
+        drawable.Text.Value = Text;
 
         return drawable;
     }
@@ -49,8 +48,13 @@ public class AlertModel : DisplayableModelBase
     {
         var jvm = JvmContext.Jvm;
         var alert = jvm.Resolve<Alert>(JavaModel);
-        AlertType.Value = alert.Type;
-        Text.Value = jvm.ResolveStringOrNull(alert.Text) ?? string.Empty;
+        AlertType = alert.Type;
+        Text = jvm.ResolveStringOrNull(alert.Text) ?? string.Empty;
+        if (drawable != null)
+        {
+            drawable.AlertType.Value = AlertType;
+            drawable.Text.Value = Text;
+        }
     }
 
     public override GraphicsHandle? TryGetGraphics() => null;

@@ -5,7 +5,6 @@ using MahoTrans.Abstractions;
 using MahoTrans.Handles;
 using MahoTrans.Runtime;
 using Newtonsoft.Json;
-using osu.Framework.Bindables;
 
 namespace MahoLator.Game.Toolkits.Display;
 
@@ -17,7 +16,7 @@ public class CanvasModel : DisplayableModelBase
 {
     private DrawableCanvas? drawable;
 
-    [JsonProperty] public readonly BindableBool IsFullscreen = new();
+    [JsonProperty] private bool fullscreen;
 
     /// <summary>
     /// Handles of the back buffer and of its graphics context, 0 until the first paint.
@@ -33,7 +32,7 @@ public class CanvasModel : DisplayableModelBase
             return drawable;
 
         drawable = new DrawableCanvas(JavaModel);
-        drawable.Fullscreen.BindTo(IsFullscreen);
+        drawable.Fullscreen.Value = fullscreen;
 
         return drawable;
     }
@@ -41,11 +40,16 @@ public class CanvasModel : DisplayableModelBase
     public override DisplayableType Type => DisplayableType.Canvas;
 
     public override int Width => FullscreenSize.Value.X;
-    public override int Height => FullscreenSize.Value.Y - (IsFullscreen.Value ? 0 : Images.SoftKeysPanelHeight);
+    public override int Height => FullscreenSize.Value.Y - (fullscreen ? 0 : Images.SoftKeysPanelHeight);
 
     public override bool Fullscreen
     {
-        set => IsFullscreen.Value = value;
+        set
+        {
+            fullscreen = value;
+            if (drawable != null)
+                drawable.Fullscreen.Value = value;
+        }
     }
 
     public override void TryRefresh()
