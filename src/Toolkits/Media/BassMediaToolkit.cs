@@ -9,8 +9,6 @@ using MahoTrans.Utils;
 using osu.Framework.Audio;
 using osu.Framework.Audio.Track;
 using osu.Framework.Extensions;
-using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using System;
 using java.lang;

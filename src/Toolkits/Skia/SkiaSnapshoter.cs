@@ -2,9 +2,7 @@ using MahoLator.Game.Ui.Runner.Snapshots;
 using MahoTrans.Utils;
 using Newtonsoft.Json;
 using SkiaSharp;
-using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using System.Text;
 
 namespace MahoLator.Game.Toolkits.Skia;
