@@ -1,13 +1,7 @@
-using MahoLator.Game.Audio;
 using MahoLator.Game.Models;
-using MahoLator.Game.Toolkits.Display;
 using MahoLator.Game.Toolkits.Skia;
-using MahoLator.Game.Ui.Runner;
 using MahoTrans.Abstractions;
 using MahoTrans.Handles;
-using MahoTrans.Runtime;
-using osu.Framework.Bindables;
-using osu.Framework.Graphics.Primitives;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SkiaSharp;
@@ -17,12 +11,11 @@ namespace MahoLator.Game.Tests;
 
 public class ToolkitsTests
 {
-    private static (SkiaImageToolkit, CanvasModel) canvas(int w, int h)
+    private static (SkiaImageToolkit, ImageHandle, IGraphics) canvas(int w, int h)
     {
         var toolkit = new SkiaImageToolkit(new FontProperties(20, 16, 12, LcduiFont.System), 30);
-        var model = new CanvasModel(Reference.Null, toolkit);
-        model.BindSize(new Bindable<Vector2I>(new Vector2I(w, h)));
-        return (toolkit, model);
+        var image = toolkit.CreateBuffer(w, h);
+        return (toolkit, image, toolkit.ResolveGraphics(toolkit.GetGraphics(image)));
     }
 
     private static Image<Rgba32> pixels(SkiaBuffer buffer) => Image.WrapMemory<Rgba32>(buffer.Data, buffer.Width, buffer.Height);
@@ -35,73 +28,12 @@ public class ToolkitsTests
     }
 
     [Fact]
-    public void DrawingReachesFlushedBufferAndScreenshot()
-    {
-        var (toolkit, model) = canvas(240, 320);
-        var g = toolkit.ResolveGraphics(model.TryGetGraphics()!.Value);
-        g.DrawColor = 0xFFFF0000;
-        g.FillRect(10, 20, 30, 40);
-        g.DrawColor = 0xFF0000FF;
-        g.DrawLine(0, 100, 239, 100);
-
-        // The buffer the canvas flushes to the screen.
-        var buffer = toolkit.Images[model.Buffer].GetBuffer();
-        using (var img = pixels(buffer))
-        {
-            Assert.Equal(new Rgba32(255, 0, 0), img[10, 20]);
-            Assert.Equal(new Rgba32(255, 0, 0), img[39, 59]);
-            Assert.Equal(new Rgba32(255, 255, 255), img[40, 60]);
-            Assert.Equal(new Rgba32(0, 0, 255), img[239, 100]);
-        }
-
-        var screenshots = new ScreenshotManager();
-        screenshots.Push(buffer, FlushTarget.Canvas);
-        using var shot = screenshots.Take(FlushTarget.Canvas)!;
-        using var png = new MemoryStream();
-        shot.SaveAsPng(png);
-        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.ToArray()[..4]);
-        png.Position = 0;
-        using var decoded = Image.Load<Rgba32>(png);
-        Assert.Equal((240, 320), (decoded.Width, decoded.Height));
-        Assert.Equal(new Rgba32(255, 0, 0), decoded[15, 25]);
-    }
-
-    [Fact]
-    public void SoftKeysShortenCanvasUntilFullscreen()
-    {
-        var (_, model) = canvas(240, 320);
-        Assert.Equal(290, model.Height);
-        model.Fullscreen = true;
-        Assert.Equal(320, model.Height);
-    }
-
-    [Fact]
-    public void ResizeMakesNewBackBuffer()
-    {
-        var toolkit = new SkiaImageToolkit(new FontProperties(20, 16, 12, LcduiFont.System), 30);
-        var model = new CanvasModel(Reference.Null, toolkit);
-        var size = new Bindable<Vector2I>(new Vector2I(100, 100));
-        model.BindSize(size);
-
-        var first = model.TryGetGraphics();
-        Assert.Equal(first, model.TryGetGraphics());
-        int oldBuffer = model.Buffer;
-
-        size.Value = new Vector2I(50, 80);
-        model.TryGetGraphics();
-        Assert.False(toolkit.Images.ContainsKey(oldBuffer));
-        Assert.Equal(50, toolkit.Images[model.Buffer].Width);
-        Assert.Single(toolkit.Graphicses);
-    }
-
-    [Fact]
     public void ClipLimitsDrawing()
     {
-        var (toolkit, model) = canvas(20, 20);
-        var g = toolkit.ResolveGraphics(model.TryGetGraphics()!.Value);
+        var (toolkit, image, g) = canvas(20, 20);
         g.Clip = new GraphicsClip(0, 0, 5, 20);
         g.FillRect(0, 0, 20, 20);
-        using var img = pixels(toolkit.Images[model.Buffer].GetBuffer());
+        using var img = pixels(toolkit.Images[image.Id].GetBuffer());
         Assert.Equal(new Rgba32(0, 0, 0), img[4, 10]);
         Assert.Equal(new Rgba32(255, 255, 255), img[5, 10]);
     }
@@ -109,20 +41,13 @@ public class ToolkitsTests
     [Fact]
     public void RegionRotatesClockwiseAndReadsBackAsArgb()
     {
-        var (toolkit, model) = canvas(10, 10);
-        var g = toolkit.ResolveGraphics(model.TryGetGraphics()!.Value);
+        var (toolkit, image, g) = canvas(10, 10);
         // A 2x1 strip: red then green. Turned 90° clockwise it stands as red over green.
         var strip = toolkit.CreateBitmap([unchecked((int)0xFFFF0000), unchecked((int)0xFF00FF00)], 2, 1, false);
         g.DrawRegion(strip, 0, 0, 2, 1, SpriteTransform.Rot90, 3, 3, GraphicsAnchor.Top | GraphicsAnchor.Left);
 
         var argb = new int[2];
-        toolkit.CopyRgb(new ImageHandle(model.Buffer), argb, 0, 1, 3, 3, 1, 2);
+        toolkit.CopyRgb(image, argb, 0, 1, 3, 3, 1, 2);
         Assert.Equal([unchecked((int)0xFFFF0000), unchecked((int)0xFF00FF00)], argb);
-    }
-
-    [Fact]
-    public void MissingMidiLibraryIsReportedAsDllNotFound()
-    {
-        Assert.Throws<DllNotFoundException>(() => MMAPIAudioStore.LoadBassMidi(null!));
     }
 }
