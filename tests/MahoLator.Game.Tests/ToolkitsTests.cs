@@ -1,7 +1,9 @@
+using MahoLator.Game.Audio;
 using MahoLator.Game.Models;
 using MahoLator.Game.Toolkits.Skia;
 using MahoTrans.Abstractions;
 using MahoTrans.Handles;
+using osu.Framework.Audio;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SkiaSharp;
@@ -49,5 +51,27 @@ public class ToolkitsTests
         var argb = new int[2];
         toolkit.CopyRgb(image, argb, 0, 1, 3, 3, 1, 2);
         Assert.Equal([unchecked((int)0xFFFF0000), unchecked((int)0xFF00FF00)], argb);
+    }
+
+    [Fact]
+    public void TracksStopWhileJvmIsPaused()
+    {
+        var audio = new AudioManager();
+        using var store = new MMAPIAudioStore(audio, audio.TrackMixer);
+        var playing = store.Get(new byte[64], "audio/midi");
+        var idle = store.Get(new byte[64], "audio/midi");
+        playing.Start();
+
+        store.JvmRunning.Value = false;
+        Assert.False(playing.IsRunning);
+        store.JvmRunning.Value = true;
+        Assert.True(playing.IsRunning);
+        Assert.False(idle.IsRunning);
+    }
+
+    [Fact]
+    public void MissingMidiLibraryIsReportedAsDllNotFound()
+    {
+        Assert.Throws<DllNotFoundException>(() => MMAPIAudioStore.LoadBassMidi(null!));
     }
 }

@@ -7,6 +7,8 @@ namespace osu.Framework.Audio
     {
         public AudioMixer TrackMixer { get; } = new("Tracks");
         public AudioMixer SampleMixer { get; } = new("Samples");
+
+        public Track.ITrackStore GetTrackStore(IO.Stores.IResourceStore<byte[]>? store = null, AudioMixer? mixer = null) => new Track.TrackStore(store);
     }
 }
 

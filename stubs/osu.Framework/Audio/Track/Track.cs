@@ -41,6 +41,14 @@ public class Track : IDisposable
         }
     }
 
+    public bool IsAlive
+    {
+        get
+        {
+            lock (sync) return !disposed;
+        }
+    }
+
     public bool HasCompleted => !IsRunning && CurrentTime >= Length;
 
     public void Start()
