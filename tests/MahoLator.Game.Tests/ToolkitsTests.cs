@@ -54,6 +54,28 @@ public class ToolkitsTests
     }
 
     [Fact]
+    public void SnapshotRestoresImagesAndGraphicsState()
+    {
+        var (toolkit, image, g) = canvas(8, 8);
+        g.DrawColor = 0xFF00FF00;
+        g.FillRect(1, 1, 2, 2);
+        g.Clip = new GraphicsClip(1, 2, 3, 4);
+        var bitmap = toolkit.CreateBitmap([unchecked((int)0x800000FF)], 1, 1, true);
+
+        var restored = new SkiaImageToolkit(new FontProperties(20, 16, 12, LcduiFont.System), 30);
+        restored.Restore(new MemoryStream(toolkit.Take()));
+
+        Assert.Equal(toolkit.Images[image.Id].GetBuffer().Data, restored.Images[image.Id].GetBuffer().Data);
+        Assert.True(restored.IsMutable(image));
+        Assert.False(restored.IsMutable(bitmap));
+        var argb = new int[1];
+        restored.CopyRgb(bitmap, argb, 0, 1, 0, 0, 1, 1);
+        Assert.Equal(unchecked((int)0x800000FF), argb[0]);
+        var graphics = restored.Graphicses.Single().Value;
+        Assert.Equal((0xFF00FF00, 1, 2, 3, 4), (graphics.DrawColor, graphics.Clip.X, graphics.Clip.Y, graphics.Clip.Width, graphics.Clip.Height));
+    }
+
+    [Fact]
     public void TracksStopWhileJvmIsPaused()
     {
         var audio = new AudioManager();
