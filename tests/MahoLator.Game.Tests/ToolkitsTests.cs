@@ -1,0 +1,99 @@
+using MahoLator.Game.Audio;
+using MahoLator.Game.Models;
+using MahoLator.Game.Toolkits.Skia;
+using MahoTrans.Abstractions;
+using MahoTrans.Handles;
+using osu.Framework.Audio;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
+using SkiaSharp;
+using Xunit;
+
+namespace MahoLator.Game.Tests;
+
+public class ToolkitsTests
+{
+    private static (SkiaImageToolkit, ImageHandle, IGraphics) canvas(int w, int h)
+    {
+        var toolkit = new SkiaImageToolkit(new FontProperties(20, 16, 12, LcduiFont.System), 30);
+        var image = toolkit.CreateBuffer(w, h);
+        return (toolkit, image, toolkit.ResolveGraphics(toolkit.GetGraphics(image)));
+    }
+
+    private static Image<Rgba32> pixels(SkiaBuffer buffer) => Image.WrapMemory<Rgba32>(buffer.Data, buffer.Width, buffer.Height);
+
+    [Fact]
+    public void SkiaNativesLoad()
+    {
+        using var surface = SKSurface.Create(new SKImageInfo(2, 2));
+        Assert.NotNull(surface);
+    }
+
+    [Fact]
+    public void ClipLimitsDrawing()
+    {
+        var (toolkit, image, g) = canvas(20, 20);
+        g.Clip = new GraphicsClip(0, 0, 5, 20);
+        g.FillRect(0, 0, 20, 20);
+        using var img = pixels(toolkit.Images[image.Id].GetBuffer());
+        Assert.Equal(new Rgba32(0, 0, 0), img[4, 10]);
+        Assert.Equal(new Rgba32(255, 255, 255), img[5, 10]);
+    }
+
+    [Fact]
+    public void RegionRotatesClockwiseAndReadsBackAsArgb()
+    {
+        var (toolkit, image, g) = canvas(10, 10);
+        // A 2x1 strip: red then green. Turned 90° clockwise it stands as red over green.
+        var strip = toolkit.CreateBitmap([unchecked((int)0xFFFF0000), unchecked((int)0xFF00FF00)], 2, 1, false);
+        g.DrawRegion(strip, 0, 0, 2, 1, SpriteTransform.Rot90, 3, 3, GraphicsAnchor.Top | GraphicsAnchor.Left);
+
+        var argb = new int[2];
+        toolkit.CopyRgb(image, argb, 0, 1, 3, 3, 1, 2);
+        Assert.Equal([unchecked((int)0xFFFF0000), unchecked((int)0xFF00FF00)], argb);
+    }
+
+    [Fact]
+    public void SnapshotRestoresImagesAndGraphicsState()
+    {
+        var (toolkit, image, g) = canvas(8, 8);
+        g.DrawColor = 0xFF00FF00;
+        g.FillRect(1, 1, 2, 2);
+        g.Clip = new GraphicsClip(1, 2, 3, 4);
+        var bitmap = toolkit.CreateBitmap([unchecked((int)0x800000FF)], 1, 1, true);
+
+        var restored = new SkiaImageToolkit(new FontProperties(20, 16, 12, LcduiFont.System), 30);
+        restored.Restore(new MemoryStream(toolkit.Take()));
+
+        Assert.Equal(toolkit.Images[image.Id].GetBuffer().Data, restored.Images[image.Id].GetBuffer().Data);
+        Assert.True(restored.IsMutable(image));
+        Assert.False(restored.IsMutable(bitmap));
+        var argb = new int[1];
+        restored.CopyRgb(bitmap, argb, 0, 1, 0, 0, 1, 1);
+        Assert.Equal(unchecked((int)0x800000FF), argb[0]);
+        var graphics = restored.Graphicses.Single().Value;
+        Assert.Equal((0xFF00FF00, 1, 2, 3, 4), (graphics.DrawColor, graphics.Clip.X, graphics.Clip.Y, graphics.Clip.Width, graphics.Clip.Height));
+    }
+
+    [Fact]
+    public void TracksStopWhileJvmIsPaused()
+    {
+        var audio = new AudioManager();
+        using var store = new MMAPIAudioStore(audio, audio.TrackMixer);
+        var playing = store.Get(new byte[64], "audio/midi");
+        var idle = store.Get(new byte[64], "audio/midi");
+        playing.Start();
+
+        store.JvmRunning.Value = false;
+        Assert.False(playing.IsRunning);
+        store.JvmRunning.Value = true;
+        Assert.True(playing.IsRunning);
+        Assert.False(idle.IsRunning);
+    }
+
+    [Fact]
+    public void MissingMidiLibraryIsReportedAsDllNotFound()
+    {
+        Assert.Throws<DllNotFoundException>(() => MMAPIAudioStore.LoadBassMidi(null!));
+    }
+}
