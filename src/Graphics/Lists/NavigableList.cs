@@ -16,7 +16,7 @@ using MahoLator.Game.Models;
 namespace MahoLator.Game.Graphics.Lists
 {
 	[Cached(typeof(INavigableList))]
-	public abstract class NavigableList<TModel, TDrawable> : FillFlowContainer<TDrawable>, INavigableList, IKeyBindingHandler<GlobalAction> where TDrawable : NavigableItem<TModel>
+	public abstract class NavigableList<TModel, TDrawable> : FillFlowContainer<TDrawable>, INavigableList, IHasMLMenu, IKeyBindingHandler<GlobalAction> where TDrawable : NavigableItem<TModel>
 	{
 		private Action<Drawable>? scrollTo;
 

@@ -1,7 +1,11 @@
 using MahoLator.Game.Graphics;
+using MahoLator.Game.Graphics.Belle.Buttons;
+using MahoLator.Game.Input;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
+using osu.Framework.Graphics.Sprites;
+using osu.Framework.Screens;
 using osuTK;
 
 namespace MahoLator.Game.Ui.About
@@ -16,25 +20,38 @@ namespace MahoLator.Game.Ui.About
         public AboutScreen()
         {
             // Back to front: the wallpaper, the cogs layer that Update moves at half the scroll
-            // speed, then the scrolled content. The wallpaper is 1.2 screens tall, so it can rise
-            // by 0.2.
-            InternalChildren = new Drawable[]
+            // speed, the scrolled content, then the back button. The wallpaper is 1.2 screens
+            // tall, so it can rise by 0.2. The global bindings let Return leave as on other screens.
+            InternalChild = new GlobalKeyBindings
             {
-                wallpaper = new NetworkSprite("https://assets.example/ml/about/wallpaper.jpg")
+                RelativeSizeAxes = Axes.Both,
+                Children = new Drawable[]
                 {
-                    RelativeSizeAxes = Axes.Both,
-                    RelativePositionAxes = Axes.Y,
-                    Height = 1.2f,
-                },
-                screenBackground = new Container { RelativeSizeAxes = Axes.Both },
-                scroll = new MLScrollContainer
-                {
-                    RelativeSizeAxes = Axes.Both,
-                    Child = content = new FillFlowContainer
+                    wallpaper = new NetworkSprite("https://assets.example/ml/about/wallpaper.jpg")
                     {
-                        RelativeSizeAxes = Axes.X,
-                        AutoSizeAxes = Axes.Y,
-                        Direction = FillDirection.Vertical,
+                        RelativeSizeAxes = Axes.Both,
+                        RelativePositionAxes = Axes.Y,
+                        Height = 1.2f,
+                    },
+                    screenBackground = new Container { RelativeSizeAxes = Axes.Both },
+                    scroll = new MLScrollContainer
+                    {
+                        RelativeSizeAxes = Axes.Both,
+                        Child = content = new FillFlowContainer
+                        {
+                            RelativeSizeAxes = Axes.X,
+                            AutoSizeAxes = Axes.Y,
+                            Direction = FillDirection.Vertical,
+                        },
+                    },
+                    new BelleAppBarButtonWithBind<GlobalAction>(GlobalAction.Return)
+                    {
+                        Icon = FontAwesome.Solid.ChevronCircleLeft,
+                        Text = "Return back",
+                        Action = () => this.Exit(),
+                        X = 10,
+                        Y = 10,
+                        TooltipAnchor = Anchor.TopLeft,
                     },
                 },
             };
