@@ -44,6 +44,19 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
+    public void DroppedJarIsSetUpOnceThenLaunched()
+    {
+        using var app = new AppHarness();
+        var jar = app.MakeJar("snake.jar", "MIDlet-Vendor: Nokia\nMIDlet-1: Snake, , com.example.Snake", "com.example.Snake");
+        var broken = app.MakeJar("broken.jar", "MIDlet-Vendor: Nokia", "com.example.Snake");
+
+        Assert.Contains("MIDletSetupScreen", app.Run($"drop {jar}", "wait 300"));
+        Assert.Contains("Snake", app.Run("key Escape", "wait 300"));
+        Assert.Contains("This JAR package declares no MIDlets.", app.Run($"drop {broken}", "wait 300"));
+        Assert.Contains("LoaderScreen", app.Run($"drop {jar}", "wait 300"));
+    }
+
+    [Fact]
     public void KnownJarIsNotAddedTwiceButFollowsItsNewPath()
     {
         var jar = writeJar("game.jar", "MIDlet-1: Snake, , com.example.Snake", "com/example/Snake.class");
