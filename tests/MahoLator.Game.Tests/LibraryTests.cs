@@ -1,4 +1,6 @@
 using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using MahoLator.Game.IO;
 using MahoLator.Game.Models;
@@ -54,6 +56,35 @@ public class LibraryTests : IDisposable
         Assert.Contains("Snake", app.Run("key Escape", "wait 300"));
         Assert.Contains("This JAR package declares no MIDlets.", app.Run($"drop {broken}", "wait 300"));
         Assert.Contains("LoaderScreen", app.Run($"drop {jar}", "wait 300"));
+    }
+
+    [Fact]
+    public void PastedJarLinkIsDownloadedThenImported()
+    {
+        using var app = new AppHarness();
+        var jar = File.ReadAllBytes(app.MakeJar("snake.jar", "MIDlet-Vendor: Nokia\nMIDlet-1: Snake, , com.example.Snake", "com.example.Snake"));
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        using var server = new HttpListener { Prefixes = { $"http://127.0.0.1:{port}/" } };
+        server.Start();
+        server.GetContextAsync().ContinueWith(t =>
+        {
+            t.Result.Response.ContentLength64 = jar.Length;
+            t.Result.Response.OutputStream.Write(jar);
+            t.Result.Response.Close();
+        });
+
+        string dump = app.Run($"clip http://127.0.0.1:{port}/snake.jar", "key Control+V");
+        for (int i = 0; i < 50 && !dump.Contains("MIDletSetupScreen"); i++)
+        {
+            Thread.Sleep(100);
+            dump = app.Run("wait 100");
+        }
+
+        Assert.Contains("MIDletSetupScreen", dump);
+        Assert.True(File.Exists(Path.Combine(app.Dir, "data", "downloads", "snake.jar")));
     }
 
     [Fact]
