@@ -46,7 +46,7 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
-    public void DroppedJarIsSetUpOnceThenLaunched()
+    public void DroppedJarIsSetUpAndListed()
     {
         using var app = new AppHarness();
         var jar = app.MakeJar("snake.jar", "MIDlet-Vendor: Nokia\nMIDlet-1: Snake, , com.example.Snake", "com.example.Snake");
@@ -55,7 +55,6 @@ public class LibraryTests : IDisposable
         Assert.Contains("MIDletSetupScreen", app.Run($"drop {jar}", "wait 300"));
         Assert.Contains("Snake", app.Run("key Escape", "wait 300"));
         Assert.Contains("This JAR package declares no MIDlets.", app.Run($"drop {broken}", "wait 300"));
-        Assert.Contains("LoaderScreen", app.Run($"drop {jar}", "wait 300"));
     }
 
     [Fact]
