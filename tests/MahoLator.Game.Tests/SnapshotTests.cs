@@ -37,10 +37,11 @@ public class SnapshotTests
         public readonly StorageRms Rms;
         public readonly JvmWrapper Jvm;
         public readonly SnapshotManager Snapshots = new();
+        public readonly Bindable<Vector2I> Size = new(new Vector2I(240, 320));
 
         public Runtime()
         {
-            var size = new Bindable<Vector2I>(new Vector2I(240, 320));
+            var size = Size;
             var router = new EventRouterV2(Midlet);
             var skia = new SkiaImageToolkit(Midlet.CreateFonts(), Midlet.SoftKeysPanelHeight.Value);
             var display = new DrawableDisplay { FullscreenSize = { BindTarget = size } };
@@ -123,6 +124,19 @@ public class SnapshotTests
 
         Assert.Equal(1, invalidations);
         Assert.True(rt.Jvm.JvmRunning.Value);
+    }
+
+    [Fact]
+    public void SnapshotOfAnotherScreenSizeIsRefused()
+    {
+        using var rt = new Runtime();
+        Assert.True(rt.Snapshots.TakeSnapshotToStorage());
+        rt.Jvm.Step();
+        rt.Size.Value = new Vector2I(320, 240);
+
+        rt.Snapshots.LoadSnapshotFromStorage(rt.Snapshots.GetSnapshots()[0].Item1, false);
+
+        Assert.Equal(1024, rt.Jvm.Jvm.CycleNumber);
     }
 
     [Fact]
