@@ -89,6 +89,26 @@ public class SnapshotTests
     }
 
     [Fact]
+    public void SnapshotSavedFromRunnerBarIsListedAndLoads()
+    {
+        using var app = new AppHarness();
+        string jar = app.MakeJar("snap.jar", "MIDlet-1: Snap, , test.Main\nMIDlet-Name: Snap\nMIDlet-Vendor: Tests\nMIDlet-Version: 1.0", "test.Main");
+        // A known JAR dropped again launches at once.
+        app.Run($"drop {jar}", "wait 500", "key Escape", "wait 500", $"drop {jar}");
+        // The loader works on a thread of its own, in real time.
+        for (var i = 0; i < 100 && !app.Run("wait 50").Contains("DefaultRunnerScreen"); i++)
+            Thread.Sleep(50);
+
+        app.Run("click Save MIDlet state", "wait 200");
+        string list = app.Run("click Load MIDlet state", "wait 200");
+        string after = app.Run("click Load latest", "wait 200");
+
+        Assert.Contains("Unnamed at", list);
+        Assert.DoesNotContain("Unnamed at", after);
+        Assert.Single(Directory.GetDirectories(Path.Combine(app.Dir, "data", "midlets"), "Unnamed at*", SearchOption.AllDirectories));
+    }
+
+    [Fact]
     public void SnapshotInStorageLoadsBackCycleAndRecords()
     {
         using var rt = new Runtime();

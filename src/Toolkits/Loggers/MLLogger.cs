@@ -76,10 +76,11 @@ public class MLLogger : ILogger
             Console.WriteLine(line);
         if (toClrDebugger)
             Debug.WriteLine(line);
-        if (toFile)
+        // The logs folder exists only while a host is set up.
+        if (toFile && Logger.Storage is { } logs)
         {
             // Opened on the first entry, in the logs folder next to the program's own logs.
-            file ??= new StreamWriter(Logger.Storage.GetStream(fileName, FileAccess.Write, FileMode.Append)) { AutoFlush = true };
+            file ??= new StreamWriter(logs.GetStream(fileName, FileAccess.Write, FileMode.Append)) { AutoFlush = true };
             file.WriteLine($"{DateTime.Now:HH:mm:ss.fff} {line}");
         }
     }
