@@ -9,11 +9,6 @@ public abstract partial class CursorEffectContainer<TSelf, TTarget> : Container
     where TSelf : CursorEffectContainer<TSelf, TTarget>
     where TTarget : class
 {
-    public CursorEffectContainer()
-    {
-        RelativeSizeAxes = Axes.Both;
-    }
-
     /// <summary>The hovered drawables that are TTarget and belong to this container (not to a nested one of the same kind), front-most first.</summary>
     protected IEnumerable<TTarget> FindTargets()
     {

@@ -14,13 +14,8 @@ public partial class CircularProgress : Drawable
 public class MenuItem
 {
     public readonly Bindable<LocalisableString> Text = new();
-    public Action Action;
 
-    public MenuItem(LocalisableString text, Action action = null)
-    {
-        Text.Value = text;
-        Action = action;
-    }
+    public MenuItem(LocalisableString text) => Text.Value = text;
 }
 
 public enum MenuState
