@@ -45,7 +45,7 @@ public class LocalImagesStore(GameHost host)
             texture.SetData(new TextureUpload(image));
             return texture;
         }
-        catch (UnknownImageFormatException)
+        catch (ImageFormatException)
         {
             return null;
         }
