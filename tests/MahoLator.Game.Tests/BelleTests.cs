@@ -1,17 +1,12 @@
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle;
-using MahoLator.Game.Graphics.Belle.Menu;
 using MahoLator.Game.Graphics.Belle.Options;
 using MahoLator.Game.Graphics.Lists;
 using MahoLator.Game.Input;
-using MahoLator.Game.Input.Binding;
-using MahoLator.Game.Models;
-using MahoLator.Game.Ui.Settings;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Input.Bindings;
-using osu.Framework.Localisation;
 using osu.Framework.Platform;
 using osu.Framework.Testing;
 using Xunit;
@@ -21,43 +16,42 @@ namespace MahoLator.Game.Tests;
 public class BelleTests : IDisposable
 {
     private readonly string dir = Directory.CreateTempSubdirectory("ml-belle").FullName;
-    private readonly HeadlessGameHost host;
+    private HeadlessGameHost host = null!;
     private ConsoleCommandInterpreter console = null!;
-
-    public BelleTests() => host = new HeadlessGameHost("belle", dir);
 
     public void Dispose()
     {
-        host.Dispose();
+        host?.Dispose();
         Directory.Delete(dir, true);
     }
 
     private void start(osu.Framework.Game game)
     {
+        host = new HeadlessGameHost("belle", dir);
         host.SetUp(game);
         console = new ConsoleCommandInterpreter(host);
         console.Execute("wait 100");
     }
 
     [Fact]
-    public void BindingDeletedThroughItsContextMenuStaysDeleted()
+    public void RunnerPanelIsMovedAndClosedThroughItsContextMenu()
     {
-        var dialogs = new RecordingDialogs();
-        var binds = new HeadlessEnumBindingsStore<RunnerAction>(RunnerKeyBindings.Default);
-        start(new ControlsGame(new BindingsSection<RunnerAction>("Runner actions", binds), dialogs));
+        using var app = new AppHarness();
+        string jar = app.MakeJar("panel.jar", "MIDlet-1: Panel, , test.Main\nMIDlet-Name: Panel\nMIDlet-Vendor: Tests\nMIDlet-Version: 1.0", "test.Main");
+        app.Run($"drop {jar}", "wait 500", "key Escape", "wait 500", $"drop {jar}");
+        for (var i = 0; i < 100 && !app.Run("wait 50").Contains("DefaultRunnerScreen"); i++)
+            Thread.Sleep(50);
 
-        console.Execute("rclick F8");
-        console.Execute("wait 300");
-        Assert.Contains("Delete", console.Dump());
+        app.Run("click Manage emulator UI", "wait 300", "click Standard output", "wait 300", "key Escape", "wait 300");
+        string menu = app.Run("rclick Standard output", "wait 300");
+        Assert.Contains("Move to right", menu);
+        Assert.DoesNotContain("Move to left", menu);
 
-        console.Execute("click Delete");
-        binds.SaveToFile(host);
+        menu = app.Run("click Move to right", "wait 300", "rclick Standard output", "wait 300");
+        Assert.Contains("Move to left", menu);
+        Assert.DoesNotContain("Move to right", menu);
 
-        var saved = new HeadlessEnumBindingsStore<RunnerAction>(RunnerKeyBindings.Default);
-        saved.LoadFromFile(host);
-        Assert.Empty(saved.GetForAction(RunnerAction.LoadState));
-        Assert.Single(saved.GetForAction(RunnerAction.SaveState));
-        Assert.DoesNotContain("F8", console.Dump());
+        Assert.DoesNotContain("Standard output", app.Run("click Close panel", "wait 300"));
     }
 
     [Fact]
@@ -115,9 +109,9 @@ public class BelleTests : IDisposable
     }
 
     /// <summary>
-    /// The controls in the program's own nesting: key bindings, context menus, popovers.
+    /// The controls in the program's own nesting: key bindings, then popovers.
     /// </summary>
-    private partial class ControlsGame(Drawable content, IDialogContainer? dialogs = null) : osu.Framework.Game
+    private partial class ControlsGame(Drawable content) : osu.Framework.Game
     {
         private DependencyContainer dependencies = null!;
 
@@ -128,32 +122,15 @@ public class BelleTests : IDisposable
         private void load()
         {
             dependencies.Cache(new MLConfig(Host.Storage));
-            dependencies.CacheAs(dialogs ?? new RecordingDialogs());
             Add(new GlobalKeyBindings
             {
                 RelativeSizeAxes = Axes.Both,
-                Child = new BelleContextMenuContainer
+                Child = new MLPopoverContainer
                 {
-                    Child = new MLPopoverContainer
-                    {
-                        RelativeSizeAxes = Axes.Both,
-                        Child = content,
-                    },
+                    RelativeSizeAxes = Axes.Both,
+                    Child = content,
                 },
             });
         }
-    }
-
-    private class RecordingDialogs : IDialogContainer
-    {
-        public int BindingDialogs;
-
-        public void PushBinding(LocalisableString action, KeyCombination? current, Action<KeyCombination> onChange, Action? remove = null) => BindingDialogs++;
-        public void Push(string title, params MLMenuItem[] buttons) => throw new NotSupportedException();
-        public void Push(string title, string cancelText, params MLMenuItem[] buttons) => throw new NotSupportedException();
-        public void PushYesNo(string title, string text, Action action) => throw new NotSupportedException();
-        public void PushYesNo(string title, string text, Action action, string yes, string no) => throw new NotSupportedException();
-        public void PushText(string title, string actionText, Action<string> action, string? text = null) => throw new NotSupportedException();
-        public void PushImport(ImportHandler[] handlers) => throw new NotSupportedException();
     }
 }
