@@ -55,6 +55,21 @@ public class BelleTests : IDisposable
     }
 
     [Fact]
+    public void KeypadCellEmptiedInTheDesignerStaysEmpty()
+    {
+        using var app = new AppHarness();
+        app.Run("key Control+I", "wait 300", "click Open list", "wait 300", "click Clone default Nokia", "wait 300",
+            "type Mine", "click Create", "wait 300", "click Change physical layout", "wait 300");
+
+        app.Run("click Left soft key", "wait 300", "click No button", "wait 300", "key Escape", "wait 300");
+        string cells = app.Run("click Change physical layout", "wait 300");
+
+        Assert.Contains("No button", cells);
+        Assert.DoesNotContain("Left soft key", cells);
+        Assert.Contains("Right soft key", cells);
+    }
+
+    [Fact]
     public void ConfirmTogglesOnlyTheFocusedControlOnRelease()
     {
         var first = new BelleCheckBox { Text = "First", RelativeSizeAxes = Axes.X };
