@@ -1,9 +1,14 @@
 using MahoLator.Game.Audio;
 using MahoLator.Game.Models;
+using MahoLator.Game.Toolkits.Display;
 using MahoLator.Game.Toolkits.Skia;
+using MahoLator.Game.Ui.Runner;
 using MahoTrans.Abstractions;
 using MahoTrans.Handles;
+using MahoTrans.Runtime;
 using osu.Framework.Audio;
+using osu.Framework.Bindables;
+using osu.Framework.Graphics.Primitives;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SkiaSharp;
@@ -20,6 +25,14 @@ public class ToolkitsTests
         return (toolkit, image, toolkit.ResolveGraphics(toolkit.GetGraphics(image)));
     }
 
+    private static (SkiaImageToolkit, CanvasModel) canvasModel(int w, int h)
+    {
+        var toolkit = new SkiaImageToolkit(new FontProperties(20, 16, 12, LcduiFont.System), 30);
+        var model = new CanvasModel(Reference.Null, toolkit);
+        model.BindSize(new Bindable<Vector2I>(new Vector2I(w, h)));
+        return (toolkit, model);
+    }
+
     private static Image<Rgba32> pixels(SkiaBuffer buffer) => Image.WrapMemory<Rgba32>(buffer.Data, buffer.Width, buffer.Height);
 
     [Fact]
@@ -27,6 +40,65 @@ public class ToolkitsTests
     {
         using var surface = SKSurface.Create(new SKImageInfo(2, 2));
         Assert.NotNull(surface);
+    }
+
+    [Fact]
+    public void DrawingReachesFlushedBufferAndScreenshot()
+    {
+        var (toolkit, model) = canvasModel(240, 320);
+        var g = toolkit.ResolveGraphics(model.TryGetGraphics()!.Value);
+        g.DrawColor = 0xFFFF0000;
+        g.FillRect(10, 20, 30, 40);
+        g.DrawColor = 0xFF0000FF;
+        g.DrawLine(0, 100, 239, 100);
+
+        // The buffer the canvas flushes to the screen.
+        var buffer = toolkit.Images[model.Buffer].GetBuffer();
+        using (var img = pixels(buffer))
+        {
+            Assert.Equal(new Rgba32(255, 0, 0), img[10, 20]);
+            Assert.Equal(new Rgba32(255, 0, 0), img[39, 59]);
+            Assert.Equal(new Rgba32(255, 255, 255), img[40, 60]);
+            Assert.Equal(new Rgba32(0, 0, 255), img[239, 100]);
+        }
+
+        var screenshots = new ScreenshotManager();
+        screenshots.Push(buffer, FlushTarget.Canvas);
+        using var shot = screenshots.Take(FlushTarget.Canvas)!;
+        using var png = new MemoryStream();
+        shot.SaveAsPng(png);
+        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.ToArray()[..4]);
+        png.Position = 0;
+        using var decoded = Image.Load<Rgba32>(png);
+        Assert.Equal((240, 320), (decoded.Width, decoded.Height));
+        Assert.Equal(new Rgba32(255, 0, 0), decoded[15, 25]);
+    }
+
+    [Fact]
+    public void SoftKeysShortenCanvasUntilFullscreen()
+    {
+        var (_, model) = canvasModel(240, 320);
+        Assert.Equal(290, model.Height);
+        model.Fullscreen = true;
+        Assert.Equal(320, model.Height);
+    }
+
+    [Fact]
+    public void ResizeMakesNewBackBuffer()
+    {
+        var toolkit = new SkiaImageToolkit(new FontProperties(20, 16, 12, LcduiFont.System), 30);
+        var model = new CanvasModel(Reference.Null, toolkit);
+        var size = new Bindable<Vector2I>(new Vector2I(100, 100));
+        model.BindSize(size);
+
+        var first = model.TryGetGraphics();
+        Assert.Equal(first, model.TryGetGraphics());
+
+        size.Value = new Vector2I(50, 80);
+        model.TryGetGraphics();
+        var buffer = Assert.Single(toolkit.Images).Value;
+        Assert.Equal((50, 80), (buffer.Width, buffer.Height));
+        Assert.Single(toolkit.Graphicses);
     }
 
     [Fact]
