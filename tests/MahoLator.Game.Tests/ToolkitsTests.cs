@@ -6,6 +6,7 @@ using MahoLator.Game.Ui.Runner;
 using MahoTrans.Abstractions;
 using MahoTrans.Handles;
 using MahoTrans.Runtime;
+using Newtonsoft.Json;
 using osu.Framework.Audio;
 using osu.Framework.Bindables;
 using osu.Framework.Graphics.Primitives;
@@ -99,6 +100,26 @@ public class ToolkitsTests
         var buffer = Assert.Single(toolkit.Images).Value;
         Assert.Equal((50, 80), (buffer.Width, buffer.Height));
         Assert.Single(toolkit.Graphicses);
+    }
+
+    [Fact]
+    public void CanvasModelKeepsBufferAndModeThroughDisplaySnapshotJson()
+    {
+        var (toolkit, model) = canvasModel(240, 320);
+        var graphics = model.TryGetGraphics();
+        model.Fullscreen = true;
+        model.Title = "Game";
+        model.LastFullscreenSize = new Vector2I(240, 320);
+
+        var restored = new CanvasModel(Reference.Null, toolkit);
+        restored.BindSize(new Bindable<Vector2I>(new Vector2I(240, 320)));
+        JsonConvert.PopulateObject(JsonConvert.SerializeObject(model), restored);
+
+        Assert.Equal(graphics, restored.TryGetGraphics());
+        Assert.Equal(320, restored.Height);
+        Assert.Equal("Game", restored.Title);
+        Assert.Equal(new Vector2I(240, 320), restored.LastFullscreenSize);
+        Assert.Single(toolkit.Images);
     }
 
     [Fact]
