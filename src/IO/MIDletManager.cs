@@ -39,7 +39,7 @@ public class MIDletManager : IDependencyInjectionCandidate
         try
         {
             using var reader = new StreamReader(host.Storage.GetStream(list_file, FileAccess.Read, FileMode.Open));
-            MIDletsList.AddRange(JsonConvert.DeserializeObject<DatabasedMIDletInfo[]>(reader.ReadToEnd(), MIDletInfo.JsonSettings) ?? []);
+            MIDletsList.AddRange(JsonConvert.DeserializeObject<DatabasedMIDletInfo[]>(reader.ReadToEnd()) ?? []);
         }
         catch (Exception e)
         {
@@ -50,7 +50,7 @@ public class MIDletManager : IDependencyInjectionCandidate
     public void SaveList()
     {
         using var writer = new StreamWriter(host.Storage.GetStream(list_file, FileAccess.Write, FileMode.Create));
-        writer.Write(JsonConvert.SerializeObject(MIDletsList.ToArray(), Formatting.Indented, MIDletInfo.JsonSettings));
+        writer.Write(JsonConvert.SerializeObject(MIDletsList.ToArray(), Formatting.Indented));
     }
 
     /// <summary>

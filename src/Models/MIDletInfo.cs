@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using MahoLator.Game.IO;
 using MahoTrans.Runtime.Config;
 using Newtonsoft.Json;
@@ -83,39 +82,7 @@ public abstract class MIDletInfo
 
     private T copyTo<T>(T target) where T : MIDletInfo
     {
-        JsonConvert.PopulateObject(JsonConvert.SerializeObject(this, JsonSettings), target, JsonSettings);
+        JsonConvert.PopulateObject(JsonConvert.SerializeObject(this), target);
         return target;
-    }
-
-    /// <summary>
-    /// Writes each bindable as its bare value and reads it back into the existing bindable.
-    /// </summary>
-    public static readonly JsonSerializerSettings JsonSettings = new() { Converters = { new BindableConverter() } };
-
-    private class BindableConverter : JsonConverter
-    {
-        public override bool CanConvert(Type objectType) => valueOf(objectType) != null;
-
-        public override void WriteJson(JsonWriter writer, object? value, JsonSerializer serializer)
-            => serializer.Serialize(writer, valueOf(value!.GetType())!.GetValue(value));
-
-        public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
-        {
-            var prop = valueOf(objectType)!;
-            existingValue ??= Activator.CreateInstance(objectType);
-            prop.SetValue(existingValue, serializer.Deserialize(reader, prop.PropertyType));
-            return existingValue;
-        }
-
-        private static PropertyInfo? valueOf(Type? type)
-        {
-            for (; type != null; type = type.BaseType)
-            {
-                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Bindable<>))
-                    return type.GetProperty(nameof(Bindable<int>.Value), BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-            }
-
-            return null;
-        }
     }
 }

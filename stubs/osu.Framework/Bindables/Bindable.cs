@@ -1,9 +1,11 @@
 // Stand-in for the engine's Bindable<T>: a value with change events, kept in sync with the bindables bound to it.
 using System.Globalization;
 using System.Reflection;
+using Newtonsoft.Json;
 
 namespace osu.Framework.Bindables;
 
+[JsonConverter(typeof(BindableJsonConverter))]
 public class Bindable<T> : IBindable<T>, IParseable
 {
     public event Action<ValueChangedEvent<T>>? ValueChanged;
