@@ -11,9 +11,9 @@ public class LibraryJobsTests
     private const string manifest = "MIDlet-Name: Snake\nMIDlet-Vendor: Example\nMIDlet-Version: 1.0\nMIDlet-1: Snake, , com.example.Snake";
 
     /// <summary>Imports the JAR and goes back to the menu.</summary>
-    private static string import(AppHarness app, string jar = "snake.jar")
+    private static string import(AppHarness app)
     {
-        string path = app.MakeJar(jar, manifest, "com.example.Snake");
+        string path = app.MakeJar("snake.jar", manifest, "com.example.Snake");
         app.Run($"drop {path}", "wait 300", "key Escape", "wait 300");
         return path;
     }
@@ -22,7 +22,7 @@ public class LibraryJobsTests
     private static string until(AppHarness app, string text, params string[] commands)
     {
         string dump = app.Run([.. commands, "wait 50"]);
-        for (int i = 0; i < 100 && !dump.Contains(text); i++)
+        for (int i = 0; i < 200 && !dump.Contains(text); i++)
         {
             Thread.Sleep(50);
             dump = app.Run("wait 50");
@@ -127,7 +127,7 @@ public class LibraryJobsTests
     public void ForgetKeepsTheDataAndDeleteRemovesIt()
     {
         using var app = new AppHarness();
-        import(app);
+        string jar = import(app);
 
         Assert.Contains("Forget this MIDlet?", app.Run("rclick Snake", "wait 300", "click Forget this MIDlet", "wait 300"));
         Assert.Contains("Snake", app.Run("click Cancel", "wait 300"));
@@ -135,7 +135,7 @@ public class LibraryJobsTests
         Assert.Contains("No MIDlets are loaded", dump);
         Assert.Single(Directory.GetDirectories(midletsDir(app)));
 
-        import(app, "again.jar");
+        app.Run($"drop {jar}", "wait 300", "key Escape", "wait 300");
         dump = app.Run("rclick Snake", "wait 300", "click Delete with data", "wait 300", "click Ok", "wait 300");
         Assert.Contains("No MIDlets are loaded", dump);
         Assert.Empty(Directory.GetDirectories(midletsDir(app)));

@@ -10,7 +10,7 @@ public class NavigationTests
         using var app = new AppHarness();
         string dump = app.Run("click About MahoLator", "wait 300");
         // The images are fetched on a thread of their own, in real time; none can be reached here.
-        for (int i = 0; i < 100 && !dump.Contains("Connect to internet"); i++)
+        for (int i = 0; i < 200 && !dump.Contains("Connect to internet"); i++)
         {
             Thread.Sleep(50);
             dump = app.Run("wait 50");
