@@ -3,6 +3,7 @@ using MahoLator.Game.Graphics.Belle;
 using MahoLator.Game.Graphics.Belle.Options;
 using MahoLator.Game.Graphics.Lists;
 using MahoLator.Game.Input;
+using MahoLator.Game.Input.Binding;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
@@ -52,6 +53,23 @@ public class BelleTests : IDisposable
         Assert.DoesNotContain("Move to right", menu);
 
         Assert.DoesNotContain("Standard output", app.Run("click Close panel", "wait 300"));
+    }
+
+    [Fact]
+    public void BindingDeletedThroughItsContextMenuIsSavedOnLeaving()
+    {
+        using var app = new AppHarness();
+        app.Run("key Control+I", "wait 300");
+
+        string menu = app.Run("rclick F8", "wait 300");
+        Assert.Contains("Delete", menu);
+        Assert.DoesNotContain("Remove this bind", menu);
+        Assert.Contains("screen: MenuScreen", app.Run("click Delete", "wait 300", "key Escape", "wait 300"));
+
+        var saved = new HeadlessEnumBindingsStore<RunnerAction>(RunnerKeyBindings.Default);
+        saved.LoadFromFile(app.Host);
+        Assert.Empty(saved.GetForAction(RunnerAction.LoadState));
+        Assert.Single(saved.GetForAction(RunnerAction.SaveState));
     }
 
     [Fact]
