@@ -79,9 +79,13 @@ public class BindableNumber<T> : Bindable<T>
 
     protected override void CopyFrom(Bindable<T> other)
     {
-        if (other is BindableNumber<T> n) setLimits(n.minValue, n.maxValue, n.precision, n);
+        // The bound pair keeps the tighter range and the coarser precision of the two.
+        if (other is BindableNumber<T> n)
+            setLimits(max(minValue, n.minValue), n.maxValue.CompareTo(maxValue) < 0 ? n.maxValue : maxValue, max(precision, n.precision), n);
         base.CopyFrom(other);
     }
+
+    private static T max(T a, T b) => a.CompareTo(b) >= 0 ? a : b;
 
     private static T limit(bool min) => Type.GetTypeCode(typeof(T)) switch
     {

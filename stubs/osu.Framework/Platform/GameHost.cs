@@ -16,6 +16,7 @@ using osu.Framework.Input.Handlers.Joystick;
 using osu.Framework.Input.Handlers.Keyboard;
 using osu.Framework.Input.Handlers.Midi;
 using osu.Framework.Input.Handlers.Mouse;
+using osu.Framework.Input.Handlers.Tablet;
 using osu.Framework.Input.Handlers.Touch;
 using osu.Framework.IO.Stores;
 using osu.Framework.Logging;
@@ -84,7 +85,7 @@ namespace osu.Framework.Platform
         public double MaximumInactiveHz { get; set; } = 60;
 
         public IEnumerable<InputHandler> AvailableInputHandlers { get; } =
-            new InputHandler[] { new KeyboardHandler(), new MouseHandler(), new TouchHandler(), new JoystickHandler(), new MidiHandler() };
+            new InputHandler[] { new KeyboardHandler(), new MouseHandler(), new TouchHandler(), new JoystickHandler(), new MidiHandler(), new TabletHandler() };
 
         /// <summary>The root of the drawable tree: input manager → platform actions → framework actions → safe area → game.</summary>
         public InputManager Root { get; } = new InputManager();

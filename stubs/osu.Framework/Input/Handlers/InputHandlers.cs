@@ -60,4 +60,10 @@ namespace osu.Framework.Input.Handlers.Tablet
         BindableBool Enabled { get; }
         IBindable<TabletInfo> Tablet { get; }
     }
+
+    /// <summary>The tablet driver: no device is read, so no tablet is ever connected.</summary>
+    public class TabletHandler : InputHandler, ITabletHandler
+    {
+        public IBindable<TabletInfo> Tablet { get; } = new Bindable<TabletInfo>(null!);
+    }
 }
