@@ -15,10 +15,10 @@ public sealed class AppHarness : IDisposable
     public readonly ConsoleCommandInterpreter Console;
     public readonly StringWriter Output = new();
 
-    public AppHarness(string? pendingImport = null)
+    public AppHarness(string? pendingImport = null, MahoLatorGame? game = null)
     {
         Host = new HeadlessGameHost("app", Path.Combine(Dir, "data")) { Output = Output };
-        Game = new MahoLatorGame(pendingImport);
+        Game = game ?? new MahoLatorGame(pendingImport);
         Host.SetUp(Game);
         Console = new ConsoleCommandInterpreter(Host, Output);
         Run("wait 100");
