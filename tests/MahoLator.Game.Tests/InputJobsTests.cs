@@ -1,31 +1,108 @@
+using MahoLator.Game.Input;
+using osu.Framework.Allocation;
+using osu.Framework.Graphics.Sprites;
+using osu.Framework.Input.Handlers.Midi;
+using osu.Framework.Platform;
 using Xunit;
-using Xunit.Abstractions;
-using osu.Framework.Graphics;
 
 namespace MahoLator.Game.Tests;
 
-public class InputJobsTests(ITestOutputHelper log)
+public class InputJobsTests
 {
+    /// <summary>The layouts list, reached from Input settings; the built-in layout is its first row.</summary>
+    private static AppHarness onLayouts()
+    {
+        var app = new AppHarness();
+        app.Run("click Input settings", "wait 300", "click Open list", "wait 300");
+        return app;
+    }
+
+    /// <summary>A new empty layout "Pad" holding key 53, left open on its setup screen.</summary>
+    private static void addPad(AppHarness app) => app.Run("click Create empty", "wait 300", "type Pad", "click Create", "wait 300",
+        "click Add", "wait 300", "type 53", "key Enter", "wait 300");
+
+    private static MIDletKeyboardLayout stored(AppHarness app, string name)
+    {
+        var layouts = new MIDletLayoutsManager();
+        var deps = new DependencyContainer();
+        deps.CacheAs<GameHost>(app.Host);
+        deps.Inject(layouts);
+        layouts.Load();
+        return layouts.GetLayout(layouts.GetAll().Single(x => x.Name == name).Id).Item1;
+    }
+
     [Fact]
-    public void Scratch()
+    public void ActionIsReboundAndSavedOnLeaving()
     {
         using var app = new AppHarness();
-        app.Run("click Input settings", "wait 300", "click Open list", "wait 300");
-        log.WriteLine(app.Run("click Edit", "wait 300", "click Change bindings", "wait 300"));
-        log.WriteLine(app.Run("click Return back", "wait 300", "click Change physical layout", "wait 300"));
-        log.WriteLine(app.Run("click Return back", "wait 300", "click Return back", "wait 300", "click Create empty", "wait 300", "type Pad", "click Create", "wait 300",
-            "click Add", "wait 300", "type 53", "key Enter", "wait 300", "click Add", "wait 300", "type -5", "key Enter", "wait 300"));
-        log.WriteLine(app.Run("click Change bindings", "wait 300"));
-        log.WriteLine(app.Run("click Add", "wait 300", "key F4", "wait 300"));
-        log.WriteLine(app.Run("click Return back", "wait 300", "click Change physical layout", "wait 300"));
-        log.WriteLine(app.Run("click Add group", "wait 300"));
-        log.WriteLine(app.Run("click 0", "key BackSpace", "type 1", "key Enter"));
-        log.WriteLine(app.Run("click 0", "key BackSpace", "type 2", "key Enter"));
-        log.WriteLine(app.Run("click Add group", "wait 300"));
-        log.WriteLine(app.Run("click No button", "wait 300"));
-        log.WriteLine(app.Run("click 53: Key", "wait 300"));
-        log.WriteLine(app.Run("click Return back", "wait 300", "click Return back", "wait 300"));
-        foreach (var f in Directory.GetFiles(app.Dir, "*.json", SearchOption.AllDirectories)) log.WriteLine(f + "\n" + File.ReadAllText(f));
-        log.WriteLine(app.Output.ToString());
+        // The front-most Add belongs to the last LCDUI action, CommandRight.
+        Assert.Contains("BelleOverlay: CommandRight", app.Run("click Input settings", "wait 300", "click Add", "wait 300"));
+        Assert.Contains("Left mouse button is not bindable.", app.Run("click Press key combination", "wait 100"));
+        app.Run("key F4", "wait 300", "click F3", "wait 300", "click Remove this bind", "wait 300", "click Return back", "wait 300");
+
+        var lines = File.ReadAllLines(app.Host.Storage.GetFullPath("keybinds/LCDUIAction.txt"));
+        Assert.Contains("7 17", lines);
+        Assert.DoesNotContain(lines, l => l.StartsWith("6 "));
+    }
+
+    [Fact]
+    public void DevicesAreSwitchedAtOnceAndGamepadKindSaved()
+    {
+        using var app = new AppHarness();
+        string dump = app.Run("click Input settings", "wait 300");
+        Assert.Contains("BelleLabelledText: No tablet connected", dump);
+
+        // The front-most device checkbox is the MIDI keyboard's.
+        app.Run("click Enable inputs from this device", "click Xbox gamepad", "click Return back", "wait 300");
+        Assert.False(app.Host.AvailableInputHandlers.OfType<MidiHandler>().Single().Enabled.Value);
+        Assert.Contains("GamepadKind = Xbox", File.ReadAllText(app.Host.Storage.GetFullPath("MLConfig.ini")));
+    }
+
+    [Fact]
+    public void LayoutIsCreatedEditedClonedAndDeleted()
+    {
+        using var app = onLayouts();
+        addPad(app);
+        Assert.Contains("Number must be entered.", app.Run("click Add", "wait 300", "type x", "key Enter", "wait 300"));
+        Assert.Contains("This keycode is already in the layout.", app.Run("click Add", "wait 300", "type 53", "key Enter", "wait 300"));
+        app.Run("click Key 53", "key BackSpace", "key BackSpace", "type 99", "click Return back", "wait 300");
+        Assert.Equal("Key 99", stored(app, "Pad").Keys[53].FullName);
+
+        Assert.Contains("SpriteText: Pad (copy)", app.Run("click Clone", "wait 300"));
+        // The front-most trash button is the last row's: the copy.
+        Assert.Contains("Delete the layout?", app.Run($"click {FontAwesome.Solid.TrashAlt.Icon}", "wait 300"));
+        Assert.DoesNotContain("Pad (copy)", app.Run("click Ok", "wait 300"));
+        Assert.Single(Directory.GetFiles(app.Host.Storage.GetFullPath("layouts")));
+    }
+
+    [Fact]
+    public void HostKeyIsBoundToALayoutKey()
+    {
+        using var app = onLayouts();
+        string builtin = app.Run("click Edit", "wait 300", "click Change bindings", "wait 300");
+        Assert.Contains("This layout is read-only.", builtin);
+        Assert.Contains("Create a duplicate via input settings to edit it.", builtin);
+
+        app.Run("click Return back", "wait 300", "click Return back", "wait 300");
+        addPad(app);
+        app.Run("click Change bindings", "wait 300", "click Add", "wait 300", "key F4", "wait 300", "click Return back", "wait 300");
+        Assert.Equal("17", stored(app, "Pad").GetForAction(53).Single().KeyCombination.ToString());
+    }
+
+    [Fact]
+    public void KeypadGroupIsDesignedAndSaved()
+    {
+        using var app = onLayouts();
+        Assert.Contains("This layout is read-only.", app.Run("click Edit", "wait 300", "click Change physical layout", "wait 300"));
+
+        app.Run("click Return back", "wait 300", "click Return back", "wait 300");
+        addPad(app);
+        // Sizes of 0 add nothing; the height field is the front-most "0", then the width one.
+        Assert.DoesNotContain("No button", app.Run("click Change physical layout", "wait 300", "click Add group", "wait 300"));
+        app.Run("click 0", "key BackSpace", "type 1", "key Enter", "click 0", "key BackSpace", "type 2", "key Enter", "click Add group", "wait 300",
+            "click No button", "wait 300", "click 53: Key 53", "wait 300", "click Return back", "wait 300");
+
+        var group = Assert.Single(stored(app, "Pad").PhysicalLayout!);
+        Assert.Equal(new int?[,] { { null, 53 } }, group);
     }
 }
