@@ -79,13 +79,11 @@ public class BindableNumber<T> : Bindable<T>
 
     protected override void CopyFrom(Bindable<T> other)
     {
-        // The bound pair keeps the tighter range and the coarser precision of the two.
+        // A target without range or precision of its own (a plain setting) leaves this one's in place.
         if (other is BindableNumber<T> n)
-            setLimits(max(minValue, n.minValue), n.maxValue.CompareTo(maxValue) < 0 ? n.maxValue : maxValue, max(precision, n.precision), n);
+            setLimits(n.HasDefinedRange ? n.minValue : minValue, n.HasDefinedRange ? n.maxValue : maxValue, n.precision.Equals(defaultPrecision) ? precision : n.precision, n);
         base.CopyFrom(other);
     }
-
-    private static T max(T a, T b) => a.CompareTo(b) >= 0 ? a : b;
 
     private static T limit(bool min) => Type.GetTypeCode(typeof(T)) switch
     {
