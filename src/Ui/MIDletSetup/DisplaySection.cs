@@ -99,7 +99,7 @@ public sealed partial class DisplaySection : Container<BelleSection>
                                         Left = 10,
                                     },
                                 },
-                                new BelleButtonTabbableWrapper(new PresetButton())
+                                new BelleButtonTabbableWrapper(new PresetButton { Text = "Presets" })
                                 {
                                     Width = 110,
                                     Height = 32,

@@ -323,7 +323,9 @@ public class ClickableContainer : Container
 
     protected override bool OnClick(ClickEvent e)
     {
-        if (Enabled.Value) Action?.Invoke();
+        // With no action the click goes on to the drawables behind (a popover container opens the button's popover).
+        if (Action == null) return false;
+        if (Enabled.Value) Action();
         return true;
     }
 
