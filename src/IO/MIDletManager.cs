@@ -94,6 +94,8 @@ public class MIDletManager : IDependencyInjectionCandidate
             };
             midlet.DisplayableName.Value = midlet.MIDletName;
             midlet.IconName = saveIcon(jar, parts[1].Length != 0 ? parts[1] : manifest.GetValueOrDefault("MIDlet-Icon"), $"{jar.PackageSHA1}_{i}");
+            // The data folder exists from the start, so a later hash change always has one to move.
+            midlet.GetDirectory(host);
             setups.Add(midlet);
         }
 

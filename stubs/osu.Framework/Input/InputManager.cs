@@ -188,7 +188,7 @@ public class InputManager : Container
         return q;
     }
 
-    /// <summary>A full click at the current mouse position: down, focus, up, click.</summary>
+    /// <summary>A full click at the current mouse position: down, focus, up, then a click for the left button.</summary>
     public void Click(MouseButton button, IEnumerable<Drawable>? targets = null)
     {
         var q = targets?.ToList() ?? positionalQueue();
@@ -215,9 +215,11 @@ public class InputManager : Container
             else d.TriggerEvent(new MouseUpEvent(CurrentState, button, pos));
         }
 
-        foreach (var d in q)
-            if (d is not KeyBindingContainer && d.TriggerEvent(new ClickEvent(CurrentState, button, pos)))
-                break;
+        // Only the left button clicks; the others are just pressed and released.
+        if (button == MouseButton.Left)
+            foreach (var d in q)
+                if (d is not KeyBindingContainer && d.TriggerEvent(new ClickEvent(CurrentState, button, pos)))
+                    break;
     }
 
     public void Scroll(Vector2 delta, IEnumerable<Drawable>? targets = null)
