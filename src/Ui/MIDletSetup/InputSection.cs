@@ -44,8 +44,8 @@ public class InputSection : BelleSection
             Label = "Keyboard layout",
             Child = new BelleDropdown<MIDletLayoutsManager.LayoutDescriptor>
             {
-                Current = selectedLayout,
                 Items = items,
+                Current = selectedLayout,
                 Width = 300,
             },
         });
