@@ -1,6 +1,10 @@
 using System.IO.Compression;
 using System.Text;
 using osu.Framework.Platform;
+using Xunit;
+
+// Runs use real time on the JVM and loader threads, so test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace MahoLator.Game.Tests;
 

@@ -69,7 +69,7 @@ public class RunVariantsTests : IDisposable
         string missing = app.Run("click Load from file", "click Run", "wait 100");
         // Drops are taken 100 ms after the last one.
         app.Run($"drop {Path.Combine(folder, "rs_before.mlrs")}", "wait 200", $"drop {Path.Combine(folder, "timeline.mltl")}", "wait 200", "click Stop debugger", "click Trace heap", "click Run");
-        string run = waitFor("Heap tracer attached");
+        string run = waitFor("(suspended)");
         string timeline = app.Run("key Control+T", "wait 300");
 
         Assert.Contains("Timeline file not loaded. Import it.", missing);
