@@ -1,6 +1,10 @@
 using System.IO.Compression;
 using System.Text;
 using osu.Framework.Platform;
+using Xunit;
+
+// Runs use real time on the JVM and loader threads, so test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace MahoLator.Game.Tests;
 
@@ -15,10 +19,10 @@ public sealed class AppHarness : IDisposable
     public readonly ConsoleCommandInterpreter Console;
     public readonly StringWriter Output = new();
 
-    public AppHarness(string? pendingImport = null)
+    public AppHarness(string? pendingImport = null, MahoLatorGame? game = null)
     {
         Host = new HeadlessGameHost("app", Path.Combine(Dir, "data")) { Output = Output };
-        Game = new MahoLatorGame(pendingImport);
+        Game = game ?? new MahoLatorGame(pendingImport);
         Host.SetUp(Game);
         Console = new ConsoleCommandInterpreter(Host, Output);
         Run("wait 100");

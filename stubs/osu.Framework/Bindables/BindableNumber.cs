@@ -79,7 +79,9 @@ public class BindableNumber<T> : Bindable<T>
 
     protected override void CopyFrom(Bindable<T> other)
     {
-        if (other is BindableNumber<T> n) setLimits(n.minValue, n.maxValue, n.precision, n);
+        // A target without range or precision of its own (a plain setting) leaves this one's in place.
+        if (other is BindableNumber<T> n)
+            setLimits(n.HasDefinedRange ? n.minValue : minValue, n.HasDefinedRange ? n.maxValue : maxValue, n.precision.Equals(defaultPrecision) ? precision : n.precision, n);
         base.CopyFrom(other);
     }
 
