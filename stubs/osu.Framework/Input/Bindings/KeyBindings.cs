@@ -172,6 +172,7 @@ public abstract class KeyBindingContainer<T> : KeyBindingContainer
     {
         this.simultaneousMode = simultaneousMode;
         this.matchingMode = matchingMode;
+        RelativeSizeAxes = Axes.Both;
     }
 
     public IEnumerable<IKeyBinding> KeyBindings { get; set; } = null!;
