@@ -79,7 +79,7 @@ public partial class BellePopover : OverlayContainer, IKeyBindingHandler<GlobalA
     protected override bool OnKeyDown(KeyDownEvent e) => false;
 
     /// <summary>
-    /// Return closes the popover and MovePrev/MoveNext pass through, while every other global
+    /// Return closes the popover; MovePrev/MoveNext and menus pass through, while every other global
     /// action is swallowed while it is visible.
     /// </summary>
     public bool OnPressed(KeyBindingPressEvent<GlobalAction> e)
@@ -92,6 +92,7 @@ public partial class BellePopover : OverlayContainer, IKeyBindingHandler<GlobalA
 
             case GlobalAction.MovePrev:
             case GlobalAction.MoveNext:
+            case GlobalAction.OptionsPositional:
                 return false;
 
             default:

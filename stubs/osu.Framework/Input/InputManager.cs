@@ -215,7 +215,8 @@ public class InputManager : Container
             else d.TriggerEvent(new MouseUpEvent(CurrentState, button, pos));
         }
 
-        foreach (var d in q)
+        // Only the left button clicks, as in the engine.
+        foreach (var d in button == MouseButton.Left ? q : [])
             if (d is not KeyBindingContainer && d.TriggerEvent(new ClickEvent(CurrentState, button, pos)))
                 break;
     }

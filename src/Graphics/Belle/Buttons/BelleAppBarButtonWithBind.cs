@@ -42,7 +42,7 @@ public partial class BelleAppBarButtonWithBind<T>(T binding) : BelleAppBarButton
 		if (e.Action.Equals(Binding) && Pressed)
 		{
 			Pressed = false;
-			Action?.Invoke();
+			if (Action != null) Action(); else (this as IHasBellePopover)?.ShowPopover();
 		}
 	}
 
