@@ -74,7 +74,10 @@ public partial class SnapshotManager : IDependencyInjectionCandidate
     {
         lock (this)
         {
+            // Snapshots of interpreted runs have no timeline to load.
             using var stream = new StorageSnapshot(storage.GetStorageForDirectory(name)).ReadStream(SnapshotStream.Timeline);
+            if (stream == null)
+                return;
             router.LoadSnapshot(stream);
             router.SyncAfterLoad();
         }

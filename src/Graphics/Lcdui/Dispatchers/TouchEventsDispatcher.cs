@@ -1,8 +1,10 @@
 using System;
 using MahoLator.Game.EventsV2;
 using MahoLator.Game.EventsV2.Trackers;
+using MahoLator.Game.Input;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics;
+using osu.Framework.Input.Bindings;
 using osu.Framework.Input.Events;
 using osuTK;
 using osuTK.Input;
@@ -10,9 +12,10 @@ using osuTK.Input;
 namespace MahoLator.Game.Graphics.Lcdui.Dispatchers;
 
 /// <summary>
-/// Lies over the canvas and turns left-button pointer input into touches in canvas pixels.
+/// Lies over the canvas and turns left-button pointer input into touches in canvas pixels, unless
+/// touch input was toggled off.
 /// </summary>
-public partial class TouchEventsDispatcher : Drawable
+public partial class TouchEventsDispatcher : Drawable, IKeyBindingHandler<RunnerAction>
 {
     [Resolved]
     private EventRouterV2 router { get; set; } = null!;
@@ -21,6 +24,7 @@ public partial class TouchEventsDispatcher : Drawable
     private DrawableDisplay display { get; set; } = null!;
 
     private bool pressed;
+    private bool blocked;
     private (int, int) last;
 
     public TouchEventsDispatcher()
@@ -48,7 +52,7 @@ public partial class TouchEventsDispatcher : Drawable
 
     protected override bool OnMouseDown(MouseDownEvent e)
     {
-        if (e.Button != MouseButton.Left)
+        if (e.Button != MouseButton.Left || blocked)
             return false;
 
         pressed = true;
@@ -77,5 +81,18 @@ public partial class TouchEventsDispatcher : Drawable
 
         pressed = false;
         send(toCanvas(e.MousePosition), TouchState.Released);
+    }
+
+    public bool OnPressed(KeyBindingPressEvent<RunnerAction> e)
+    {
+        if (e.Action != RunnerAction.ToggleTouchInputBlock || e.Repeat)
+            return false;
+
+        blocked = !blocked;
+        return true;
+    }
+
+    public void OnReleased(KeyBindingReleaseEvent<RunnerAction> e)
+    {
     }
 }

@@ -1,0 +1,219 @@
+using javax.microedition.lcdui;
+using MahoLator.Game.EventsV2;
+using MahoLator.Game.EventsV2.Trackers;
+using MahoLator.Game.Graphics.Lcdui.Screens;
+using MahoLator.Game.Toolkits.Display;
+using MahoLator.Game.Ui.Loader;
+using MahoLator.Game.Ui.Runner;
+using MahoTrans.Handles;
+using MahoTrans.Runtime;
+using osu.Framework.Input.Bindings;
+using osu.Framework.Testing;
+using osuTK.Input;
+using Xunit;
+
+namespace MahoLator.Game.Tests;
+
+/// <summary>
+/// Jobs 15-22 through the whole program: a JAR dropped and run, then the runner driven by the console commands.
+/// </summary>
+public class RunnerJobsTests
+{
+    private const string manifest = "MIDlet-1: Snake, /icon.png, com.example.Snake\nMIDlet-Name: Snake\nMIDlet-Vendor: Example\nMIDlet-Version: 1.0";
+
+    private static void waitFor(AppHarness app, string text)
+    {
+        // The loader and the JVM work on threads of their own, in real time.
+        for (var i = 0; i < 100 && !app.Run("wait 50").Contains(text); i++)
+            Thread.Sleep(50);
+    }
+
+    /// <summary>Drops a new JAR and runs it; with <paramref name="advanced"/> commands it runs through "Advanced run options".</summary>
+    private static AppHarness launch(params string[] advanced)
+    {
+        var app = new AppHarness();
+        app.Run($"drop {app.MakeJar("snake.jar", manifest, "com.example.Snake")}", "wait 300");
+        // A known JAR dropped again launches at once.
+        if (advanced.Length == 0)
+            app.Run("key Escape", "wait 300", $"drop {Path.Combine(app.Dir, "snake.jar")}");
+        else
+            app.Run(["click Advanced run", "wait 300", .. advanced, "click Run"]);
+        waitFor(app, "Kill JVM and quit");
+        app.Run("wait 100");
+        return app;
+    }
+
+    private static T find<T>(AppHarness app) => app.Host.Root.ChildrenOfType<T>().Single();
+
+    private static EventRouterV2 router(AppHarness app) => find<LoaderScreen>(app).Router;
+
+    /// <summary>Holds a key for a few JVM steps, as a player does.</summary>
+    private static void hold(AppHarness app, InputKey key)
+    {
+        app.Host.Root.PressKey(key);
+        Thread.Sleep(20);
+        app.Host.Root.ReleaseKey(key);
+    }
+
+    /// <summary>Does what a MIDlet calling Display.setCurrent does.</summary>
+    private static DisplayableHandle show<T>(AppHarness app) where T : Displayable, new()
+    {
+        var jvm = find<RunnerScreen>(app).Jvm.Jvm;
+        var display = (DisplayManager)jvm.Toolkit.Display;
+        DisplayableHandle handle;
+        using (new JvmContext(jvm))
+            display.SetCurrent(handle = display.Register(jvm.Allocate<T>().This));
+        app.Run("wait 100");
+        return handle;
+    }
+
+    private static string dataFolder(AppHarness app, string name) =>
+        Directory.GetDirectories(Path.Combine(app.Dir, "data", "midlets")).Single() + "/" + name;
+
+    [Fact]
+    public void HeldKeysAndCanvasTouchesAreRecordedUntilTheMIDletIsPaused()
+    {
+        using var app = launch();
+        var events = router(app);
+        show<Canvas>(app);
+        hold(app, InputKey.Up);
+        var canvas = find<DrawableCanvas>(app).ScreenSpaceDrawQuad.Centre;
+        app.Host.Root.MoveMouseTo(canvas);
+        app.Host.Root.Click(MouseButton.Left);
+        // Ctrl+B turns touch input off.
+        app.Run("key Control+B");
+        app.Host.Root.Click(MouseButton.Left);
+
+        Assert.Equal(2, ((IReadOnlyTracker)events.GetKeyTrackerOrDefault(-1)!).EventsCount);
+        Assert.Equal(2, ((IReadOnlyTracker)events.TouchTracker).EventsCount);
+
+        string paused = app.Run("key Control+H", "wait 100");
+        hold(app, InputKey.Down);
+        Assert.Contains("MIDlet is paused", paused);
+        Assert.Null(events.GetKeyTrackerOrDefault(-2));
+    }
+
+    [Fact]
+    public void PausedMIDletIsRecordedOnceAndRefusesSnapshots()
+    {
+        using var app = launch();
+        var states = router(app).MIDletStateTracker;
+
+        string paused = app.Run("click Send pause signal to MIDlet", "wait 100", "key F7", "wait 100");
+        router(app).ChangeMIDletState(MIDletStateChange.Pause);
+        string resumed = app.Run("click Send resume signal to MIDlet", "wait 100");
+
+        Assert.Contains("Unpause it to interact with display.", paused);
+        Assert.Contains("Unpause MIDlet before taking a snapshot.", paused);
+        Assert.DoesNotContain("MIDlet is paused", resumed);
+        Assert.Equal([MIDletStateChange.Pause, MIDletStateChange.Resume], states.Events.Select(e => e.StateChange));
+        Assert.Empty(Directory.GetFiles(Path.Combine(app.Dir, "data"), "jvm.zip", SearchOption.AllDirectories));
+    }
+
+    [Fact]
+    public void SuspendedJvmShowsInTheTitleAndStopsCounting()
+    {
+        using var app = launch();
+        var jvm = find<RunnerScreen>(app).Jvm;
+
+        string suspended = app.Run("key F9", "wait 100");
+        var cycle = jvm.Jvm.CycleNumber;
+        Thread.Sleep(20);
+        Assert.Contains("title: MahoLator | Snake (suspended)", suspended);
+        Assert.Equal(cycle, jvm.Jvm.CycleNumber);
+
+        Assert.Contains("title: MahoLator | Snake\n", app.Run("key F5", "wait 100").ReplaceLineEndings("\n"));
+        Assert.True(SpinWait.SpinUntil(() => jvm.Jvm.CycleNumber > cycle, 5000));
+    }
+
+    [Fact]
+    public void ExitedRunOnADetachedStoreAsksToKeepItsRecords()
+    {
+        using var app = launch("click Temporary in-memory");
+        var store = find<LoaderScreen>(app).RecordStore!;
+        store.OpenStore("save", true);
+        store.AddRecord("save", [1, 2, 3]);
+
+        string kill = app.Run("key Shift+F9", "wait 300");
+        Assert.Contains("Kill MIDlet and quit?", kill);
+        Assert.Contains("This may leave external resources (records, file system, sockets, etc.) in undefined state.", kill);
+        app.Run("click Cancel", "wait 300", "key Control+Escape");
+        waitFor(app, "Apply detached RMS?");
+        string after = app.Run("click Overwrite stored", "wait 300");
+
+        Assert.Contains("MenuScreen", after);
+        Assert.NotEmpty(Directory.GetFiles(Path.Combine(app.Dir, "data", "rms"), "*", SearchOption.AllDirectories));
+    }
+
+    [Fact]
+    public void HiddenUiIsShownAgainFromUiSettings()
+    {
+        using var app = launch();
+        var runner = find<RunnerScreen>(app);
+        Assert.Contains("Timeline", app.Run("key Control+T", "wait 300"));
+
+        string hidden = app.Run("key Escape", "wait 600", "key Control+U", "wait 300");
+        Assert.False(runner.UiVisible);
+        Assert.Contains("UI is hidden.", hidden);
+
+        app.Run("click Show UI", "wait 300");
+        Assert.True(runner.UiVisible);
+        Assert.DoesNotContain("Timeline", app.Run("key Control+T", "wait 300"));
+    }
+
+    [Fact]
+    public void CanvasScreenshotIsSavedAndLcduiScreensAreRefused()
+    {
+        using var app = launch();
+        var jvm = find<RunnerScreen>(app).Jvm.Jvm;
+        var handle = show<Canvas>(app);
+        var display = (DisplayManager)jvm.Toolkit.Display;
+        // The MIDlet paints into the canvas' graphics, then flushes it.
+        using (new JvmContext(jvm))
+        {
+            display.GetGraphics(handle);
+            display.Flush(handle);
+        }
+
+        app.Run("wait 100", "key Control+S", "wait 100");
+        Assert.Single(Directory.GetFiles(dataFolder(app, "screenshots"), "*.png"));
+
+        show<Form>(app);
+        Assert.Contains("Taking screenshots of LCDUI screens is not supported!", app.Run("key Control+S", "wait 100"));
+    }
+
+    [Fact]
+    public void SnapshotWaitsForHeldKeysAndWritesItsStreams()
+    {
+        using var app = launch();
+        app.Host.Root.PressKey(InputKey.Up);
+        Thread.Sleep(20);
+        string held = app.Run("wait 50", "click Save MIDlet state", "wait 100");
+        app.Host.Root.ReleaseKey(InputKey.Up);
+        Assert.Contains("Some kind of tracker is in active state. Release all keys and touches before taking a snapshot.", held);
+        Assert.Empty(Directory.GetFiles(Path.Combine(app.Dir, "data"), "jvm.zip", SearchOption.AllDirectories));
+
+        app.Run("wait 50", "key F7", "wait 100");
+        var files = Directory.GetFiles(Path.GetDirectoryName(Directory.GetFiles(Path.Combine(app.Dir, "data"), "jvm.zip", SearchOption.AllDirectories).Single())!).Select(Path.GetFileName);
+        Assert.Equal(["callbacks.json", "display.zip", "info.json", "jvm.zip", "media.bin", "rms.mlrs", "skia.zip"], files.Order());
+    }
+
+    [Fact]
+    public void SnapshotsAreRenamedAndDeletedFromTheirContextMenu()
+    {
+        using var app = launch();
+        Assert.Contains("This midlet has no snapshots. Save one first.", app.Run("key F8", "wait 100"));
+        app.Run("key F7", "wait 100", "key F7", "wait 100", "key F8", "wait 300");
+
+        string taken = app.Run("rclick (2)", "wait 300", "click Rename", "wait 300", "key BackSpace", "key BackSpace", "key BackSpace", "key BackSpace", "click Rename", "wait 300");
+        Assert.Contains("Such file already exists. Choose another name.", taken);
+        // Snapshots of a real-time run hold no timeline; loading only it leaves the run as it is.
+        app.Run("rclick (2)", "wait 300", "click Load only timeline", "wait 300");
+        app.Run("rclick (2)", "wait 300", "click Rename", "wait 300", "type  Apple", "click Rename", "wait 300");
+        string deleted = app.Run("rclick (2) Apple", "wait 300", "click Delete", "wait 300");
+
+        Assert.DoesNotContain("(2)", deleted);
+        Assert.Contains("Storage-based", deleted);
+        Assert.Single(Directory.GetDirectories(dataFolder(app, "snapshots")));
+    }
+}
