@@ -47,11 +47,12 @@ public class RunnerJobsTests
 
     private static EventRouterV2 router(AppHarness app) => find<LoaderScreen>(app).Router;
 
-    /// <summary>Holds a key for a few JVM steps, as a player does.</summary>
+    /// <summary>Holds a key until the JVM has gone past the step the press is stamped with, as a player does.</summary>
     private static void hold(AppHarness app, InputKey key)
     {
         app.Host.Root.PressKey(key);
-        Thread.Sleep(20);
+        var step = router(app).NextStep;
+        SpinWait.SpinUntil(() => router(app).NextStep > step, 5000);
         app.Host.Root.ReleaseKey(key);
     }
 
@@ -116,14 +117,17 @@ public class RunnerJobsTests
         using var app = launch();
         var jvm = find<RunnerScreen>(app).Jvm;
 
-        string suspended = app.Run("key F9", "wait 100");
+        // The JVM thread ends the bunch it runs, then the title follows.
+        app.Run("key F9");
+        waitFor(app, "(suspended)");
         var cycle = jvm.Jvm.CycleNumber;
         Thread.Sleep(20);
-        Assert.Contains("title: MahoLator | Snake (suspended)", suspended);
+        Assert.Contains("title: MahoLator | Snake (suspended)", app.Run("wait 10"));
         Assert.Equal(cycle, jvm.Jvm.CycleNumber);
 
-        Assert.Contains("title: MahoLator | Snake\n", app.Run("key F5", "wait 100").ReplaceLineEndings("\n"));
+        app.Run("key F5");
         Assert.True(SpinWait.SpinUntil(() => jvm.Jvm.CycleNumber > cycle, 5000));
+        Assert.Contains("title: MahoLator | Snake\n", app.Run("wait 10").ReplaceLineEndings("\n"));
     }
 
     [Fact]
@@ -187,7 +191,6 @@ public class RunnerJobsTests
     {
         using var app = launch();
         app.Host.Root.PressKey(InputKey.Up);
-        Thread.Sleep(20);
         string held = app.Run("wait 50", "click Save MIDlet state", "wait 100");
         app.Host.Root.ReleaseKey(InputKey.Up);
         Assert.Contains("Some kind of tracker is in active state. Release all keys and touches before taking a snapshot.", held);
