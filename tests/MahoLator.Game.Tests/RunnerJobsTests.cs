@@ -95,6 +95,42 @@ public class RunnerJobsTests
     }
 
     [Fact]
+    public void LcduiListCommandAndTextInputAreRecorded()
+    {
+        using var app = launch();
+        var events = router(app);
+        var jvm = find<RunnerScreen>(app).Jvm.Jvm;
+        var display = (DisplayManager)jvm.Toolkit.Display;
+        using (new JvmContext(jvm))
+        {
+            var list = jvm.Allocate<List>();
+            list.Type = ChoiceType.IMPLICIT;
+            list.Items = [new List.Entry { Text = jvm.AllocateString("New game") }, new List.Entry { Text = jvm.AllocateString("High scores") }];
+            list.SelectedIndexes = [true, false];
+            var exit = jvm.Allocate<Command>();
+            exit.Type = 7;
+            var handle = display.Register(list.This);
+            display.CommandsUpdated(handle, [exit.This], default);
+            display.SetCurrent(handle);
+        }
+
+        // Down and Enter pick the next item; F2 is the right soft key, where an exit command sits.
+        app.Run("wait 100", "click High scores", "key Down", "key Enter", "key F2", "wait 100");
+        Assert.NotEqual(0, ((IReadOnlyTracker)events.SingleSelectTracker).EventsCount);
+        Assert.Equal(1, ((IReadOnlyTracker)events.CommandTracker).EventsCount);
+
+        using (new JvmContext(jvm))
+        {
+            var box = jvm.Allocate<TextBox>();
+            (box.MaxSize, box.Content) = (20, "Zed");
+            display.SetCurrent(display.Register(box.This));
+        }
+
+        Assert.Contains("ZedBob", app.Run("wait 100", "click Zed", "type Bob", "wait 100"));
+        Assert.Equal(1, ((IReadOnlyTracker)events.TextChangeEventTracker).EventsCount);
+    }
+
+    [Fact]
     public void PausedMIDletIsRecordedOnceAndRefusesSnapshots()
     {
         using var app = launch();
