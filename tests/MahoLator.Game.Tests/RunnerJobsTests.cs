@@ -144,7 +144,7 @@ public class RunnerJobsTests
         Assert.Contains("Unpause MIDlet before taking a snapshot.", paused);
         Assert.DoesNotContain("MIDlet is paused", resumed);
         Assert.Equal([MIDletStateChange.Pause, MIDletStateChange.Resume], states.Events.Select(e => e.StateChange));
-        Assert.Empty(Directory.GetFiles(Path.Combine(app.Dir, "data"), "jvm.zip", SearchOption.AllDirectories));
+        Assert.Empty(Directory.GetDirectories(dataFolder(app, "snapshots")));
     }
 
     [Fact]
@@ -230,7 +230,7 @@ public class RunnerJobsTests
         string held = app.Run("wait 50", "click Save MIDlet state", "wait 100");
         app.Host.Root.ReleaseKey(InputKey.Up);
         Assert.Contains("Some kind of tracker is in active state. Release all keys and touches before taking a snapshot.", held);
-        Assert.Empty(Directory.GetFiles(Path.Combine(app.Dir, "data"), "jvm.zip", SearchOption.AllDirectories));
+        Assert.Empty(Directory.GetDirectories(dataFolder(app, "snapshots")));
 
         app.Run("wait 50", "key F7", "wait 100");
         var files = Directory.GetFiles(Path.GetDirectoryName(Directory.GetFiles(Path.Combine(app.Dir, "data"), "jvm.zip", SearchOption.AllDirectories).Single())!).Select(Path.GetFileName);

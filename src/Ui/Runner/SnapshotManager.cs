@@ -57,7 +57,11 @@ public partial class SnapshotManager
 
         foreach (var c in Path.GetInvalidFileNameChars())
             name = name.Replace(c, '_');
-        return TakeSnapshot(new StorageSnapshot(storage.GetStorageForDirectory(name)));
+        // A refused snapshot must not leave its empty folder in the list.
+        if (TakeSnapshot(new StorageSnapshot(storage.GetStorageForDirectory(name))))
+            return true;
+        storage.DeleteDirectory(name);
+        return false;
     }
 
     public bool TakeSnapshot(ISnapshotDataProvider data)
