@@ -136,14 +136,16 @@ public class RunnerJobsTests
         using var app = launch();
         var states = router(app).MIDletStateTracker;
 
-        string paused = app.Run("click Send pause signal to MIDlet", "wait 100", "key F7", "wait 100");
+        string paused = app.Run("key Control+K", "wait 300", "click Send pause signal to MIDlet", "wait 100", "key F7", "wait 100");
         router(app).ChangeMIDletState(MIDletStateChange.Pause);
-        string resumed = app.Run("click Send resume signal to MIDlet", "wait 100");
+        // A keypad key clicked while paused sends nothing, not even its release on resume.
+        string resumed = app.Run("click 5", "click Send resume signal to MIDlet", "wait 100");
 
         Assert.Contains("Unpause it to interact with display.", paused);
         Assert.Contains("Unpause MIDlet before taking a snapshot.", paused);
         Assert.DoesNotContain("MIDlet is paused", resumed);
         Assert.Equal([MIDletStateChange.Pause, MIDletStateChange.Resume], states.Events.Select(e => e.StateChange));
+        Assert.Null(router(app).GetKeyTrackerOrDefault('5'));
         Assert.Empty(Directory.GetDirectories(dataFolder(app, "snapshots")));
     }
 

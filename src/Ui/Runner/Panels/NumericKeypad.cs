@@ -183,6 +183,10 @@ public partial class NumericKeypad : RunnerPanel
 
         protected override void OnMouseUp(MouseUpEvent e)
         {
+            // A press ignored while paused has no release to send.
+            if (!pressed)
+                return;
+
             // A release during a pause is deferred instead of being sent to an inactive MIDlet.
             if (!midletActive.Value)
             {
