@@ -68,6 +68,21 @@ public class RunnerJobsTests
         return handle;
     }
 
+    /// <summary>A canvas shown, painted into its graphics and flushed, as a MIDlet's paint does.</summary>
+    private static void paint(AppHarness app)
+    {
+        var handle = show<Canvas>(app);
+        var jvm = find<RunnerScreen>(app).Jvm.Jvm;
+        var display = (DisplayManager)jvm.Toolkit.Display;
+        using (new JvmContext(jvm))
+        {
+            display.GetGraphics(handle);
+            display.Flush(handle);
+        }
+
+        app.Run("wait 100");
+    }
+
     private static string dataFolder(AppHarness app, string name) =>
         Directory.GetDirectories(Path.Combine(app.Dir, "data", "midlets")).Single() + "/" + name;
 
@@ -207,17 +222,8 @@ public class RunnerJobsTests
     public void CanvasScreenshotIsSavedAndLcduiScreensAreRefused()
     {
         using var app = launch();
-        var jvm = find<RunnerScreen>(app).Jvm.Jvm;
-        var handle = show<Canvas>(app);
-        var display = (DisplayManager)jvm.Toolkit.Display;
-        // The MIDlet paints into the canvas' graphics, then flushes it.
-        using (new JvmContext(jvm))
-        {
-            display.GetGraphics(handle);
-            display.Flush(handle);
-        }
-
-        app.Run("wait 100", "key Control+S", "wait 100");
+        paint(app);
+        app.Run("key Control+S", "wait 100");
         Assert.Single(Directory.GetFiles(dataFolder(app, "screenshots"), "*.png"));
 
         show<Form>(app);
@@ -228,6 +234,7 @@ public class RunnerJobsTests
     public void SnapshotWaitsForHeldKeysAndWritesItsStreams()
     {
         using var app = launch();
+        paint(app);
         app.Host.Root.PressKey(InputKey.Up);
         string held = app.Run("wait 50", "click Save MIDlet state", "wait 100");
         app.Host.Root.ReleaseKey(InputKey.Up);
@@ -235,8 +242,12 @@ public class RunnerJobsTests
         Assert.Empty(Directory.GetDirectories(dataFolder(app, "snapshots")));
 
         app.Run("wait 50", "key F7", "wait 100");
-        var files = Directory.GetFiles(Path.GetDirectoryName(Directory.GetFiles(Path.Combine(app.Dir, "data"), "jvm.zip", SearchOption.AllDirectories).Single())!).Select(Path.GetFileName);
-        Assert.Equal(["callbacks.json", "display.zip", "info.json", "jvm.zip", "media.bin", "rms.mlrs", "skia.zip"], files.Order());
+        string folder = Directory.GetDirectories(dataFolder(app, "snapshots")).Single();
+        Assert.Equal(["callbacks.json", "display.zip", "icon.png", "info.json", "jvm.zip", "media.bin", "rms.mlrs", "skia.zip"],
+            Directory.GetFiles(folder).Select(Path.GetFileName).Order());
+        // The 240x320 canvas shrinks to fit 128x128.
+        var icon = SixLabors.ImageSharp.Image.Identify(Path.Combine(folder, "icon.png"));
+        Assert.Equal((96, 128), (icon.Width, icon.Height));
     }
 
     [Fact]
