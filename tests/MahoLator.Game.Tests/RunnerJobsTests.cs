@@ -248,6 +248,7 @@ public class RunnerJobsTests
         // The 240x320 canvas shrinks to fit 128x128.
         var icon = SixLabors.ImageSharp.Image.Identify(Path.Combine(folder, "icon.png"));
         Assert.Equal((96, 128), (icon.Width, icon.Height));
+        Assert.Contains("Unnamed at", app.Run("key F8", "wait 300"));
     }
 
     [Fact]
