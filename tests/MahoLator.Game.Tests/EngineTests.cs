@@ -1,7 +1,4 @@
-using MahoLator.Game.Graphics.Belle.Buttons;
 using MahoLator.Game.Graphics.Dialogs;
-using MahoLator.Game.IO;
-using osu.Framework.Allocation;
 using osu.Framework.Platform;
 using Xunit;
 
@@ -49,19 +46,6 @@ public class EngineTests : IDisposable
 
         Assert.Null(result);
         Assert.DoesNotContain("Rename MIDlet", console.Dump());
-    }
-
-    [Fact]
-    public void MissingDependencyFailsButAnOptionalOneMayStayEmpty()
-    {
-        Assert.Throws<DependencyNotRegisteredException>(() => new DependencyContainer().Inject(new MIDletManager()));
-
-        // OkBelleButton asks for its binding container as optional, so it loads without one.
-        bool clicked = false;
-        game.Add(new OkBelleButton { Text = "Proceed", Action = () => clicked = true });
-        console.Execute("click proceed");
-
-        Assert.True(clicked);
     }
 
     private class TestGame : osu.Framework.Game

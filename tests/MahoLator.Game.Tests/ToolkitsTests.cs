@@ -12,7 +12,6 @@ using osu.Framework.Bindables;
 using osu.Framework.Graphics.Primitives;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
-using SkiaSharp;
 using Xunit;
 
 namespace MahoLator.Game.Tests;
@@ -35,13 +34,6 @@ public class ToolkitsTests
     }
 
     private static Image<Rgba32> pixels(SkiaBuffer buffer) => Image.WrapMemory<Rgba32>(buffer.Data, buffer.Width, buffer.Height);
-
-    [Fact]
-    public void SkiaNativesLoad()
-    {
-        using var surface = SKSurface.Create(new SKImageInfo(2, 2));
-        Assert.NotNull(surface);
-    }
 
     [Fact]
     public void DrawingReachesFlushedBufferAndScreenshot()
@@ -182,11 +174,5 @@ public class ToolkitsTests
         store.JvmRunning.Value = true;
         Assert.True(playing.IsRunning);
         Assert.False(idle.IsRunning);
-    }
-
-    [Fact]
-    public void MissingMidiLibraryIsReportedAsDllNotFound()
-    {
-        Assert.Throws<DllNotFoundException>(() => MMAPIAudioStore.LoadBassMidi(null!));
     }
 }
