@@ -42,7 +42,10 @@ public partial class BelleAppBarButtonWithBind<T>(T binding) : BelleAppBarButton
 		if (e.Action.Equals(Binding) && Pressed)
 		{
 			Pressed = false;
-			Action?.Invoke();
+			if (Action == null && this is IHasBellePopover hasPopover)
+				hasPopover.ShowPopover();
+			else
+				Action?.Invoke();
 		}
 	}
 
