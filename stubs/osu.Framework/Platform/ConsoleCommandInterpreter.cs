@@ -142,7 +142,8 @@ public class ConsoleCommandInterpreter
 
     private void dump(Drawable d, int depth, StringBuilder sb, string? shownAbove = null)
     {
-        if (!shown(d)) return;
+        // Present but see-through (kept present only to keep updating) is not visible.
+        if (!shown(d) || d.Alpha <= 0) return;
 
         string? text = textOf(d), tip = tooltipOf(d);
         // Text that an enclosing line already shows (a text flow's words) is not repeated.

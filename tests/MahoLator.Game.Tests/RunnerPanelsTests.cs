@@ -1,0 +1,146 @@
+using System.Text;
+using MahoLator.Game.Graphics.Timeline;
+using MahoLator.Game.Toolkits.System;
+using MahoLator.Game.Ui.Runner;
+using MahoTrans.Runtime;
+using MahoTrans.Runtime.Exceptions;
+using osu.Framework.Graphics.Sprites;
+using osu.Framework.Testing;
+using Xunit;
+
+namespace MahoLator.Game.Tests;
+
+public class RunnerPanelsTests
+{
+    /// <summary>Imports a JAR, drops it again (a known JAR launches at once) and waits for the runner.</summary>
+    internal static AppHarness launch()
+    {
+        var app = new AppHarness();
+        string jar = app.MakeJar("snake.jar", "MIDlet-1: Snake, /icon.png, com.example.Snake\nMIDlet-Name: Snake\nMIDlet-Vendor: Example\nMIDlet-Version: 1.0", "com.example.Snake");
+        app.Run($"drop {jar}", "wait 300", "key Escape", "wait 300", $"drop {jar}");
+        until(app, d => d.Contains("DefaultRunnerScreen"), "wait 1000");
+        app.Run("wait 1000");
+        return app;
+    }
+
+    /// <summary>The JVM thread runs in real time, so its effects are waited for.</summary>
+    private static string until(AppHarness app, Func<string, bool> done, params string[] commands)
+    {
+        string dump = app.Run(commands);
+        for (var i = 0; i < 100 && !done(dump); i++)
+        {
+            Thread.Sleep(30);
+            dump = app.Run("wait 20");
+        }
+
+        return dump;
+    }
+
+    private static RunnerScreen runner(AppHarness app) => app.Game.ChildrenOfType<RunnerScreen>().Single();
+
+    [Fact]
+    public void DisplayRotationResizesAndIsRecorded()
+    {
+        using var app = launch();
+        string config = app.Run("key Control+Y", "wait 300");
+        string rotated = until(app, d => d.Contains("BelleIntegerField: 320\nBelleIntegerField: 240"), "click Rotate display");
+        string timeline = app.Run("key Control+T", "wait 100");
+
+        Assert.Contains("BelleLabelledText: No active screen.", config);
+        Assert.Contains("BelleIntegerField: 240\nBelleIntegerField: 320", config);
+        Assert.Contains("BelleIntegerField: 320\nBelleIntegerField: 240", rotated);
+        Assert.Contains("Width: 320, Height: 240", timeline);
+    }
+
+    [Fact]
+    public void ThrownExceptionIsLoggedWithObjectLinkUntilCleared()
+    {
+        using var app = launch();
+        var jvm = runner(app).Jvm.Jvm;
+        using (new JvmContext(jvm))
+            Assert.Throws<JavaThrowable>(() => jvm.Throw<java.lang.IllegalArgumentException>());
+
+        string log = app.Run("key Control+L", "wait 100");
+        string watcher = app.Run("click (ref32)", "wait 300");
+        string cleared = app.Run("click Clear all messages", "wait 100");
+
+        Assert.Contains("Exception thrown: java/lang/IllegalArgumentException", log);
+        Assert.Contains("ObjectWatcher: ", watcher);
+        Assert.DoesNotContain("Exception thrown", cleared);
+    }
+
+    [Fact]
+    public void StdoutPanelShowsLinesAndTheLineInProgress()
+    {
+        using var app = launch();
+        var system = (RealSystem)runner(app).Jvm.Jvm.Toolkit.System;
+        foreach (byte b in Encoding.UTF8.GetBytes("score: 10\ngame o"))
+            system.PrintOut(b);
+
+        string dump = app.Run("key Control+P", "wait 100");
+
+        Assert.Contains("Standard output", dump);
+        Assert.Contains("score: 10", dump);
+        Assert.Contains("game o", dump);
+    }
+
+    [Fact]
+    public void StatisticsClockAndEventRouterPanelsOpen()
+    {
+        using var app = launch();
+        string dump = app.Run("key Control+F", "key Control+I", "key Control+U", "wait 300", "click Event router", "wait 100");
+
+        Assert.Contains("Alive objects", dump);
+        Assert.Contains("Current cycle", dump);
+        Assert.Contains("Not implemented", dump);
+    }
+
+    [Fact]
+    public void TimelineListsLanesAndCapsZoom()
+    {
+        using var app = launch();
+        string dump = app.Run("key Control+T", "wait 100");
+        // The front-most of the two zoom-in buttons zooms ten times a click.
+        string zoomIn = $"click {FontAwesome.Solid.SearchPlus.Icon}";
+        app.Run(zoomIn, "wait 600", zoomIn, "wait 600", zoomIn, "wait 600");
+
+        Assert.Contains("Tracked events in total: 0)\n    SpriteText: Display size", dump);
+        Assert.Equal(40, app.Game.ChildrenOfType<DrawableTimeline>().Single().Zoom);
+    }
+
+    [Fact]
+    public void KeypadPressIsRecorded()
+    {
+        using var app = launch();
+        app.Run("key Control+K", "wait 100", "click 5", "wait 100");
+        string dump = until(app, d => d.Contains("Tracked events in total: 2)\n    SpriteText: Key 53"), "key Control+T");
+
+        Assert.Contains("Tracked events in total: 2)\n    SpriteText: Key 53", dump);
+    }
+
+    [Fact]
+    public void StaticsAndMediaWatchersOpen()
+    {
+        using var app = launch();
+        string dump = app.Run("key Control+U", "wait 300", "click Statics watcher", "wait 100", "click Media watcher", "wait 100");
+
+        Assert.Contains("StaticsWatcher: Static fields", dump);
+        Assert.Contains("No active media", dump);
+    }
+
+    [Fact]
+    public void DebuggerStepsTheSelectedThread()
+    {
+        using var app = launch();
+        string running = app.Run("key Control+D", "wait 100");
+        string paused = app.Run("key F9", "wait 100", "key F10", "wait 100");
+        var jvm = runner(app).Jvm.Jvm;
+        long cycle = jvm.CycleNumber;
+        app.Run("click Thread #1", "key F11", "wait 100");
+
+        Assert.Contains("JVM is running", running);
+        Assert.Contains("(suspended)", paused);
+        Assert.Contains("Select a thread to perform step in it.", paused);
+        Assert.Equal(cycle + 1024, jvm.CycleNumber);
+    }
+}
