@@ -2,6 +2,7 @@ using System.Text;
 using MahoLator.Game.Graphics.Timeline;
 using MahoLator.Game.Toolkits.System;
 using MahoLator.Game.Ui.Runner;
+using MahoLator.Game.Ui.Runner.Windows;
 using MahoTrans.Runtime;
 using MahoTrans.Runtime.Exceptions;
 using osu.Framework.Graphics.Sprites;
@@ -119,13 +120,22 @@ public class RunnerPanelsTests
     }
 
     [Fact]
-    public void StaticsAndMediaWatchersOpen()
+    public void WatchersOpenAndObjectWatcherNoticesHeapReplaced()
     {
         using var app = launch();
+        var jvm = runner(app).Jvm.Jvm;
         string dump = app.Run("key Control+U", "wait 300", "click Statics watcher", "wait 100", "click Media watcher", "wait 100");
+        runner(app).OpenWindow(ObjectWatcher.CreateFor(jvm.ResolveObject(jvm.AllocateString("x"))));
+        string watched = app.Run("wait 100");
+        // A loaded snapshot brings a heap of its own.
+        app.Run("key F7", "wait 300", "key F8", "wait 300", "click Load latest");
+        string deleted = until(app, d => d.Contains("Object was deleted from the heap."));
 
         Assert.Contains("StaticsWatcher: Static fields", dump);
         Assert.Contains("No active media", dump);
+        Assert.Contains("ObjectWatcher: Instance fields", watched);
+        Assert.DoesNotContain("deleted", watched);
+        Assert.Contains("Object was deleted from the heap.", deleted);
     }
 
     [Fact]
