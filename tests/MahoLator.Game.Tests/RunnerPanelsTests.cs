@@ -19,8 +19,9 @@ public class RunnerPanelsTests
         var app = new AppHarness();
         string jar = app.MakeJar("snake.jar", "MIDlet-1: Snake, /icon.png, com.example.Snake\nMIDlet-Name: Snake\nMIDlet-Vendor: Example\nMIDlet-Version: 1.0", "com.example.Snake");
         app.Run($"drop {jar}", "wait 300", "key Escape", "wait 300", $"drop {jar}");
-        until(app, d => d.Contains("DefaultRunnerScreen"), "wait 1000");
-        app.Run("wait 1000");
+        until(app, d => d.Contains("DefaultRunnerScreen"));
+        // The runner takes keys once it has completed loading, a frame after it shows.
+        app.Run("wait 100");
         return app;
     }
 
@@ -45,7 +46,7 @@ public class RunnerPanelsTests
         using var app = launch();
         string config = app.Run("key Control+Y", "wait 300");
         string rotated = until(app, d => d.Contains("BelleIntegerField: 320\nBelleIntegerField: 240"), "click Rotate display");
-        string timeline = app.Run("key Control+T", "wait 100");
+        string timeline = app.Run("key Control+T", "wait 300");
 
         Assert.Contains("BelleLabelledText: No active screen.", config);
         Assert.Contains("BelleIntegerField: 240\nBelleIntegerField: 320", config);
@@ -61,9 +62,9 @@ public class RunnerPanelsTests
         using (new JvmContext(jvm))
             Assert.Throws<JavaThrowable>(() => jvm.Throw<java.lang.IllegalArgumentException>());
 
-        string log = app.Run("key Control+L", "wait 100");
+        string log = app.Run("key Control+L", "wait 300");
         string watcher = app.Run("click (ref32)", "wait 300");
-        string cleared = app.Run("click Clear all messages", "wait 100");
+        string cleared = app.Run("click Clear all messages", "wait 300");
 
         Assert.Contains("Exception thrown: java/lang/IllegalArgumentException", log);
         Assert.Contains("ObjectWatcher: ", watcher);
@@ -78,7 +79,7 @@ public class RunnerPanelsTests
         foreach (byte b in Encoding.UTF8.GetBytes("score: 10\ngame o"))
             system.PrintOut(b);
 
-        string dump = app.Run("key Control+P", "wait 100");
+        string dump = app.Run("key Control+P", "wait 300");
 
         Assert.Contains("Standard output", dump);
         Assert.Contains("score: 10", dump);
@@ -89,7 +90,7 @@ public class RunnerPanelsTests
     public void StatisticsClockAndEventRouterPanelsOpen()
     {
         using var app = launch();
-        string dump = app.Run("key Control+F", "key Control+I", "key Control+U", "wait 300", "click Event router", "wait 100");
+        string dump = app.Run("key Control+F", "key Control+I", "key Control+U", "wait 300", "click Event router", "wait 300");
 
         Assert.Contains("Alive objects", dump);
         Assert.Contains("Current cycle", dump);
@@ -100,7 +101,7 @@ public class RunnerPanelsTests
     public void TimelineListsLanesAndCapsZoom()
     {
         using var app = launch();
-        string dump = app.Run("key Control+T", "wait 100");
+        string dump = app.Run("key Control+T", "wait 300");
         // The front-most of the two zoom-in buttons zooms ten times a click.
         string zoomIn = $"click {FontAwesome.Solid.SearchPlus.Icon}";
         app.Run(zoomIn, "wait 600", zoomIn, "wait 600", zoomIn, "wait 600");
@@ -113,7 +114,7 @@ public class RunnerPanelsTests
     public void KeypadPressIsRecorded()
     {
         using var app = launch();
-        app.Run("key Control+K", "wait 100", "click 5", "wait 100");
+        app.Run("key Control+K", "wait 300", "click 5", "wait 300");
         string dump = until(app, d => d.Contains("Tracked events in total: 2)\n    SpriteText: Key 53"), "key Control+T");
 
         Assert.Contains("Tracked events in total: 2)\n    SpriteText: Key 53", dump);
@@ -124,9 +125,9 @@ public class RunnerPanelsTests
     {
         using var app = launch();
         var jvm = runner(app).Jvm.Jvm;
-        string dump = app.Run("key Control+U", "wait 300", "click Statics watcher", "wait 100", "click Media watcher", "wait 100");
+        string dump = app.Run("key Control+U", "wait 300", "click Statics watcher", "wait 300", "click Media watcher", "wait 300");
         runner(app).OpenWindow(ObjectWatcher.CreateFor(jvm.ResolveObject(jvm.AllocateString("x"))));
-        string watched = app.Run("wait 100");
+        string watched = app.Run("wait 300");
         // A loaded snapshot brings a heap of its own.
         app.Run("key F7", "wait 300", "key F8", "wait 300", "click Load latest");
         string deleted = until(app, d => d.Contains("Object was deleted from the heap."));
@@ -142,15 +143,16 @@ public class RunnerPanelsTests
     public void DebuggerStepsTheSelectedThread()
     {
         using var app = launch();
-        string running = app.Run("key Control+D", "wait 100");
-        string paused = app.Run("key F9", "wait 100", "key F10", "wait 100");
+        string running = app.Run("key Control+D", "wait 300");
+        string paused = until(app, d => d.Contains("(suspended)"), "key F9", "wait 300");
+        string noThread = app.Run("key F10", "wait 300");
         var jvm = runner(app).Jvm.Jvm;
         long cycle = jvm.CycleNumber;
-        app.Run("click Thread #1", "key F11", "wait 100");
+        app.Run("click Thread #1", "key F11", "wait 300");
 
         Assert.Contains("JVM is running", running);
         Assert.Contains("(suspended)", paused);
-        Assert.Contains("Select a thread to perform step in it.", paused);
+        Assert.Contains("Select a thread to perform step in it.", noThread);
         Assert.Equal(cycle + 1024, jvm.CycleNumber);
     }
 }
