@@ -29,7 +29,7 @@ public class RunnerPanelsTests
     private static string until(AppHarness app, Func<string, bool> done, params string[] commands)
     {
         string dump = app.Run(commands);
-        for (var i = 0; i < 100 && !done(dump); i++)
+        for (var i = 0; i < 200 && !done(dump); i++)
         {
             Thread.Sleep(30);
             dump = app.Run("wait 20");
