@@ -13,12 +13,15 @@ namespace MahoLator.Game.Tests;
 
 public class RunnerPanelsTests
 {
-    /// <summary>Imports a JAR, drops it again (a known JAR launches at once) and waits for the runner.</summary>
-    internal static AppHarness launch()
+    /// <summary>
+    /// Imports a JAR, runs the given commands on its settings screen, drops it again (a known JAR launches at once) and
+    /// waits for the runner.
+    /// </summary>
+    private static AppHarness launch(AppHarness? app = null, params string[] setup)
     {
-        var app = new AppHarness();
+        app ??= new AppHarness();
         string jar = app.MakeJar("snake.jar", "MIDlet-1: Snake, /icon.png, com.example.Snake\nMIDlet-Name: Snake\nMIDlet-Vendor: Example\nMIDlet-Version: 1.0", "com.example.Snake");
-        app.Run($"drop {jar}", "wait 300", "key Escape", "wait 300", $"drop {jar}");
+        app.Run([$"drop {jar}", "wait 300", ..setup, "key Escape", "wait 300", $"drop {jar}"]);
         until(app, d => d.Contains("DefaultRunnerScreen"));
         // The runner takes keys once it has completed loading, a frame after it shows.
         app.Run("wait 100");
@@ -118,6 +121,17 @@ public class RunnerPanelsTests
         string dump = until(app, d => d.Contains("Tracked events in total: 2)\n    SpriteText: Key 53"), "key Control+T");
 
         Assert.Contains("Tracked events in total: 2)\n    SpriteText: Key 53", dump);
+    }
+
+    [Fact]
+    public void KeypadOfLayoutWithoutPhysicalKeysSaysSo()
+    {
+        var app = new AppHarness();
+        app.Run("click Input settings", "wait 300", "click Open list", "wait 300", "click Create empty", "wait 300", "type Bare", "key Enter", "wait 300",
+            "key Escape", "wait 300", "key Escape", "wait 300", "key Escape", "wait 300");
+        using var _ = launch(app, "click Nokia / SonyEricsson", "wait 300", "click Bare", "wait 300");
+
+        Assert.Contains("No physical layout", app.Run("key Control+K", "wait 300"));
     }
 
     [Fact]
