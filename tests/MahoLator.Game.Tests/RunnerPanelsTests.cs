@@ -1,7 +1,9 @@
 using System.Text;
 using MahoLator.Game.Graphics.Timeline;
 using MahoLator.Game.Toolkits.System;
+using MahoLator.Game.Graphics;
 using MahoLator.Game.Ui.Runner;
+using MahoLator.Game.Ui.Runner.Panels.Log;
 using MahoLator.Game.Ui.Runner.Windows;
 using MahoTrans.Runtime;
 using MahoTrans.Runtime.Exceptions;
@@ -67,10 +69,16 @@ public class RunnerPanelsTests
 
         string log = app.Run("key Control+L", "wait 300");
         string watcher = app.Run("click (ref32)", "wait 300");
+        // The per-category filters: the button shows neither text nor tooltip to click by.
+        app.Game.ChildrenOfType<FilterButton>().Single().ShowPopover();
+        string noLoader = app.Run("wait 300", "click Loader", "wait 300");
         string cleared = app.Run("click Clear all messages", "wait 300");
 
+        Assert.Contains("[Loader] Loaded com/example/Snake", log);
         Assert.Contains("Exception thrown: java/lang/IllegalArgumentException", log);
         Assert.Contains("ObjectWatcher: ", watcher);
+        Assert.DoesNotContain("[Loader]", noLoader);
+        Assert.Contains("Exception thrown", noLoader);
         Assert.DoesNotContain("Exception thrown", cleared);
     }
 
