@@ -1,14 +1,18 @@
 using System.Text;
+using MahoLator.Game.EventsV2;
+using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Timeline;
 using MahoLator.Game.Toolkits.System;
-using MahoLator.Game.Graphics;
+using MahoLator.Game.Ui.Loader;
 using MahoLator.Game.Ui.Runner;
 using MahoLator.Game.Ui.Runner.Panels.Log;
 using MahoLator.Game.Ui.Runner.Windows;
 using MahoTrans.Runtime;
 using MahoTrans.Runtime.Exceptions;
 using osu.Framework.Graphics.Sprites;
+using osu.Framework.Input.Events;
 using osu.Framework.Testing;
+using osuTK.Input;
 using Xunit;
 
 namespace MahoLator.Game.Tests;
@@ -125,10 +129,19 @@ public class RunnerPanelsTests
     public void KeypadPressIsRecorded()
     {
         using var app = launch();
-        app.Run("key Control+K", "wait 300", "click 5", "wait 300");
-        string dump = until(app, d => d.Contains("Tracked events in total: 2)\n    SpriteText: Key 53"), "key Control+T");
+        IReadOnlyTracker key() => app.Game.ChildrenOfType<LoaderScreen>().Single().Router.GetKeyTrackerOrCreate(53);
+        // The console's click presses and releases at once: within one JVM step the two cancel out.
+        until(app, d => d.Contains("(suspended)"), "key Control+K", "key F9", "wait 300");
+        app.Run("click 5", "key F5", "wait 100");
+        Assert.Equal(0, key().EventsCount);
 
-        Assert.Contains("Tracked events in total: 2)\n    SpriteText: Key 53", dump);
+        // A press held until the JVM has taken it.
+        var five = app.Game.ChildrenOfType<SpriteText>().Single(t => t.Text.ToString() == "5").Parent!;
+        five.TriggerEvent(new MouseDownEvent(app.Host.Root.CurrentState, MouseButton.Left));
+        Assert.True(SpinWait.SpinUntil(() => key().NextEvent == 1, 5000));
+        five.TriggerEvent(new MouseUpEvent(app.Host.Root.CurrentState, MouseButton.Left));
+
+        Assert.Contains("Tracked events in total: 2)\n    SpriteText: Key 53", app.Run("key Control+T", "wait 300"));
     }
 
     [Fact]
