@@ -42,10 +42,7 @@ public partial class BelleAppBarButtonWithBind<T>(T binding) : BelleAppBarButton
 		if (e.Action.Equals(Binding) && Pressed)
 		{
 			Pressed = false;
-			if (Action == null && this is IHasBellePopover hasPopover)
-				hasPopover.ShowPopover();
-			else
-				Action?.Invoke();
+			if (Action != null) Action(); else (this as IHasBellePopover)?.ShowPopover();
 		}
 	}
 
