@@ -163,7 +163,6 @@ public enum GraphicsAnchor
     Right = 8,
     Top = 16,
     Bottom = 32,
-    Baseline = 64,
 }
 
 public enum SpriteTransform
@@ -248,14 +247,8 @@ public enum LoadIssueType
     ClassWarning,
 }
 
-[Flags]
 public enum MediaControls
 {
-    None = 0,
-    Volume = 1,
-    Tone = 2,
-    Rate = 4,
-    Stop = 8,
 }
 
 public readonly record struct LogMsg(LoadIssueType Type, string ClassName, string Message)

@@ -49,7 +49,7 @@ public class ClassLoader
                 if (bin.Length < 4 || bin[0] != 0xCA || bin[1] != 0xFE || bin[2] != 0xBA || bin[3] != 0xBE)
                     logger.Log(LoadIssueType.ClassWarning, name, "Not a class file.");
                 else
-                    pkg.Classes.Add(new JavaClass { Name = name, ClassFile = bin });
+                    pkg.Classes.Add(new JavaClass { Name = name });
             }
             else
                 pkg.Resources[entry.FullName] = content.ToArray();

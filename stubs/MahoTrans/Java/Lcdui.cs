@@ -55,7 +55,6 @@ namespace javax.microedition.lcdui
         EXCLUSIVE = 1,
         MULTIPLE = 2,
         IMPLICIT = 3,
-        POPUP = 4,
     }
 
     public interface INativeChoice
@@ -136,7 +135,6 @@ namespace javax.microedition.lcdui
     {
         public Reference Text;
         public AlertTypeEnum Type;
-        public int Timeout;
     }
 
     public class Item : java.lang.Object
@@ -153,7 +151,6 @@ namespace javax.microedition.lcdui
     public class Command : java.lang.Object
     {
         public Reference Label;
-        public Reference LongLabel;
         public int Type;
         public int Priority;
     }

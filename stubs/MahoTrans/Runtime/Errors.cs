@@ -53,14 +53,7 @@ namespace MahoTrans.Runtime.Exceptions
     }
 
     /// <summary>A frame of Java code.</summary>
-    public class JavaStackFrame : IMTStackFrame
-    {
-        public string ClassName = string.Empty;
-        public string MethodName = string.Empty;
-        public int Pointer;
-
-        public override string ToString() => $"{ClassName.Replace('/', '.')}.{MethodName} (at {Pointer})";
-    }
+    public class JavaStackFrame : IMTStackFrame;
 
     /// <summary>A frame of the runtime's own (CLR) code.</summary>
     public class NativeStackFrame : IMTStackFrame

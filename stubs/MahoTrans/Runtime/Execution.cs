@@ -41,7 +41,7 @@ public class JavaMethodBody
     }
 }
 
-public readonly record struct Instruction(int Offset, JavaOpcode Opcode, object? Data = null);
+public readonly record struct Instruction(JavaOpcode Opcode, object? Data = null);
 
 public enum PrimitiveType
 {

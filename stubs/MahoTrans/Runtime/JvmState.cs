@@ -98,8 +98,6 @@ public class JvmState : IDisposable
             Toolkit.LoadLogger?.ReportCompileProgress(i, all.Length, all[i].Name);
     }
 
-    public JavaClass GetClass(string name) => classes.TryGetValue(name, out var c) ? c : throw new JavaRuntimeError($"Class {name} is not loaded.");
-
     private JavaClass classOf(Type t)
     {
         lock (clrClasses)

@@ -10,8 +10,6 @@ public class JavaClass
     public JavaClass? Super;
     public Field[] Fields = [];
     public Dictionary<NameDescriptor, Method> Methods = new();
-    /// <summary>The class file bytes, for classes read from a JAR.</summary>
-    public byte[]? ClassFile;
     /// <summary>The C# type, for the library's own classes.</summary>
     public Type? ClrType;
     /// <summary>Bytes an instance takes in the heap statistics.</summary>
@@ -39,7 +37,7 @@ public class JavaClass
             if (ret == null || args.Any(a => a == null))
                 continue;
             var d = new NameDescriptor(m.Name, $"({string.Concat(args)}){ret}");
-            c.Methods.TryAdd(d, new Method { Class = c, Descriptor = d, IsNative = true, NativeBody = m });
+            c.Methods.TryAdd(d, new Method { Class = c, Descriptor = d, IsNative = true });
         }
 
         return c;
@@ -61,7 +59,6 @@ public class Method
     public JavaClass Class = null!;
     public NameDescriptor Descriptor;
     public bool IsNative;
-    public MethodInfo? NativeBody;
     public JavaMethodBody? JavaBody;
 
     public override string ToString() => $"{Class.Name}.{Descriptor}";
