@@ -7,25 +7,18 @@ namespace javax.microedition.ams
     /// <summary>What the AMS does to the running MIDlet, from the JVM thread.</summary>
     public static class LifecycleUtils
     {
-        public static void PauseMidlet() => JvmContext.Jvm.MidletState = MidletState.Paused;
+        /// <summary>pauseApp: the MIDlet's own code, which is not run.</summary>
+        public static void PauseMidlet()
+        {
+        }
 
-        public static void ResumeMidlet() => JvmContext.Jvm.MidletState = MidletState.Active;
+        /// <summary>startApp: the MIDlet's own code, which is not run.</summary>
+        public static void ResumeMidlet()
+        {
+        }
 
         /// <summary>destroyApp(true): the MIDlet is gone once it returns, so the program is told it exited.</summary>
-        public static void DestroyMidlet()
-        {
-            var jvm = JvmContext.Jvm;
-            jvm.MidletState = MidletState.Destroyed;
-            jvm.Toolkit.AmsCallbacks?.Exited(0);
-        }
-    }
-
-    public enum MidletState
-    {
-        Loading,
-        Active,
-        Paused,
-        Destroyed,
+        public static void DestroyMidlet() => JvmContext.Jvm.Toolkit.AmsCallbacks?.Exited(0);
     }
 }
 
@@ -105,7 +98,7 @@ namespace javax.microedition.ams.events
         public override void Invoke(JvmState jvm) => jvm.Resolve<Displayable>(Target).commandAction(Command);
     }
 
-    /// <summary>repaint and serviceRepaints: paint is the MIDlet's own code, so nothing is drawn.</summary>
+    /// <summary>repaint and serviceRepaints, showNotify and hideNotify: the MIDlet's own code, so nothing runs.</summary>
     public class RepaintEvent : Event
     {
         public Reference Target;
@@ -120,45 +113,21 @@ namespace javax.microedition.ams.events
         public Reference Target;
         public int Width, Height;
 
-        public override void Invoke(JvmState jvm)
-        {
-            var d = jvm.Resolve<Displayable>(Target);
-            d.Width = Width;
-            d.Height = Height;
-            d.sizeChanged(Width, Height);
-        }
+        public override void Invoke(JvmState jvm) => jvm.Resolve<Displayable>(Target).sizeChanged(Width, Height);
     }
 
-    public class DisplayableShownEvent : Event
-    {
-        public Reference Target;
+    public class DisplayableShownEvent : RepaintEvent;
 
-        public override void Invoke(JvmState jvm) => jvm.Resolve<Displayable>(Target).Shown = true;
-    }
-
-    public class DisplayableHiddenEvent : Event
-    {
-        public Reference Target;
-
-        public override void Invoke(JvmState jvm) => jvm.Resolve<Displayable>(Target).Shown = false;
-    }
+    public class DisplayableHiddenEvent : RepaintEvent;
 }
 
 namespace javax.microedition.media
 {
     public class PlayerImpl : java.lang.Object
     {
-        public const int PREFETCHED = 300, STARTED = 400;
-
-        public int State = PREFETCHED;
-        public int EndsReached;
-
-        /// <summary>END_OF_MEDIA: counted; the player stops unless it loops.</summary>
+        /// <summary>END_OF_MEDIA goes to the MIDlet's own listener, which is not run.</summary>
         public void OnMediaEnd(bool loop)
         {
-            EndsReached++;
-            if (!loop)
-                State = PREFETCHED;
         }
     }
 }

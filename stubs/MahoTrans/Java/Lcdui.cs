@@ -6,10 +6,6 @@ namespace javax.microedition.lcdui
 {
     public abstract class Displayable : java.lang.Object
     {
-        public Reference Title;
-        public int Width, Height;
-        public bool Shown;
-
         /// <summary>Java sizeChanged(w, h); a MIDlet's own code would override it.</summary>
         public virtual void sizeChanged(int w, int h)
         {
@@ -82,8 +78,6 @@ namespace javax.microedition.lcdui
         public ChoiceType Type;
         public List<Entry> Items { get; set; } = new();
         public List<bool> SelectedIndexes { get; set; } = new();
-        /// <summary>The command an IMPLICIT list fires when an item is chosen.</summary>
-        public Reference SelectCommand;
 
         [JsonIgnore]
         public int SelectedIndex
@@ -98,14 +92,9 @@ namespace javax.microedition.lcdui
 
         [JsonIgnore] public int ItemsCount => Items.Count;
 
+        /// <summary>The selection listener is the MIDlet's own code, which is not run.</summary>
         public void ReportChange()
         {
-            if (Type == ChoiceType.IMPLICIT && !SelectCommand.IsNull)
-                JvmContext.Jvm.EventQueue.Enqueue<ams.events.CommandEvent>(x =>
-                {
-                    x.Target = This;
-                    x.Command = SelectCommand;
-                });
         }
     }
 

@@ -31,7 +31,6 @@ public class JvmState : IDisposable
     public AllocatorBehaviourOnOverflow OnOverflow { get; set; }
     public GraphicsFlow GraphicsFlow { get; set; }
     public MissingThingsHandling MissingThingsHandling { get; set; }
-    public javax.microedition.ams.MidletState MidletState { get; set; } = javax.microedition.ams.MidletState.Active;
 
     #region Classes
 
@@ -116,7 +115,7 @@ public class JvmState : IDisposable
 
     public long BytesAllocated { get; private set; }
     public long TotalMemory { get; set; } = 64 * 1024 * 1024;
-    public int GcCount { get; private set; }
+    public int GcCount => 0;
     public int ObjectsOnFly { get; private set; }
 
     public T Allocate<T>() where T : java.lang.Object, new()
@@ -268,8 +267,6 @@ public class JvmState : IDisposable
         public List<int[]> Threads = new();
         public int[] Events = [];
         public long[] Statics = [];
-        public int GcCount;
-        public javax.microedition.ams.MidletState Midlet;
     }
 
     /// <summary>Writes the heap, cycle count, threads, event queue and statics as a zip.</summary>
@@ -281,7 +278,7 @@ public class JvmState : IDisposable
             write(zip, "heap.json", JsonConvert.SerializeObject(heap, json));
             write(zip, "state.json", JsonConvert.SerializeObject(new State
             {
-                Cycle = CycleNumber, NextThreadId = nextThreadId, GcCount = GcCount, Midlet = MidletState,
+                Cycle = CycleNumber, NextThreadId = nextThreadId,
                 Threads = AliveThreads.Select(t => new[] { t.ThreadId, t.Model.Index }).ToList(),
                 Events = EventQueue.Pending.Select(r => r.Index).ToArray(), Statics = StaticFields,
             }));
@@ -303,8 +300,6 @@ public class JvmState : IDisposable
             BytesAllocated = heap.OfType<java.lang.Object>().Sum(o => (long)o.JavaClass.Size);
             Interlocked.Exchange(ref cycleNumber, st.Cycle);
             nextThreadId = st.NextThreadId;
-            GcCount = st.GcCount;
-            MidletState = st.Midlet;
             AliveThreads.Clear();
             AliveThreads.AddRange(st.Threads.Select(t => new JavaThread(t[0], t[1])));
             EventQueue.Reset(st.Events.Select(i => (Reference)i));
