@@ -10,6 +10,7 @@ using MahoTrans.Runtime.Config;
 using MahoTrans.Runtime.Errors;
 using MahoTrans.Runtime.Exceptions;
 using MahoTrans.Runtime.Types;
+using MahoTrans.Utils;
 using Newtonsoft.Json;
 
 namespace MahoTrans.Runtime;
@@ -143,15 +144,7 @@ public class JvmState : IDisposable
 
     public Reference AllocateString(string value) => PutToHeap(new java.lang.String { Value = value });
 
-    public java.lang.Object ResolveObject(Reference r)
-    {
-        lock (this)
-        {
-            return r.Index > 0 && r.Index < heap.Count && heap[r.Index] is { } o
-                ? o
-                : throw new JavaRuntimeError($"Reference {r.Index} points to no object.");
-        }
-    }
+    public java.lang.Object ResolveObject(Reference r) => ResolveOrNull<java.lang.Object>(r) ?? throw new JavaRuntimeError($"Reference {r.Index} points to no object.");
 
     public T Resolve<T>(Reference r) where T : java.lang.Object => ResolveObject(r) as T ?? throw new JavaRuntimeError($"Object {r.Index} is not {typeof(T).Name}.");
 
@@ -275,8 +268,8 @@ public class JvmState : IDisposable
         using var zip = new ZipArchive(s, ZipArchiveMode.Create, true, Encoding.UTF8);
         lock (this)
         {
-            write(zip, "heap.json", JsonConvert.SerializeObject(heap, json));
-            write(zip, "state.json", JsonConvert.SerializeObject(new State
+            zip.AddTextEntry("heap.json", JsonConvert.SerializeObject(heap, json));
+            zip.AddTextEntry("state.json", JsonConvert.SerializeObject(new State
             {
                 Cycle = CycleNumber, NextThreadId = nextThreadId,
                 Threads = AliveThreads.Select(t => new[] { t.ThreadId, t.Model.Index }).ToList(),
@@ -289,8 +282,8 @@ public class JvmState : IDisposable
     public void RestoreSnapshot(Stream s)
     {
         using var zip = new ZipArchive(s, ZipArchiveMode.Read, true, Encoding.UTF8);
-        var newHeap = JsonConvert.DeserializeObject<List<java.lang.Object?>>(read(zip, "heap.json"), json)!;
-        var st = JsonConvert.DeserializeObject<State>(read(zip, "state.json"))!;
+        var newHeap = JsonConvert.DeserializeObject<List<java.lang.Object?>>(zip.ReadTextEntry("heap.json"), json)!;
+        var st = JsonConvert.DeserializeObject<State>(zip.ReadTextEntry("state.json"))!;
         lock (this)
         {
             heap = newHeap;
@@ -306,18 +299,6 @@ public class JvmState : IDisposable
             if (st.Statics.Length == StaticFields.Length)
                 StaticFields = st.Statics;
         }
-    }
-
-    private static void write(ZipArchive zip, string name, string text)
-    {
-        using var w = new StreamWriter(zip.CreateEntry(name).Open(), Encoding.UTF8);
-        w.Write(text);
-    }
-
-    private static string read(ZipArchive zip, string name)
-    {
-        using var r = new StreamReader((zip.GetEntry(name) ?? throw new InvalidDataException($"Snapshot has no {name}.")).Open(), Encoding.UTF8);
-        return r.ReadToEnd();
     }
 
     #endregion

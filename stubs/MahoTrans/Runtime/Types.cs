@@ -23,14 +23,16 @@ public class JavaClass
         ? "[" + (DescriptorOf(t.GetGenericArguments()[0]) ?? "Ljava/lang/Object;")
         : t.FullName!.Replace('.', '/').Replace('+', '$');
 
+    private const BindingFlags declared = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
+
     internal static JavaClass FromClr(Type t)
     {
         var c = new JavaClass { Name = NameOf(t), ClrType = t };
-        c.Fields = t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly)
+        c.Fields = t.GetFields(declared)
             .Select(f => (f, d: DescriptorOf(f.FieldType))).Where(x => x.d != null)
             .Select(x => new Field { ClassName = c.Name, Descriptor = new NameDescriptor(x.f.Name, x.d!), NativeField = x.f }).ToArray();
         c.Size = 16 + c.Fields.Count(f => !f.NativeField!.IsStatic) * 8;
-        foreach (var m in t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly).Where(m => !m.IsSpecialName))
+        foreach (var m in t.GetMethods(declared).Where(m => !m.IsSpecialName))
         {
             var args = m.GetParameters().Select(p => DescriptorOf(p.ParameterType)).ToArray();
             var ret = m.ReturnType == typeof(void) ? "V" : DescriptorOf(m.ReturnType);
