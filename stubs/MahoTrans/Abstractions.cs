@@ -239,9 +239,6 @@ public enum MTLogLevel
 
 public enum LoadIssueType
 {
-    MissingClass,
-    MissingMethod,
-    MissingField,
     BrokenResource,
     RemovedByJump,
     ClassWarning,
@@ -253,12 +250,7 @@ public enum MediaControls
 
 public readonly record struct LogMsg(LoadIssueType Type, string ClassName, string Message)
 {
-    public MTLogLevel Level => Type switch
-    {
-        LoadIssueType.MissingClass or LoadIssueType.MissingMethod or LoadIssueType.MissingField => MTLogLevel.Fail,
-        LoadIssueType.BrokenResource or LoadIssueType.ClassWarning => MTLogLevel.Warn,
-        _ => MTLogLevel.Inform,
-    };
+    public MTLogLevel Level => Type is LoadIssueType.BrokenResource or LoadIssueType.ClassWarning ? MTLogLevel.Warn : MTLogLevel.Inform;
 }
 
 public struct GraphicsClip

@@ -24,14 +24,6 @@ public abstract class Array : Object
     [JsonIgnore] public abstract System.Array BaseArray { get; }
 }
 
-/// <summary>A Java array; reference arrays hold boxed <see cref="Reference"/>s.</summary>
-public class Array<T> : Array
-{
-    public T[] Value = [];
-
-    public override System.Array BaseArray => Value;
-}
-
 public class Thread : Object
 {
     public void start() => JvmContext.Jvm.RegisterThread(this);

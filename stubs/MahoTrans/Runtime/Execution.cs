@@ -16,9 +16,9 @@ public class JavaThread
     /// <summary>The java.lang.Thread object.</summary>
     public Reference Model { get; }
     /// <summary>The frame being executed; null while the thread runs no Java code, as always here.</summary>
-    public Frame? ActiveFrame { get; set; }
-    /// <summary>Frames on the thread's stack.</summary>
-    public int CallDepth { get; set; }
+    public Frame? ActiveFrame => null;
+    /// <summary>Frames on the thread's stack: none, as no Java code runs.</summary>
+    public int CallDepth => 0;
 }
 
 public class Frame

@@ -115,7 +115,7 @@ public class JvmState : IDisposable
     private List<java.lang.Object?> heap = [null];
 
     public long BytesAllocated { get; private set; }
-    public long TotalMemory { get; set; } = 64 * 1024 * 1024;
+    public long TotalMemory => 64 * 1024 * 1024;
     public int GcCount => 0;
     public int ObjectsOnFly { get; private set; }
 

@@ -19,9 +19,7 @@ public class JavaClass
 
     public override string ToString() => Name;
 
-    public static string NameOf(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(java.lang.Array<>)
-        ? "[" + (DescriptorOf(t.GetGenericArguments()[0]) ?? "Ljava/lang/Object;")
-        : t.FullName!.Replace('.', '/').Replace('+', '$');
+    public static string NameOf(Type t) => t.FullName!.Replace('.', '/').Replace('+', '$');
 
     private const BindingFlags declared = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
 
