@@ -72,7 +72,6 @@ namespace javax.microedition.lcdui
         public class Entry
         {
             public Reference Text;
-            public Reference Image;
         }
 
         public ChoiceType Type;

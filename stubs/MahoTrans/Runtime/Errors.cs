@@ -1,6 +1,5 @@
 // Stands in for the JVM library: its configuration enums, errors and exception frames.
 using System.Reflection;
-using MahoTrans.Runtime;
 
 namespace MahoTrans.Runtime.Config
 {
@@ -38,7 +37,7 @@ namespace MahoTrans.Runtime.Errors
     public class JavaRuntimeError(string message) : Exception(message);
 
     /// <summary>A class or member could not be linked.</summary>
-    public class JavaLinkageException(string message, Exception? inner = null) : Exception(message, inner);
+    public class JavaLinkageException(string message) : Exception(message);
 }
 
 namespace MahoTrans.Runtime.Exceptions

@@ -31,7 +31,6 @@ public class Frame
 
 public class JavaMethodBody
 {
-    public Method Method = null!;
     public Instruction[] Code = [];
 
     public string PrettyPrintInstruction(int index, JvmState jvm)

@@ -1,6 +1,5 @@
 // Stands in for the JVM library: class, method and field metadata.
 using System.Reflection;
-using MahoTrans.Runtime;
 
 namespace MahoTrans.Runtime.Types;
 
