@@ -47,7 +47,7 @@ public class JvmState : IDisposable
     /// <summary>Registers the library's own java.* / javax.* classes.</summary>
     public void AddMahoTransLibrary()
     {
-        foreach (var t in typeof(java.lang.Object).Assembly.GetTypes().Where(t => typeof(java.lang.Object).IsAssignableFrom(t) && !t.ContainsGenericParameters))
+        foreach (var t in typeof(java.lang.Object).Assembly.GetTypes().Where(t => typeof(java.lang.Object).IsAssignableFrom(t)))
             addClass(JavaClass.FromClr(t));
     }
 
