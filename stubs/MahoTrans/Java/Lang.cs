@@ -37,7 +37,7 @@ public class Throwable : Object
 
     public override string ToString()
     {
-        var name = (JavaClass?.Name ?? JavaClass.NameOf(GetType())).Replace('/', '.');
+        var name = JavaClass.Name.Replace('/', '.');
         return MessageClr == null ? name : $"{name}: {MessageClr}";
     }
 }
