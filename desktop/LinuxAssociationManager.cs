@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Linq;
 using MahoLator.Game;
 
 namespace MahoLator.Desktop;

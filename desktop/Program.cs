@@ -1,4 +1,3 @@
-using System.Linq;
 using osu.Framework;
 using osu.Framework.Platform;
 

@@ -1,4 +1,3 @@
-using System;
 using System.Threading;
 using MahoTrans.Runtime;
 using osu.Framework.Bindables;

@@ -1,4 +1,3 @@
-using System;
 using MahoLator.Game.Graphics;
 using MahoTrans.Abstractions;
 using osu.Framework.Graphics;

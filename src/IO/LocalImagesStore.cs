@@ -1,4 +1,3 @@
-using System.IO;
 using MahoLator.Game.Models;
 using osu.Framework.Graphics.Rendering;
 using osu.Framework.Graphics.Textures;

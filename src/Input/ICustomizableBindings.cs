@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using osu.Framework.Extensions;
 using osu.Framework.Input.Bindings;
 using osu.Framework.Localisation;

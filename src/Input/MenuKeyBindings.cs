@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using osu.Framework.Input;
 using osu.Framework.Input.Bindings;
 

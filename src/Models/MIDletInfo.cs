@@ -1,4 +1,3 @@
-using System;
 using MahoLator.Game.IO;
 using MahoTrans.Runtime.Config;
 using Newtonsoft.Json;

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Command = javax.microedition.lcdui.Command;
 using MahoTrans.Runtime;
 

@@ -1,5 +1,3 @@
-using System;
-
 namespace MahoLator.Game.Models;
 
 /// <summary>

@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-
 namespace MahoLator.Game.Utils;
 
 public static class NamingUtils
@@ -11,7 +8,7 @@ public static class NamingUtils
     /// </summary>
     public static string GetNextBestName(IEnumerable<string> existing, string wanted)
     {
-        var taken = existing.ToHashSet(System.StringComparer.OrdinalIgnoreCase);
+        var taken = existing.ToHashSet(StringComparer.OrdinalIgnoreCase);
         if (!taken.Contains(wanted))
             return wanted;
 

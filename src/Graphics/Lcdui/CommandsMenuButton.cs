@@ -1,4 +1,3 @@
-using System.Linq;
 using MahoLator.Game.Graphics.Belle;
 using MahoLator.Game.Graphics.Belle.Lists;
 using MahoLator.Game.Graphics.Lcdui.Commands;

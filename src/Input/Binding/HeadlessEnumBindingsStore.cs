@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using osu.Framework.Input.Bindings;
 
 namespace MahoLator.Game.Input.Binding;

@@ -1,4 +1,3 @@
-using System;
 using javax.microedition.lcdui;
 using MahoLator.Game.Graphics.Lcdui;
 using MahoLator.Game.Graphics.Lcdui.Screens;

@@ -1,4 +1,3 @@
-using System;
 using MahoLator.Game.Graphics.Lcdui;
 using MahoLator.Game.Models;
 using MahoLator.Game.Toolkits.Skia;

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using MahoLator.Game.IO;
 using MahoLator.Game.Models;
 using MahoTrans.Abstractions;

@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using MahoLator.Game.Models;
 using MahoTrans.Abstractions;
 using MahoTrans.Runtime;

@@ -1,4 +1,3 @@
-using System;
 using MahoTrans.Abstractions;
 using MahoTrans.Handles;
 using SkiaSharp;

@@ -1,4 +1,3 @@
-using System.IO;
 using System.IO.Compression;
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Toolkits.Display;

@@ -1,4 +1,3 @@
-using System;
 using MahoLator.Game.EventsV2;
 using MahoLator.Game.EventsV2.Trackers;
 using MahoLator.Game.Input;
