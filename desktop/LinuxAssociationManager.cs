@@ -47,7 +47,7 @@ public class LinuxAssociationManager : IAssociationManager
             $"MimeType={string.Join(';', mime_types)};",
             ""));
 
-        var lines = readMimeApps().Where(l => !isOurDefault(l)).ToList();
+        var lines = readOtherDefaults();
         int section = lines.FindIndex(l => l.Trim() == "[Default Applications]");
         if (section < 0)
         {
@@ -64,12 +64,12 @@ public class LinuxAssociationManager : IAssociationManager
         if (File.Exists(entryPath))
             File.Delete(entryPath);
         if (File.Exists(mimeAppsPath))
-            writeMimeApps(readMimeApps().Where(l => !isOurDefault(l)).ToList());
+            writeMimeApps(readOtherDefaults());
     }
 
-    private static bool isOurDefault(string line) => mime_types.Any(m => line.Trim() == $"{m}={entry_name}");
-
-    private static List<string> readMimeApps() => File.Exists(mimeAppsPath) ? File.ReadAllLines(mimeAppsPath).ToList() : [];
+    // The default-application list without the lines that name this program.
+    private static List<string> readOtherDefaults()
+        => File.Exists(mimeAppsPath) ? File.ReadAllLines(mimeAppsPath).Where(l => !mime_types.Any(m => l.Trim() == $"{m}={entry_name}")).ToList() : [];
 
     private static void writeMimeApps(List<string> lines)
     {

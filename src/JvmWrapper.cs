@@ -108,19 +108,15 @@ public class JvmWrapper
     /// <summary>
     /// Runs at least one bunch, then until the thread is back at the call depth it had, or died.
     /// </summary>
-    public void StepOver(JavaThread javaThread)
-    {
-        var depth = javaThread.CallDepth;
-        var bunches = 0;
-        StepWhile(_ => bunches++ == 0 || (isAlive(javaThread) && javaThread.CallDepth > depth));
-    }
+    public void StepOver(JavaThread javaThread) => stepAbove(javaThread, javaThread.CallDepth + 1);
 
     /// <summary>
     /// Runs at least one bunch, then until the thread returns from its current frame, or died.
     /// </summary>
-    public void StepOut(JavaThread javaThread)
+    public void StepOut(JavaThread javaThread) => stepAbove(javaThread, javaThread.CallDepth);
+
+    private void stepAbove(JavaThread javaThread, int depth)
     {
-        var depth = javaThread.CallDepth;
         var bunches = 0;
         StepWhile(_ => bunches++ == 0 || (isAlive(javaThread) && javaThread.CallDepth >= depth));
     }

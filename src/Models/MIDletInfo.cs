@@ -72,16 +72,15 @@ public abstract class MIDletInfo
     /// <summary>
     /// An independent copy for one run: edits to it never reach this entry.
     /// </summary>
-    public RuntimeMIDletInfo Detach() => copyTo(new RuntimeMIDletInfo());
+    public RuntimeMIDletInfo Detach()
+    {
+        var copy = new RuntimeMIDletInfo();
+        JsonConvert.PopulateObject(JsonConvert.SerializeObject(this), copy);
+        return copy;
+    }
 
     /// <summary>
     /// Per-JAR data folder, midlets/&lt;JarSHA1&gt;.
     /// </summary>
     public Storage GetDirectory(GameHost host) => StorageStructure.GetMIDletFolder(this, host);
-
-    private T copyTo<T>(T target) where T : MIDletInfo
-    {
-        JsonConvert.PopulateObject(JsonConvert.SerializeObject(this), target);
-        return target;
-    }
 }

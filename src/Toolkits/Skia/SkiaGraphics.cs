@@ -40,7 +40,7 @@ public class SkiaGraphics : IGraphics
         set
         {
             drawColor = value;
-            stroke.Color = fill.Color = text.Color = ToSkia(value);
+            stroke.Color = fill.Color = text.Color = toSkia(value);
         }
     }
 
@@ -48,7 +48,7 @@ public class SkiaGraphics : IGraphics
     /// Where the platform keeps BGRA, red and blue are handed to skia swapped, so the bytes of a
     /// canvas read as RGBA (SkiaCanvas and SkiaBitmap follow the same rule).
     /// </summary>
-    public static SKColor ToSkia(uint argb)
+    private static SKColor toSkia(uint argb)
     {
         byte a = (byte)(argb >> 24), r = (byte)(argb >> 16), g = (byte)(argb >> 8), b = (byte)argb;
         return SKImageInfo.PlatformColorType == SKColorType.Bgra8888 ? new SKColor(b, g, r, a) : new SKColor(r, g, b, a);

@@ -7,14 +7,13 @@ namespace MahoLator.Game.Ui.Settings.MIDletBindings;
 /// </summary>
 public class ButtonsGroup
 {
-    public readonly int Width;
-    public readonly int Height;
     public readonly Bindable<ButtonModel>[,] Buttons;
+
+    public int Width => Buttons.GetLength(1);
+    public int Height => Buttons.GetLength(0);
 
     public ButtonsGroup(int width, int height)
     {
-        Width = width;
-        Height = height;
         Buttons = new Bindable<ButtonModel>[height, width];
 
         for (int row = 0; row < height; row++)
