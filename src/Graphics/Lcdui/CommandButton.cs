@@ -75,25 +75,14 @@ public partial class CommandButton : BelleClickableBase, IKeyBindingHandler<LCDU
         _ => LCDUIAction.CommandCenter,
     };
 
-    public bool OnPressed(KeyBindingPressEvent<LCDUIAction> e)
-    {
-        if (e.Action != sideAction)
-            return false;
-
-        if (!e.Repeat)
-            Body.Pressed.Value = true;
-        return true;
-    }
+    public bool OnPressed(KeyBindingPressEvent<LCDUIAction> e) => e.Action == sideAction && PressKey(e.Repeat);
 
     /// <summary>
     /// As with Confirm, the command goes on release, and only after a press seen here.
     /// </summary>
     public void OnReleased(KeyBindingReleaseEvent<LCDUIAction> e)
     {
-        if (e.Action != sideAction || !Body.Pressed.Value)
-            return;
-
-        Body.Pressed.Value = false;
-        SelectAction();
+        if (e.Action == sideAction && ReleaseKey())
+            SelectAction();
     }
 }

@@ -197,16 +197,9 @@ public class SkiaGraphics : IGraphics
 
         var pixels = new int[width * height];
         for (int row = 0; row < height; row++)
-        {
             Array.Copy(rgb, offset + row * scanlength, pixels, row * width, width);
-            if (!alpha)
-            {
-                for (int i = row * width; i < (row + 1) * width; i++)
-                    pixels[i] |= unchecked((int)0xFF000000);
-            }
-        }
 
-        using var bitmap = SkiaBitmap.Create(pixels, width, height, alpha);
+        using var bitmap = SkiaImageToolkit.ToBitmap(pixels, width, height, alpha);
         using var _ = begin();
         Canvas.DrawImage(bitmap.Image, x, y, images);
     }

@@ -43,12 +43,13 @@ public class SkiaImageToolkit : IImageManager, IFontManager
 
     public ImageHandle CreateBitmap(ReadOnlySpan<sbyte> file) => add(new SkiaBitmap(MemoryMarshal.Cast<sbyte, byte>(file)));
 
-    public ImageHandle CreateBitmap(int[] argb, int width, int height, bool alpha)
-    {
-        if (!alpha)
-            argb = argb.Select(x => x | unchecked((int)0xFF000000)).ToArray();
-        return add(SkiaBitmap.Create(argb, width, height, alpha));
-    }
+    public ImageHandle CreateBitmap(int[] argb, int width, int height, bool alpha) => add(ToBitmap(argb, width, height, alpha));
+
+    /// <summary>
+    /// Without alpha every pixel is made opaque.
+    /// </summary>
+    public static SkiaBitmap ToBitmap(int[] argb, int width, int height, bool alpha)
+        => SkiaBitmap.Create(alpha ? argb : argb.Select(x => x | unchecked((int)0xFF000000)).ToArray(), width, height, alpha);
 
     public ImageHandle CreateCopy(ImageHandle image) => add(new SkiaBitmap(Images[image]));
 

@@ -23,26 +23,35 @@ public abstract partial class BelleClickableBase : BelleFocusableBase, IKeyBindi
         return true;
     }
 
-    public bool OnPressed(KeyBindingPressEvent<GlobalAction> e)
-    {
-        if (!HasFocus || e.Action != GlobalAction.Confirm)
-            return false;
+    public bool OnPressed(KeyBindingPressEvent<GlobalAction> e) => HasFocus && e.Action == GlobalAction.Confirm && PressKey(e.Repeat);
 
-        if (!e.Repeat)
+    public void OnReleased(KeyBindingReleaseEvent<GlobalAction> e)
+    {
+        if (e.Action == GlobalAction.Confirm && ReleaseKey() && HasFocus)
+            SelectAction();
+    }
+
+    /// <summary>
+    /// Shows the press of a key that runs the action on release.
+    /// </summary>
+    protected bool PressKey(bool repeat)
+    {
+        if (!repeat)
             Body.Pressed.Value = true;
         return true;
     }
 
-    public void OnReleased(KeyBindingReleaseEvent<GlobalAction> e)
+    /// <summary>
+    /// A release counts only after a press seen here, so a key held while focus arrived does
+    /// nothing.
+    /// </summary>
+    protected bool ReleaseKey()
     {
-        // A release counts only after a press seen here, so a Confirm held while focus arrived
-        // does nothing.
-        if (e.Action != GlobalAction.Confirm || !Body.Pressed.Value)
-            return;
+        if (!Body.Pressed.Value)
+            return false;
 
         Body.Pressed.Value = false;
-        if (HasFocus)
-            SelectAction();
+        return true;
     }
 
     protected override void OnFocusLost(FocusLostEvent e)
