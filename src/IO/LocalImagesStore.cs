@@ -1,4 +1,5 @@
 using MahoLator.Game.Models;
+using MahoLator.Game.Ui.Runner.Snapshots;
 using osu.Framework.Graphics.Rendering;
 using osu.Framework.Graphics.Textures;
 using osu.Framework.Platform;
@@ -20,7 +21,7 @@ public class LocalImagesStore(GameHost host)
     public Texture? GetMIDletIcon(MIDletInfo midlet) => load(host.Storage.GetStorageForDirectory(ICONS_FOLDER), midlet.IconName);
 
     public Texture? GetMIDletSnapshotIcon(MIDletInfo midlet, string snapshotName)
-        => load(StorageStructure.GetSnapshotsFolder(midlet, host).GetStorageForDirectory(snapshotName), "icon.png");
+        => load(StorageStructure.GetSnapshotsFolder(midlet, host).GetStorageForDirectory(snapshotName), SnapshotStream.Screenshot.GetFileName());
 
     /// <summary>
     /// The raw icon file, for the window icon; null when the MIDlet has none.
