@@ -108,14 +108,14 @@ public class JvmWrapper
     /// <summary>
     /// Runs at least one bunch, then until the thread is back at the call depth it had, or died.
     /// </summary>
-    public void StepOver(JavaThread javaThread) => stepAbove(javaThread, javaThread.CallDepth + 1);
+    public void StepOver(JavaThread javaThread) => stepUntilShallower(javaThread, javaThread.CallDepth + 1);
 
     /// <summary>
     /// Runs at least one bunch, then until the thread returns from its current frame, or died.
     /// </summary>
-    public void StepOut(JavaThread javaThread) => stepAbove(javaThread, javaThread.CallDepth);
+    public void StepOut(JavaThread javaThread) => stepUntilShallower(javaThread, javaThread.CallDepth);
 
-    private void stepAbove(JavaThread javaThread, int depth)
+    private void stepUntilShallower(JavaThread javaThread, int depth)
     {
         var bunches = 0;
         StepWhile(_ => bunches++ == 0 || (isAlive(javaThread) && javaThread.CallDepth >= depth));
