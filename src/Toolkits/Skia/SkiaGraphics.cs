@@ -1,4 +1,3 @@
-using System;
 using MahoTrans.Abstractions;
 using MahoTrans.Handles;
 using SkiaSharp;
@@ -41,7 +40,7 @@ public class SkiaGraphics : IGraphics
         set
         {
             drawColor = value;
-            stroke.Color = fill.Color = text.Color = ToSkia(value);
+            stroke.Color = fill.Color = text.Color = toSkia(value);
         }
     }
 
@@ -49,7 +48,7 @@ public class SkiaGraphics : IGraphics
     /// Where the platform keeps BGRA, red and blue are handed to skia swapped, so the bytes of a
     /// canvas read as RGBA (SkiaCanvas and SkiaBitmap follow the same rule).
     /// </summary>
-    public static SKColor ToSkia(uint argb)
+    private static SKColor toSkia(uint argb)
     {
         byte a = (byte)(argb >> 24), r = (byte)(argb >> 16), g = (byte)(argb >> 8), b = (byte)argb;
         return SKImageInfo.PlatformColorType == SKColorType.Bgra8888 ? new SKColor(b, g, r, a) : new SKColor(r, g, b, a);
@@ -198,16 +197,9 @@ public class SkiaGraphics : IGraphics
 
         var pixels = new int[width * height];
         for (int row = 0; row < height; row++)
-        {
             Array.Copy(rgb, offset + row * scanlength, pixels, row * width, width);
-            if (!alpha)
-            {
-                for (int i = row * width; i < (row + 1) * width; i++)
-                    pixels[i] |= unchecked((int)0xFF000000);
-            }
-        }
 
-        using var bitmap = SkiaBitmap.Create(pixels, width, height, alpha);
+        using var bitmap = SkiaImageToolkit.ToBitmap(pixels, width, height, alpha);
         using var _ = begin();
         Canvas.DrawImage(bitmap.Image, x, y, images);
     }
