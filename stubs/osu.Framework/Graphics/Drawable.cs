@@ -39,9 +39,6 @@ public abstract class Drawable : IDrawable, IDisposable
     /// <summary>Bumped by every change that can move or resize something; layout caches compare against it.</summary>
     internal static long LayoutVersion;
 
-    private static long childIds;
-    internal readonly long ChildId = Interlocked.Increment(ref childIds);
-
     private Vector2 position, size, scale = Vector2.One;
     private float rotation, alpha = 1, depth, fillAspectRatio = 1;
     private Anchor anchor = Anchor.TopLeft, origin = Anchor.TopLeft;
@@ -168,7 +165,6 @@ public abstract class Drawable : IDrawable, IDisposable
     public Vector2 DrawSize => new Vector2(DrawWidth, DrawHeight);
     public float DrawWidth => DrawSizeAxis(0);
     public float DrawHeight => DrawSizeAxis(1);
-    public Vector2 LayoutSize => DrawSize + Margin.Total;
 
     /// <summary>The local point that sits on the anchor (the origin), measured from the top-left of the draw rectangle.</summary>
     internal float OriginAxis(int axis) =>
@@ -431,12 +427,6 @@ public abstract class Drawable : IDrawable, IDisposable
 
     public double LatestTransformEndTime => transforms.Count == 0 ? TransformStartTime : Math.Max(TransformStartTime, transforms.Max(t => t.EndTime));
 
-    public IDisposable BeginDelayedSequence(double delay)
-    {
-        sequenceDelay += delay;
-        return new Restore(() => sequenceDelay -= delay);
-    }
-
     public IDisposable BeginAbsoluteSequence(double time)
     {
         var (oldStart, oldDelay) = (absoluteSequenceStart, sequenceDelay);
@@ -535,7 +525,6 @@ public abstract class Drawable : IDrawable, IDisposable
 
     public bool IsHovered { get; internal set; }
     public bool HasFocus { get; internal set; }
-    public bool IsDragged { get; internal set; }
 
     public virtual bool AcceptsFocus => false;
     public virtual bool RequestsFocus => false;
@@ -547,12 +536,12 @@ public abstract class Drawable : IDrawable, IDisposable
     private static readonly Dictionary<Type, (bool positional, bool nonPositional)> handlerCache = new Dictionary<Type, (bool, bool)>();
 
     private static readonly string[] positionalHandlers =
-        { nameof(OnClick), nameof(OnDoubleClick), nameof(OnHover), nameof(OnHoverLost), nameof(OnMouseDown), nameof(OnMouseUp), nameof(OnMouseMove), nameof(OnDragStart), nameof(OnDrag), nameof(OnDragEnd), nameof(OnScroll) };
+        { nameof(OnClick), nameof(OnHover), nameof(OnHoverLost), nameof(OnMouseDown), nameof(OnMouseUp), nameof(OnMouseMove), nameof(OnDragStart), nameof(OnDrag), nameof(OnDragEnd), nameof(OnScroll) };
 
     private static readonly string[] nonPositionalHandlers =
     {
-        nameof(OnKeyDown), nameof(OnKeyUp), nameof(OnFocus), nameof(OnFocusLost), nameof(OnJoystickPress), nameof(OnJoystickRelease), nameof(OnJoystickAxisMove), nameof(OnMidiDown), nameof(OnMidiUp),
-        nameof(OnTabletPenButtonPress), nameof(OnTabletPenButtonRelease), nameof(OnTabletAuxiliaryButtonPress), nameof(OnTabletAuxiliaryButtonRelease),
+        nameof(OnKeyDown), nameof(OnKeyUp), nameof(OnFocus), nameof(OnFocusLost), nameof(OnJoystickPress), nameof(OnJoystickRelease), nameof(OnJoystickAxisMove), nameof(OnMidiDown),
+        nameof(OnTabletPenButtonPress), nameof(OnTabletAuxiliaryButtonPress),
     };
 
     private (bool positional, bool nonPositional) handlerInfo
@@ -595,7 +584,6 @@ public abstract class Drawable : IDrawable, IDisposable
         switch (e)
         {
             case ClickEvent c: return OnClick(c);
-            case DoubleClickEvent c: return OnDoubleClick(c);
             case HoverEvent h: return OnHover(h);
             case HoverLostEvent h: OnHoverLost(h); return false;
             case MouseDownEvent m: return OnMouseDown(m);
@@ -613,17 +601,13 @@ public abstract class Drawable : IDrawable, IDisposable
             case JoystickReleaseEvent j: OnJoystickRelease(j); return false;
             case JoystickAxisMoveEvent j: return OnJoystickAxisMove(j);
             case MidiDownEvent m: return OnMidiDown(m);
-            case MidiUpEvent m: OnMidiUp(m); return false;
             case TabletPenButtonPressEvent t: return OnTabletPenButtonPress(t);
-            case TabletPenButtonReleaseEvent t: OnTabletPenButtonRelease(t); return false;
             case TabletAuxiliaryButtonPressEvent t: return OnTabletAuxiliaryButtonPress(t);
-            case TabletAuxiliaryButtonReleaseEvent t: OnTabletAuxiliaryButtonRelease(t); return false;
             default: return false;
         }
     }
 
     protected virtual bool OnClick(ClickEvent e) => false;
-    protected virtual bool OnDoubleClick(DoubleClickEvent e) => false;
     protected virtual bool OnHover(HoverEvent e) => false;
     protected virtual void OnHoverLost(HoverLostEvent e) { }
     protected virtual bool OnMouseDown(MouseDownEvent e) => false;
@@ -641,11 +625,8 @@ public abstract class Drawable : IDrawable, IDisposable
     protected virtual void OnJoystickRelease(JoystickReleaseEvent e) { }
     protected virtual bool OnJoystickAxisMove(JoystickAxisMoveEvent e) => false;
     protected virtual bool OnMidiDown(MidiDownEvent e) => false;
-    protected virtual void OnMidiUp(MidiUpEvent e) { }
     protected virtual bool OnTabletPenButtonPress(TabletPenButtonPressEvent e) => false;
-    protected virtual void OnTabletPenButtonRelease(TabletPenButtonReleaseEvent e) { }
     protected virtual bool OnTabletAuxiliaryButtonPress(TabletAuxiliaryButtonPressEvent e) => false;
-    protected virtual void OnTabletAuxiliaryButtonRelease(TabletAuxiliaryButtonReleaseEvent e) { }
 
     public override string ToString() => string.IsNullOrEmpty(Name) ? GetType().Name : $"{Name} ({GetType().Name})";
 }

@@ -24,7 +24,6 @@ public class InputManager : Container
 
     /// <summary>The drawables under the mouse that took hover, front-most first.</summary>
     public IReadOnlyList<Drawable> HoveredDrawables => hovered;
-    private readonly Dictionary<MouseButton, List<Drawable>> mouseDownQueues = new Dictionary<MouseButton, List<Drawable>>();
 
     public InputManager() => RelativeSizeAxes = Axes.Both;
 
@@ -68,13 +67,13 @@ public class InputManager : Container
         if (previous != null)
         {
             previous.HasFocus = false;
-            previous.TriggerEvent(new FocusLostEvent(CurrentState, potentialFocusTarget));
+            previous.TriggerEvent(new FocusLostEvent(CurrentState));
         }
 
         if (potentialFocusTarget != null)
         {
             potentialFocusTarget.HasFocus = true;
-            potentialFocusTarget.TriggerEvent(new FocusEvent(CurrentState, previous));
+            potentialFocusTarget.TriggerEvent(new FocusEvent(CurrentState));
         }
 
         return true;
@@ -98,15 +97,17 @@ public class InputManager : Container
         return first.Concat(q.Except(first)).ToList();
     }
 
+    /// <summary>A generic modifier is held as its left key.</summary>
+    private static InputKey specific(InputKey key) => !KeyCombination.IsModifierKey(key) || key != KeyCombination.Generic(key) ? key
+        : key switch { InputKey.Shift => InputKey.LShift, InputKey.Control => InputKey.LControl, InputKey.Alt => InputKey.LAlt, _ => InputKey.LSuper };
+
     public void PressKey(InputKey key)
     {
-        if (KeyCombination.IsModifierKey(key) && key == KeyCombination.Generic(key))
-            key = key switch { InputKey.Shift => InputKey.LShift, InputKey.Control => InputKey.LControl, InputKey.Alt => InputKey.LAlt, _ => InputKey.LSuper };
+        key = specific(key);
         if (!CurrentState.Keys.Add(key)) return;
         CurrentState.Keys.Add(KeyCombination.Generic(key));
 
         var osuKey = KeyCombination.ToKey(key);
-        if (osuKey != null) CurrentState.Keyboard.Keys.Add(osuKey.Value);
 
         foreach (var d in keyQueue())
         {
@@ -121,15 +122,13 @@ public class InputManager : Container
 
     public void ReleaseKey(InputKey key)
     {
-        if (KeyCombination.IsModifierKey(key) && key == KeyCombination.Generic(key))
-            key = key switch { InputKey.Shift => InputKey.LShift, InputKey.Control => InputKey.LControl, InputKey.Alt => InputKey.LAlt, _ => InputKey.LSuper };
+        key = specific(key);
         if (!CurrentState.Keys.Remove(key)) return;
 
         var generic = KeyCombination.Generic(key);
         if (generic != key && !CurrentState.Keys.Any(k => k != generic && KeyCombination.Generic(k) == generic)) CurrentState.Keys.Remove(generic);
 
         var osuKey = KeyCombination.ToKey(key);
-        if (osuKey != null) CurrentState.Keyboard.Keys.Remove(osuKey.Value);
 
         foreach (var d in keyQueue())
         {
@@ -193,10 +192,9 @@ public class InputManager : Container
     {
         var q = targets?.ToList() ?? positionalQueue();
         var pos = CurrentState.Mouse.Position;
-        CurrentState.Mouse.Buttons.Add(button);
-        CurrentState.Keys.Add(KeyCombination.FromMouseButton(button));
-
         var mouseKey = KeyCombination.FromMouseButton(button);
+        CurrentState.Keys.Add(mouseKey);
+
         var downQueue = new List<Drawable>();
         foreach (var d in q)
         {
@@ -207,8 +205,7 @@ public class InputManager : Container
         if (button == MouseButton.Left)
             ChangeFocus(q.FirstOrDefault(d => d.AcceptsFocus));
 
-        CurrentState.Mouse.Buttons.Remove(button);
-        CurrentState.Keys.Remove(KeyCombination.FromMouseButton(button));
+        CurrentState.Keys.Remove(mouseKey);
         foreach (var d in downQueue)
         {
             if (d is KeyBindingContainer kbc) kbc.HandleKeyUp(CurrentState, mouseKey);
@@ -220,12 +217,5 @@ public class InputManager : Container
             foreach (var d in q)
                 if (d is not KeyBindingContainer && d.TriggerEvent(new ClickEvent(CurrentState, button, pos)))
                     break;
-    }
-
-    public void Scroll(Vector2 delta, IEnumerable<Drawable>? targets = null)
-    {
-        foreach (var d in targets?.ToList() ?? positionalQueue())
-            if (d is not KeyBindingContainer && d.TriggerEvent(new ScrollEvent(CurrentState, delta)))
-                break;
     }
 }

@@ -78,8 +78,6 @@ public readonly struct KeyCombination : IEquatable<KeyCombination>
 
     public override string ToString() => string.Join(',', (Keys ?? Array.Empty<InputKey>()).Select(k => (int)k));
 
-    public string ReadableString() => string.Join('+', (Keys ?? Array.Empty<InputKey>()).Select(k => k.ToString()));
-
     public bool Equals(KeyCombination other) => (Keys ?? Array.Empty<InputKey>()).SequenceEqual(other.Keys ?? Array.Empty<InputKey>());
     public override bool Equals(object? obj) => obj is KeyCombination k && Equals(k);
     public override int GetHashCode() => ToString().GetHashCode();
@@ -178,8 +176,6 @@ public abstract class KeyBindingContainer<T> : KeyBindingContainer
     public IEnumerable<IKeyBinding> KeyBindings { get; set; } = null!;
 
     public abstract IEnumerable<IKeyBinding> DefaultKeyBindings { get; }
-
-    public IEnumerable<T> PressedActions => pressed.Select(p => p.action);
 
     protected virtual void ReloadMappings() => KeyBindings = DefaultKeyBindings;
 

@@ -15,29 +15,19 @@ public abstract class UIEvent
 
     public Vector2 ScreenSpaceMousePosition => CurrentState.Mouse.Position;
     public Vector2 MousePosition => Target?.ToLocalSpace(ScreenSpaceMousePosition) ?? ScreenSpaceMousePosition;
-    public bool ControlPressed => CurrentState.Keyboard.ControlPressed;
-    public bool ShiftPressed => CurrentState.Keyboard.ShiftPressed;
-    public bool AltPressed => CurrentState.Keyboard.AltPressed;
-    public bool SuperPressed => CurrentState.Keyboard.SuperPressed;
-    public bool AltGrPressed => false;
 }
 
-public abstract class MouseEvent(InputState state) : UIEvent(state)
-{
-    public bool IsPressed(MouseButton button) => CurrentState.Mouse.Buttons.Contains(button);
-}
+public abstract class MouseEvent(InputState state) : UIEvent(state);
 
 public abstract class MouseButtonEvent(InputState state, MouseButton button, Vector2? screenSpaceMouseDownPosition = null) : MouseEvent(state)
 {
     public MouseButton Button { get; } = button;
     public Vector2 ScreenSpaceMouseDownPosition { get; } = screenSpaceMouseDownPosition ?? state.Mouse.Position;
-    public Vector2 MouseDownPosition => Target?.ToLocalSpace(ScreenSpaceMouseDownPosition) ?? ScreenSpaceMouseDownPosition;
 }
 
 public class MouseDownEvent(InputState state, MouseButton button, Vector2? downPosition = null) : MouseButtonEvent(state, button, downPosition);
 public class MouseUpEvent(InputState state, MouseButton button, Vector2? downPosition = null) : MouseButtonEvent(state, button, downPosition);
 public class ClickEvent(InputState state, MouseButton button, Vector2? downPosition = null) : MouseButtonEvent(state, button, downPosition);
-public class DoubleClickEvent(InputState state, MouseButton button, Vector2? downPosition = null) : MouseButtonEvent(state, button, downPosition);
 public class DragStartEvent(InputState state, MouseButton button, Vector2? downPosition = null) : MouseButtonEvent(state, button, downPosition);
 public class DragEndEvent(InputState state, MouseButton button, Vector2? downPosition = null) : MouseButtonEvent(state, button, downPosition);
 
@@ -54,10 +44,9 @@ public class MouseMoveEvent(InputState state, Vector2 delta = default) : MouseEv
 public class HoverEvent(InputState state) : MouseEvent(state);
 public class HoverLostEvent(InputState state) : MouseEvent(state);
 
-public class ScrollEvent(InputState state, Vector2 scrollDelta, bool isPrecise = false) : MouseEvent(state)
+public class ScrollEvent(InputState state, Vector2 scrollDelta) : MouseEvent(state)
 {
     public Vector2 ScrollDelta { get; } = scrollDelta;
-    public bool IsPrecise { get; } = isPrecise;
 }
 
 public abstract class KeyboardEvent(InputState state, Key key) : UIEvent(state)
@@ -72,15 +61,8 @@ public class KeyDownEvent(InputState state, Key key, bool repeat = false) : Keyb
 
 public class KeyUpEvent(InputState state, Key key) : KeyboardEvent(state, key);
 
-public class FocusEvent(InputState state, Drawable? previouslyFocused = null) : UIEvent(state)
-{
-    public Drawable? PreviouslyFocused { get; } = previouslyFocused;
-}
-
-public class FocusLostEvent(InputState state, Drawable? nextFocused = null) : UIEvent(state)
-{
-    public Drawable? NextFocused { get; } = nextFocused;
-}
+public class FocusEvent(InputState state) : UIEvent(state);
+public class FocusLostEvent(InputState state) : UIEvent(state);
 
 public class JoystickPressEvent(InputState state, JoystickButton button) : UIEvent(state)
 {
@@ -92,20 +74,9 @@ public class JoystickReleaseEvent(InputState state, JoystickButton button) : UIE
     public JoystickButton Button { get; } = button;
 }
 
-public class JoystickAxisMoveEvent(InputState state, int axis, float value, float lastValue = 0) : UIEvent(state)
-{
-    public int Axis { get; } = axis;
-    public float Value { get; } = value;
-    public float LastValue { get; } = lastValue;
-}
+public class JoystickAxisMoveEvent(InputState state) : UIEvent(state);
 
-public class MidiDownEvent(InputState state, MidiKey key, byte velocity = 127) : UIEvent(state)
-{
-    public MidiKey Key { get; } = key;
-    public byte Velocity { get; } = velocity;
-}
-
-public class MidiUpEvent(InputState state, MidiKey key) : UIEvent(state)
+public class MidiDownEvent(InputState state, MidiKey key) : UIEvent(state)
 {
     public MidiKey Key { get; } = key;
 }
@@ -115,17 +86,7 @@ public class TabletPenButtonPressEvent(InputState state, TabletPenButton button)
     public TabletPenButton Button { get; } = button;
 }
 
-public class TabletPenButtonReleaseEvent(InputState state, TabletPenButton button) : UIEvent(state)
-{
-    public TabletPenButton Button { get; } = button;
-}
-
 public class TabletAuxiliaryButtonPressEvent(InputState state, TabletAuxiliaryButton button) : UIEvent(state)
-{
-    public TabletAuxiliaryButton Button { get; } = button;
-}
-
-public class TabletAuxiliaryButtonReleaseEvent(InputState state, TabletAuxiliaryButton button) : UIEvent(state)
 {
     public TabletAuxiliaryButton Button { get; } = button;
 }

@@ -7,13 +7,4 @@ public enum MouseButton
     Middle,
     Right,
     Button1,
-    Button2,
-    Button3,
-    Button4,
-    Button5,
-    Button6,
-    Button7,
-    Button8,
-    Button9,
-    LastButton
 }
