@@ -9,12 +9,10 @@ public static class RuntimeInfo
         Linux,
         macOS,
         iOS,
-        Android,
     }
 
     public static Platform OS { get; } =
         OperatingSystem.IsMacOS() ? Platform.macOS : OperatingSystem.IsWindows() ? Platform.Windows : Platform.Linux;
 
     public static bool IsApple => OS is Platform.macOS or Platform.iOS;
-    public static bool IsDesktop => OS is Platform.Windows or Platform.Linux or Platform.macOS;
 }

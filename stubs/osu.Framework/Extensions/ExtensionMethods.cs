@@ -74,6 +74,5 @@ namespace osu.Framework.Extensions.ObjectExtensions
 {
     public static class ObjectExtensions
     {
-        public static T AsNonNull<T>(this T? obj) where T : class => obj!;
     }
 }

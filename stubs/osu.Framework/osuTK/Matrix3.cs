@@ -5,8 +5,6 @@ public struct Matrix3
 {
     public float M11, M12, M13, M21, M22, M23, M31, M32, M33;
 
-    public static Matrix3 Identity => new() { M11 = 1, M22 = 1, M33 = 1 };
-
     public static Matrix3 CreateRotationZ(float angle)
     {
         float c = MathF.Cos(angle), s = MathF.Sin(angle);

@@ -33,8 +33,6 @@ namespace osu.Framework.Graphics.Effects
         public EdgeEffectType Type;
         public Colour4 Colour;
         public float Radius;
-        public float Roundness;
-        public bool Hollow;
         public Vector2 Offset;
     }
 }
