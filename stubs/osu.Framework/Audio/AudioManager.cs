@@ -6,7 +6,6 @@ namespace osu.Framework.Audio
     public class AudioManager
     {
         public AudioMixer TrackMixer { get; } = new("Tracks");
-        public AudioMixer SampleMixer { get; } = new("Samples");
 
         public Track.ITrackStore GetTrackStore(IO.Stores.IResourceStore<byte[]>? store = null, AudioMixer? mixer = null) => new Track.TrackStore(store);
     }

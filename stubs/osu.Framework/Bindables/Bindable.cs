@@ -44,8 +44,6 @@ public class Bindable<T> : IBindable<T>, IParseable
         set => defaultValue = value;
     }
 
-    public bool IsDefault => EqualityComparer<T>.Default.Equals(value, defaultValue);
-
     public void SetDefault() => Value = Default;
 
     public virtual bool Disabled

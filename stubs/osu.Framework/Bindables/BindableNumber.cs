@@ -131,6 +131,4 @@ public class BindableDouble(double defaultValue = 0) : BindableNumber<double>(de
 public class BindableBool(bool defaultValue = false) : Bindable<bool>(defaultValue)
 {
     public BindableBool() : this(false) { }
-
-    public void Toggle() => Value = !Value;
 }

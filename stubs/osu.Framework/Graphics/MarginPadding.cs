@@ -15,7 +15,6 @@ public struct MarginPadding : IEquatable<MarginPadding>
     public float Horizontal { readonly get => Left + Right; set => Left = Right = value; }
     public readonly float TotalVertical => Top + Bottom;
     public readonly float TotalHorizontal => Left + Right;
-    public readonly osuTK.Vector2 Total => new(TotalHorizontal, TotalVertical);
 
     public static MarginPadding operator +(MarginPadding a, MarginPadding b) =>
         new() { Top = a.Top + b.Top, Left = a.Left + b.Left, Bottom = a.Bottom + b.Bottom, Right = a.Right + b.Right };

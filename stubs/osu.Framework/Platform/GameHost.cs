@@ -81,7 +81,6 @@ namespace osu.Framework.Platform
         public GameThread InputThread { get; } = new GameThread("Input");
         public AudioThread AudioThread { get; } = new AudioThread();
         public double MaximumUpdateHz { get; set; } = 60;
-        public double MaximumDrawHz { get; set; } = 60;
         public double MaximumInactiveHz { get; set; } = 60;
 
         public IEnumerable<InputHandler> AvailableInputHandlers { get; } =

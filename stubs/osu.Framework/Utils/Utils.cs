@@ -12,8 +12,6 @@ public static class Precision
 
 public static class Interpolation
 {
-    public static double Lerp(double start, double final, double amount) => start + (final - start) * amount;
-
     /// <summary>The colour at <paramref name="time"/>, linear between the start and end times, clamped to them.</summary>
     public static Colour4 ValueAt(double time, Colour4 startColour, Colour4 endColour, double startTime, double endTime)
     {

@@ -11,7 +11,6 @@ public struct Vector2 : IEquatable<Vector2>
 
     public static readonly Vector2 Zero = new(0);
     public static readonly Vector2 One = new(1);
-    public static readonly Vector2 UnitX = new(1, 0);
     public static readonly Vector2 UnitY = new(0, 1);
 
     public float this[int index]
@@ -26,7 +25,6 @@ public struct Vector2 : IEquatable<Vector2>
     }
 
     public readonly float Length => MathF.Sqrt(X * X + Y * Y);
-    public readonly float LengthSquared => X * X + Y * Y;
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.X + b.X, a.Y + b.Y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.X - b.X, a.Y - b.Y);
@@ -38,10 +36,6 @@ public struct Vector2 : IEquatable<Vector2>
     public static Vector2 operator /(Vector2 a, float s) => new(a.X / s, a.Y / s);
     public static bool operator ==(Vector2 a, Vector2 b) => a.Equals(b);
     public static bool operator !=(Vector2 a, Vector2 b) => !a.Equals(b);
-
-    public static Vector2 ComponentMin(Vector2 a, Vector2 b) => new(MathF.Min(a.X, b.X), MathF.Min(a.Y, b.Y));
-    public static Vector2 ComponentMax(Vector2 a, Vector2 b) => new(MathF.Max(a.X, b.X), MathF.Max(a.Y, b.Y));
-    public static float Distance(Vector2 a, Vector2 b) => (a - b).Length;
 
     public readonly bool Equals(Vector2 other) => X == other.X && Y == other.Y;
     public override readonly bool Equals(object? obj) => obj is Vector2 v && Equals(v);

@@ -49,8 +49,6 @@ public class Track : IDisposable
         }
     }
 
-    public bool HasCompleted => !IsRunning && CurrentTime >= Length;
-
     public void Start()
     {
         lock (sync)

@@ -69,8 +69,6 @@ public abstract class CompositeDrawable : Drawable
         }
     }
 
-    public double AutoSizeDuration { get; set; }
-    public Easing AutoSizeEasing { get; set; }
     public bool Masking { get; set; }
     public float CornerRadius { get; set; }
     public float CornerExponent { get; set; } = 2;
@@ -114,8 +112,6 @@ public abstract class CompositeDrawable : Drawable
         foreach (var d in internalChildren.ToList()) RemoveInternal(d, disposeChildren);
     }
 
-    protected internal void ChangeInternalChildDepth(Drawable child, float newDepth) => child.Depth = newDepth;
-
     /// <summary>Keeps children in draw order: higher depth first, then the order they were added.</summary>
     internal void SortInternal()
     {
@@ -125,8 +121,6 @@ public abstract class CompositeDrawable : Drawable
         ChildrenVersion++;
         Invalidate();
     }
-
-    internal long AddOrderOf(Drawable child) => addOrder.GetValueOrDefault(child);
 
     public void LoadComponent<T>(T component) where T : Drawable
     {

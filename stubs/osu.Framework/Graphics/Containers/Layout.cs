@@ -356,7 +356,6 @@ public abstract class VisibilityContainer : Container
 
     public override void Show() => State.Value = Visibility.Visible;
     public override void Hide() => State.Value = Visibility.Hidden;
-    public void ToggleVisibility() => State.Value = State.Value == Visibility.Visible ? Visibility.Hidden : Visibility.Visible;
 
     protected abstract void PopIn();
     protected abstract void PopOut();
@@ -364,8 +363,6 @@ public abstract class VisibilityContainer : Container
 
 public abstract class OverlayContainer : VisibilityContainer
 {
-    protected virtual bool BlockPositionalInput => true;
-    protected virtual bool BlockNonPositionalInput => false;
 }
 
 public class SafeAreaDefiningContainer : Container

@@ -28,7 +28,6 @@ public abstract class ScrollContainer<T> : Container<T>
     public float AvailableContent => Of(ScrollContent.DrawSize, axis);
     public float DisplayableContent => ChildSizeAxis(axis);
     public float ScrollableExtent => Math.Max(AvailableContent - DisplayableContent, 0);
-    public bool IsScrolledToEnd(float lenience = 0.5f) => Current >= ScrollableExtent - lenience;
 
     protected ScrollContainer(Direction scrollDirection = Direction.Vertical)
     {
@@ -52,8 +51,6 @@ public abstract class ScrollContainer<T> : Container<T>
         applyPosition();
     }
 
-    public void ScrollToStart(bool animated = true, bool allowDuringDrag = false) => ScrollTo(0, animated);
-    public void ScrollToEnd(bool animated = true, bool allowDuringDrag = false) => ScrollTo(ScrollableExtent, animated);
     public void ScrollBy(float offset, bool animated = true) => ScrollTo(Current + offset, animated);
 
     /// <summary>Scrolls just enough for <paramref name="d"/> to be fully shown.</summary>

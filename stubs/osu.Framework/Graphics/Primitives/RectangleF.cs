@@ -21,7 +21,6 @@ public struct RectangleF
     public readonly float Top => Y;
     public readonly float Right => X + Width;
     public readonly float Bottom => Y + Height;
-    public readonly Vector2 Location => new(X, Y);
     public readonly Vector2 Size => new(Width, Height);
     public readonly Vector2 Centre => new(X + Width / 2, Y + Height / 2);
 

@@ -33,6 +33,5 @@ namespace osu.Framework.Graphics.Effects
         public EdgeEffectType Type;
         public Colour4 Colour;
         public float Radius;
-        public Vector2 Offset;
     }
 }

@@ -51,8 +51,6 @@ public class Texture : IDisposable
 
     public int Width { get; }
     public int Height { get; }
-    public float DisplayWidth => Width;
-    public float DisplayHeight => Height;
     public bool BypassTextureUploadQueueing { get; set; }
     public bool IsDisposed { get; private set; }
 
@@ -100,8 +98,6 @@ public class TextureStore : IResourceStore<Texture>
         this.renderer = renderer;
         if (store != null) uploads.AddStore(store);
     }
-
-    public void AddTextureSource(IResourceStore<TextureUpload> store) => uploads.AddStore(store);
 
     public virtual Texture Get(string name)
     {

@@ -67,8 +67,6 @@ namespace osu.Framework.Graphics.Transforms
             return next;
         }
 
-        public TransformSequence<T> Delay(double delay) => new TransformSequence<T>(Target, End + delay);
-
         /// <summary>Repeats every transform of this sequence forever.</summary>
         public TransformSequence<T> Loop(double pause = 0)
         {
@@ -130,8 +128,6 @@ namespace osu.Framework.Graphics
     public static class TransformableExtensions
     {
         private static TransformSequence<T> seq<T>(T d) where T : Drawable => new TransformSequence<T>(d);
-
-        public static TransformSequence<T> Delay<T>(this T d, double delay) where T : Drawable => new TransformSequence<T>(d, d.TransformStartTime + delay);
 
         public static TransformSequence<T> FadeTo<T>(this T d, float alpha, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).FadeTo(alpha, duration, easing);
         public static TransformSequence<T> FadeIn<T>(this T d, double duration = 0, Easing easing = Easing.None) where T : Drawable => d.FadeTo(1, duration, easing);
