@@ -201,7 +201,6 @@ namespace osu.Framework.Platform
 
         private class FrameworkActionContainer : KeyBindingContainer<FrameworkAction>
         {
-            public FrameworkActionContainer() => RelativeSizeAxes = Axes.Both;
             public override IEnumerable<IKeyBinding> DefaultKeyBindings => Array.Empty<IKeyBinding>();
         }
     }

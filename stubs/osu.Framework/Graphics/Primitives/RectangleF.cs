@@ -15,8 +15,6 @@ public struct RectangleF
         Height = height;
     }
 
-    public RectangleF(Vector2 position, Vector2 size) : this(position.X, position.Y, size.X, size.Y) { }
-
     public readonly float Left => X;
     public readonly float Top => Y;
     public readonly float Right => X + Width;

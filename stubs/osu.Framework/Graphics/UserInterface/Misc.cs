@@ -14,8 +14,6 @@ public partial class CircularProgress : Drawable
 public class MenuItem
 {
     public readonly Bindable<LocalisableString> Text = new();
-
-    public MenuItem(LocalisableString text) => Text.Value = text;
 }
 
 public enum MenuState

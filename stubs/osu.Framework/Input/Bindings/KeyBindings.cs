@@ -249,7 +249,6 @@ public class PlatformActionContainer : KeyBindingContainer<PlatformAction>
     public PlatformActionContainer()
         : base(SimultaneousBindingMode.None, KeyCombinationMatchingMode.Modifiers)
     {
-        RelativeSizeAxes = Axes.Both;
     }
 
     public override IEnumerable<IKeyBinding> DefaultKeyBindings => new[]
