@@ -7,16 +7,11 @@ public enum LoggingTarget
 {
     Runtime,
     Network,
-    Performance,
-    Information,
-    Database,
 }
 
 public enum LogLevel
 {
-    Debug,
     Verbose,
-    Important,
     Error,
 }
 

@@ -19,7 +19,4 @@ public enum WindowState
 {
     Normal,
     Minimised,
-    Maximised,
-    Fullscreen,
-    FullscreenBorderless,
 }

@@ -182,30 +182,5 @@ public static class ScreenExtensions
 
     public static bool IsCurrentScreen(this IScreen screen) => (screen as Screen)?.Stack?.CurrentScreen == screen;
 
-    public static void MakeCurrent(this IScreen screen)
-    {
-        var stack = stackOf(screen);
-        while (stack.CurrentScreen != null && stack.CurrentScreen != screen)
-        {
-            var c = stack.CurrentScreen;
-            stack.Exit(c);
-            if (stack.CurrentScreen == c) return;
-        }
-    }
-
-    public static IScreen? GetParentScreen(this IScreen screen)
-    {
-        var list = (screen as Screen)?.Stack?.Screens;
-        int i = list?.IndexOf((Screen)screen) ?? -1;
-        return i > 0 ? list![i - 1] : null;
-    }
-
-    public static IScreen? GetChildScreen(this IScreen screen)
-    {
-        var list = (screen as Screen)?.Stack?.Screens;
-        int i = list?.IndexOf((Screen)screen) ?? -1;
-        return i >= 0 && i < list!.Count - 1 ? list[i + 1] : null;
-    }
-
     public static Drawable AsDrawable(this IScreen screen) => (Drawable)screen;
 }

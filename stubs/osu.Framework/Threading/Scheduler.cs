@@ -21,14 +21,6 @@ public class Scheduler
 
     public IClock Clock => clock;
 
-    public bool HasPendingTasks
-    {
-        get
-        {
-            lock (queue) return queue.Count > 0 || timed.Count > 0;
-        }
-    }
-
     /// <summary>Switches the clock, keeping the time left on each delayed task.</summary>
     public void UpdateClock(IClock newClock)
     {

@@ -101,12 +101,6 @@ public class FramedClock : IFrameBasedClock
     public double Rate => Source.Rate;
     public bool IsRunning => Source.IsRunning;
 
-    public void ChangeSource(IClock source)
-    {
-        Source = source;
-        CurrentTime = LastFrameTime = source.CurrentTime;
-    }
-
     public virtual void ProcessFrame()
     {
         if (processSource && Source is IFrameBasedClock framed) framed.ProcessFrame();

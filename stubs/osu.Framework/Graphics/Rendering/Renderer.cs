@@ -6,7 +6,6 @@ namespace osu.Framework.Graphics.Rendering;
 public enum TextureFilteringMode
 {
     Linear,
-    Nearest,
 }
 
 public interface IRenderer

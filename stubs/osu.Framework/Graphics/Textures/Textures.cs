@@ -122,6 +122,3 @@ public class TextureStore : IResourceStore<Texture>
     public IEnumerable<string> GetAvailableResources() => uploads.GetAvailableResources();
     public void Dispose() => uploads.Dispose();
 }
-
-/// <summary>A texture store for big images (here the same store).</summary>
-public class LargeTextureStore(IRenderer renderer, IResourceStore<TextureUpload>? store = null) : TextureStore(renderer, store);

@@ -27,11 +27,6 @@ public class ResourceStore<T> : IResourceStore<T>
         lock (stores) stores.Add(store);
     }
 
-    public virtual void RemoveStore(IResourceStore<T> store)
-    {
-        lock (stores) stores.Remove(store);
-    }
-
     public virtual T Get(string name) => snapshot().Select(s => s.Get(name)).FirstOrDefault(r => r != null)!;
     public virtual Stream GetStream(string name) => snapshot().Select(s => s.GetStream(name)).FirstOrDefault(r => r != null)!;
     public virtual IEnumerable<string> GetAvailableResources() => snapshot().SelectMany(s => s.GetAvailableResources()).Distinct();
@@ -47,16 +42,6 @@ public class ResourceStore<T> : IResourceStore<T>
     }
 }
 
-/// <summary>Looks names up under "<namespace>/".</summary>
-public class NamespacedResourceStore<T>(IResourceStore<T> store, string ns) : ResourceStore<T>(store)
-    where T : class
-{
-    public override T Get(string name) => base.Get($"{ns}/{name}");
-    public override Stream GetStream(string name) => base.GetStream($"{ns}/{name}");
-
-    public override IEnumerable<string> GetAvailableResources() =>
-        base.GetAvailableResources().Where(n => n.StartsWith(ns + "/")).Select(n => n[(ns.Length + 1)..]);
-}
 
 /// <summary>Embedded resources of an assembly; "Textures/a.png" matches a manifest name ending in ".Textures.a.png".</summary>
 public class DllResourceStore(Assembly assembly) : IResourceStore<byte[]>
