@@ -188,16 +188,16 @@ public abstract class Drawable : IDrawable, IDisposable
 
     public Vector2 DrawPosition => new Vector2(PlacementAxis(0), PlacementAxis(1));
 
+    private static Vector2 rotate(Vector2 v, float degrees)
+    {
+        if (degrees == 0) return v;
+        float r = MathF.PI * degrees / 180, c = MathF.Cos(r), s = MathF.Sin(r);
+        return new Vector2(v.X * c - v.Y * s, v.X * s + v.Y * c);
+    }
+
     public Vector2 ToParentSpace(Vector2 local)
     {
-        var v = (local - OriginPosition) * Scale;
-        if (Rotation != 0)
-        {
-            float r = MathF.PI * Rotation / 180, c = MathF.Cos(r), s = MathF.Sin(r);
-            v = new Vector2(v.X * c - v.Y * s, v.X * s + v.Y * c);
-        }
-
-        v += DrawPosition;
+        var v = rotate((local - OriginPosition) * Scale, Rotation) + DrawPosition;
         if (Parent != null) v += Parent.ChildOffset;
         return v;
     }
@@ -206,11 +206,7 @@ public abstract class Drawable : IDrawable, IDisposable
     {
         var v = p - DrawPosition;
         if (Parent != null) v -= Parent.ChildOffset;
-        if (Rotation != 0)
-        {
-            float r = -MathF.PI * Rotation / 180, c = MathF.Cos(r), s = MathF.Sin(r);
-            v = new Vector2(v.X * c - v.Y * s, v.X * s + v.Y * c);
-        }
+        v = rotate(v, -Rotation);
 
         return new Vector2(Scale.X == 0 ? 0 : v.X / Scale.X, Scale.Y == 0 ? 0 : v.Y / Scale.Y) + OriginPosition;
     }

@@ -17,17 +17,8 @@ public interface IFrameBasedClock : IClock
     void ProcessFrame();
 }
 
-public interface IAdjustableClock : IClock
-{
-    new double Rate { get; set; }
-    void Reset();
-    void Start();
-    void Stop();
-    bool Seek(double position);
-}
-
 /// <summary>Time in ms from a stopwatch, scaled by Rate from the moment Rate is set.</summary>
-public class StopwatchClock : IAdjustableClock
+public class StopwatchClock : IClock
 {
     private readonly Stopwatch stopwatch = new();
     private double rateChangeElapsed;
@@ -58,18 +49,6 @@ public class StopwatchClock : IAdjustableClock
 
     public void Start() => stopwatch.Start();
     public void Stop() => stopwatch.Stop();
-
-    public void Reset()
-    {
-        stopwatch.Reset();
-        rateChangeElapsed = rateChangeTime = seekOffset = 0;
-    }
-
-    public void Restart()
-    {
-        Reset();
-        Start();
-    }
 
     public bool Seek(double position)
     {
