@@ -1,7 +1,6 @@
 // Stand-in for osu!framework's Drawable: geometry, layout maths, lifecycle, scheduling, transforms and input hooks.
 using System.Reflection;
 using osu.Framework.Allocation;
-using osu.Framework.Development;
 using osu.Framework.Graphics.Colour;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Cursor;
@@ -404,8 +403,8 @@ public abstract class Drawable : IDrawable, IDisposable
 
     private Scheduler? scheduler, schedulerAfterChildren;
 
-    protected internal Scheduler Scheduler => scheduler ??= new Scheduler(() => ThreadSafety.IsUpdateThread, timeSource);
-    protected internal Scheduler SchedulerAfterChildren => schedulerAfterChildren ??= new Scheduler(() => ThreadSafety.IsUpdateThread, timeSource);
+    protected internal Scheduler Scheduler => scheduler ??= new Scheduler(timeSource);
+    protected internal Scheduler SchedulerAfterChildren => schedulerAfterChildren ??= new Scheduler(timeSource);
 
     protected internal ScheduledDelegate? Schedule(Action action) => Scheduler.Add(action);
     protected internal ScheduledDelegate? Schedule<T>(Action<T> action, T data) => Scheduler.Add(action, data);

@@ -76,7 +76,7 @@ namespace osu.Framework.Platform
         public DependencyContainer Dependencies { get; } = new DependencyContainer();
         public TextWriter Output { get; set; } = Console.Out;
 
-        public GameThread UpdateThread { get; } = new GameThread("Update", () => ThreadSafety.IsUpdateThread);
+        public GameThread UpdateThread { get; } = new GameThread("Update");
         public GameThread DrawThread { get; } = new GameThread("Draw");
         public GameThread InputThread { get; } = new GameThread("Input");
         public AudioThread AudioThread { get; } = new AudioThread();
@@ -100,8 +100,6 @@ namespace osu.Framework.Platform
             Directory.CreateDirectory(storagePath);
             Storage = new NativeStorage(storagePath);
             frameClock = new FramedClock(clock);
-            foreach (var t in new[] { UpdateThread, DrawThread, InputThread, AudioThread })
-                t.Clock.Throttling = false;
         }
 
         public virtual void OpenUrlExternally(string url) => Output.WriteLine($"open url: {url}");

@@ -6,20 +6,12 @@ namespace osu.Framework.Threading;
 
 public class Scheduler
 {
-    private readonly Func<bool> isMainThread;
     private IClock clock;
     private readonly List<ScheduledDelegate> queue = new();
     private readonly List<ScheduledDelegate> timed = new();
 
-    /// <param name="isMainThread">Whether the calling thread is the one that runs Update (default: the update thread).</param>
-    /// <param name="clock">The clock delayed tasks wait on (default: a real-time stopwatch).</param>
-    public Scheduler(Func<bool>? isMainThread = null, IClock? clock = null)
-    {
-        this.isMainThread = isMainThread ?? (() => ThreadSafety.IsUpdateThread);
-        this.clock = clock ?? new StopwatchClock(true);
-    }
-
-    public IClock Clock => clock;
+    /// <param name="clock">The clock delayed tasks wait on.</param>
+    public Scheduler(IClock clock) => this.clock = clock;
 
     /// <summary>Switches the clock, keeping the time left on each delayed task.</summary>
     public void UpdateClock(IClock newClock)
@@ -34,7 +26,7 @@ public class Scheduler
 
     public ScheduledDelegate? Add(Action task, bool forceScheduled = true)
     {
-        if (!forceScheduled && isMainThread())
+        if (!forceScheduled && ThreadSafety.IsUpdateThread)
         {
             task();
             return null;

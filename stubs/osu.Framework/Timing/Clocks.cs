@@ -98,24 +98,5 @@ public class FramedClock : IFrameBasedClock
     }
 }
 
-/// <summary>A real-time framed clock whose ProcessFrame sleeps to hold MaximumUpdateHz.</summary>
-public class ThrottledFrameClock : FramedClock
-{
-    public double MaximumUpdateHz = 1000;
-    public bool Throttling = true;
-
-    private readonly Stopwatch realTime = Stopwatch.StartNew();
-    private double lastFrameStart;
-
-    public override void ProcessFrame()
-    {
-        if (Throttling && MaximumUpdateHz > 0)
-        {
-            double wait = 1000 / MaximumUpdateHz - (realTime.Elapsed.TotalMilliseconds - lastFrameStart);
-            if (wait > 0) Thread.Sleep(TimeSpan.FromMilliseconds(wait));
-        }
-
-        lastFrameStart = realTime.Elapsed.TotalMilliseconds;
-        base.ProcessFrame();
-    }
-}
+/// <summary>A thread's framed clock. The hosts run every thread's frame on the update loop, which keeps the pace, so it never waits.</summary>
+public class ThrottledFrameClock : FramedClock;
