@@ -9,7 +9,6 @@ using osu.Framework.Input;
 using osu.Framework.Input.Bindings;
 using osu.Framework.Localisation;
 using osu.Framework.Screens;
-using osuTK;
 using osuTK.Input;
 
 namespace osu.Framework.Platform;

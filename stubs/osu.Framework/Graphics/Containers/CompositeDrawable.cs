@@ -1,6 +1,5 @@
 // Stand-in for osu!framework's CompositeDrawable and Container: an ordered child list with parent links, padding and auto-size.
 using System.Collections;
-using osu.Framework.Allocation;
 using osu.Framework.Graphics.Colour;
 using osu.Framework.Graphics.Effects;
 using osuTK;

@@ -24,7 +24,6 @@ namespace osu.Framework.Graphics.Effects
     public enum EdgeEffectType
     {
         None,
-        Shadow,
         Glow,
     }
 

@@ -6,14 +6,7 @@ using SixLabors.ImageSharp.PixelFormats;
 
 namespace osu.Framework.Graphics.Textures;
 
-public interface ITextureUpload : IDisposable
-{
-    int Width { get; }
-    int Height { get; }
-    ReadOnlySpan<Rgba32> Data { get; }
-}
-
-public class TextureUpload : ITextureUpload
+public class TextureUpload : IDisposable
 {
     private readonly Image<Rgba32> image;
 
@@ -26,17 +19,6 @@ public class TextureUpload : ITextureUpload
 
     public int Width => image.Width;
     public int Height => image.Height;
-
-    public ReadOnlySpan<Rgba32> Data
-    {
-        get
-        {
-            if (image.DangerousTryGetSinglePixelMemory(out var memory)) return memory.Span;
-            var pixels = new Rgba32[Width * Height];
-            image.CopyPixelDataTo(pixels);
-            return pixels;
-        }
-    }
 
     public void Dispose() => image.Dispose();
 }
@@ -55,7 +37,7 @@ public class Texture : IDisposable
     public bool IsDisposed { get; private set; }
 
     /// <summary>Takes the upload (and disposes it, as the engine does once it is on the GPU).</summary>
-    public void SetData(ITextureUpload upload)
+    public void SetData(TextureUpload upload)
     {
         ObjectDisposedException.ThrowIf(IsDisposed, this);
         upload.Dispose();

@@ -1,7 +1,6 @@
 // Stand-in for osu!framework's transforms: each lands its end value at its end time, no in-between values.
 using System.Reflection;
 using osu.Framework.Graphics.Colour;
-using osu.Framework.Graphics.Containers;
 using osuTK;
 
 namespace osu.Framework.Graphics.Transforms
