@@ -112,12 +112,6 @@ namespace osu.Framework.Graphics.Transforms
 
         public TransformSequence<T> Expire() => Add(null, End - Start, () => Target.Expire());
     }
-
-    public static class TransformSequenceExtensions
-    {
-        public static TransformSequence<T> Append<T>(this TransformSequence<T> s, string? member, double duration, Action apply) where T : Drawable
-            => s.Add(member, duration, apply);
-    }
 }
 
 namespace osu.Framework.Graphics
@@ -138,7 +132,6 @@ namespace osu.Framework.Graphics
         public static TransformSequence<T> MoveToY<T>(this T d, float y, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).MoveToY(y, duration, easing);
         public static TransformSequence<T> ScaleTo<T>(this T d, float scale, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ScaleTo(scale, duration, easing);
         public static TransformSequence<T> ScaleTo<T>(this T d, Vector2 scale, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ScaleTo(scale, duration, easing);
-        public static TransformSequence<T> ResizeTo<T>(this T d, float size, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeTo(size, duration, easing);
         public static TransformSequence<T> ResizeTo<T>(this T d, Vector2 size, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeTo(size, duration, easing);
         public static TransformSequence<T> ResizeWidthTo<T>(this T d, float width, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeWidthTo(width, duration, easing);
         public static TransformSequence<T> ResizeHeightTo<T>(this T d, float height, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeHeightTo(height, duration, easing);
@@ -174,9 +167,6 @@ namespace osu.Framework.Graphics
 
         public static TransformSequence<T> ScaleTo<T>(this TransformSequence<T> s, Vector2 scale, double duration = 0, Easing easing = Easing.None) where T : Drawable
             => s.Add(nameof(Drawable.Scale), duration, () => s.Target.Scale = scale);
-
-        public static TransformSequence<T> ResizeTo<T>(this TransformSequence<T> s, float size, double duration = 0, Easing easing = Easing.None) where T : Drawable
-            => s.ResizeTo(new Vector2(size), duration, easing);
 
         public static TransformSequence<T> ResizeTo<T>(this TransformSequence<T> s, Vector2 size, double duration = 0, Easing easing = Easing.None) where T : Drawable
             => s.Add(nameof(Drawable.Size), duration, () => s.Target.Size = size);
