@@ -146,13 +146,13 @@ public abstract class Drawable : IDrawable, IDisposable
         float s = Of(Size, axis);
         if ((RelativeSizeAxes & AxisFlag(axis)) == 0) return s;
 
-        float factor = Parent?.RelativeFactorAxis(axis) ?? 1;
+        float factor = Parent?.ChildSizeAxis(axis) ?? 1;
         s *= factor;
 
         if (RelativeSizeAxes == Axes.Both && FillMode != FillMode.Stretch && FillAspectRatio > 0)
         {
             int other = 1 - axis;
-            float o = Of(Size, other) * (Parent?.RelativeFactorAxis(other) ?? 1);
+            float o = Of(Size, other) * (Parent?.ChildSizeAxis(other) ?? 1);
             float ratio = axis == 0 ? FillAspectRatio : 1 / FillAspectRatio;
             float fromOther = o * ratio;
             s = FillMode == FillMode.Fit ? Math.Min(s, fromOther) : Math.Max(s, fromOther);
@@ -180,7 +180,7 @@ public abstract class Drawable : IDrawable, IDisposable
         if (flow != null) return flow.Value + (Of(Margin, axis, false) + OriginAxis(axis)) * Of(Scale, axis);
 
         float pos = Of(Position, axis);
-        if ((RelativePositionAxes & AxisFlag(axis)) != 0) pos *= Parent.RelativeFactorAxis(axis);
+        if ((RelativePositionAxes & AxisFlag(axis)) != 0) pos *= Parent.ChildSizeAxis(axis);
         if (!ignoreAnchor) pos += AnchorFraction(Anchor, axis) * Parent.ChildSizeAxis(axis);
         return pos;
     }

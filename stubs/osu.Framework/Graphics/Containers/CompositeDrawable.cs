@@ -170,7 +170,6 @@ public abstract class CompositeDrawable : Drawable
     // ---- layout ----
 
     internal float ChildSizeAxis(int axis) => Math.Max(0, DrawSizeAxis(axis) - Of(Padding, axis, false) - Of(Padding, axis, true));
-    internal float RelativeFactorAxis(int axis) => ChildSizeAxis(axis);
 
     public Vector2 ChildSize => new Vector2(ChildSizeAxis(0), ChildSizeAxis(1));
     public Vector2 ChildOffset => new Vector2(Padding.Left, Padding.Top);

@@ -242,10 +242,11 @@ public class GridContainer : CompositeDrawable
         float total = (AutoSizeAxes & AxisFlag(axis)) != 0 ? 0 : ChildSizeAxis(axis);
         float used = 0;
         int distributed = 0;
+        Dimension dim(int i) => i < dims.Length ? dims[i] : new Dimension();
 
         for (int i = 0; i < n; i++)
         {
-            var d = i < dims.Length ? dims[i] : new Dimension();
+            var d = dim(i);
             switch (d.Mode)
             {
                 case GridSizeMode.Absolute:
@@ -277,8 +278,8 @@ public class GridContainer : CompositeDrawable
         {
             float each = Math.Max(0, total - used) / distributed;
             for (int i = 0; i < n; i++)
-                if ((i < dims.Length ? dims[i] : new Dimension()).Mode == GridSizeMode.Distributed)
-                    result[i] = Math.Clamp(each, (i < dims.Length ? dims[i].MinSize : 0), (i < dims.Length ? dims[i].MaxSize : float.MaxValue));
+                if (dim(i) is { Mode: GridSizeMode.Distributed } d)
+                    result[i] = Math.Clamp(each, d.MinSize, d.MaxSize);
         }
 
         return result;
