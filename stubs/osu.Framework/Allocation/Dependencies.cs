@@ -9,33 +9,15 @@ public class BackgroundDependencyLoaderAttribute : Attribute
 }
 
 [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
-public class CachedAttribute : Attribute
+public class CachedAttribute(Type? type = null) : Attribute
 {
-    public Type? Type { get; set; }
-    public string? Name { get; set; }
-
-    public CachedAttribute()
-    {
-    }
-
-    public CachedAttribute(Type type) => Type = type;
+    public Type? Type { get; set; } = type;
 }
 
 [AttributeUsage(AttributeTargets.Property)]
-public class ResolvedAttribute : Attribute
+public class ResolvedAttribute(bool canBeNull = false) : Attribute
 {
-    public Type? Type { get; set; }
-    public bool CanBeNull { get; set; }
-
-    public ResolvedAttribute()
-    {
-    }
-
-    public ResolvedAttribute(Type? type = null, string? name = null, bool canBeNull = false)
-    {
-        Type = type;
-        CanBeNull = canBeNull;
-    }
+    public bool CanBeNull { get; set; } = canBeNull;
 }
 
 [AttributeUsage(AttributeTargets.Class)]
@@ -135,7 +117,7 @@ public static class DependencyActivator
                 var a = p.GetCustomAttribute<ResolvedAttribute>();
                 if (a == null) continue;
                 bool nullable = a.CanBeNull || isNullable(p.PropertyType, () => nullability.Create(p).WriteState);
-                p.SetValue(obj, resolve(owner, deps, a.Type ?? p.PropertyType, nullable));
+                p.SetValue(obj, resolve(owner, deps, p.PropertyType, nullable));
             }
         }
 
