@@ -85,7 +85,7 @@ public abstract class IniConfigManager<TLookup> : ConfigManager<TLookup>
     /// <summary>The ini file name in the storage: the config class's name.</summary>
     protected virtual string Filename => GetType().Name + ".ini";
 
-    protected IniConfigManager(Storage? storage, IDictionary<TLookup, object>? defaultOverrides = null)
+    protected IniConfigManager(Storage? storage)
     {
         Storage = storage;
         InitialiseDefaults();

@@ -58,11 +58,5 @@ public class NativeStorage : Storage
         return true;
     }
 
-    public override bool OpenFileExternally(string filename)
-    {
-        Console.WriteLine($"open: {GetFullPath(filename)}");
-        return true;
-    }
-
     private IEnumerable<string> relative(string[] paths) => paths.Select(p => Path.GetRelativePath(BasePath, p));
 }

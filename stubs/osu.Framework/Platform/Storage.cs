@@ -5,10 +5,7 @@ public abstract class Storage
 {
     protected string BasePath { get; }
 
-    protected Storage(string path, string? subfolder = null)
-    {
-        BasePath = Path.GetFullPath(subfolder == null ? path : Path.Combine(path, subfolder));
-    }
+    protected Storage(string path) => BasePath = Path.GetFullPath(path);
 
     public abstract string GetFullPath(string path, bool createIfNotExisting = false);
     public abstract bool Exists(string path);
@@ -20,10 +17,9 @@ public abstract class Storage
     public abstract Stream GetStream(string path, FileAccess access = FileAccess.Read, FileMode mode = FileMode.OpenOrCreate);
     public abstract Storage GetStorageForDirectory(string path);
     public abstract bool PresentFileExternally(string filename);
-    public abstract bool OpenFileExternally(string filename);
 
     public Stream? OpenRead(string path) => Exists(path) ? GetStream(path) : null;
 
     /// <summary>Opens the root folder in the platform's file manager (here: prints what would be opened).</summary>
-    public virtual void PresentExternally() => OpenFileExternally(string.Empty);
+    public virtual void PresentExternally() => PresentFileExternally(string.Empty);
 }

@@ -94,8 +94,6 @@ public class ScreenStack : CompositeDrawable
 
     public IScreen? CurrentScreen => stack.Count > 0 ? stack[^1] : null;
 
-    internal List<Screen> Screens => stack;
-
     public void Push(IScreen screen) => Push(null, screen);
 
     /// <summary>Loads the screen with the dependencies of the screen it was pushed from (else the stack's), then shows it.</summary>
