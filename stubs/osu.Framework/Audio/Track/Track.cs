@@ -66,8 +66,7 @@ public class Track : IDisposable
         {
             clock.Stop();
             clock.Seek(Math.Clamp(clock.CurrentTime, 0, Length));
-            timer?.Dispose();
-            timer = null;
+            disarm();
         }
     }
 
@@ -97,6 +96,12 @@ public class Track : IDisposable
         timer = new Timer(_ => onTimer(), null, TimeSpan.FromMilliseconds(left), Timeout.InfiniteTimeSpan);
     }
 
+    private void disarm()
+    {
+        timer?.Dispose();
+        timer = null;
+    }
+
     private void onTimer()
     {
         lock (sync)
@@ -118,8 +123,7 @@ public class Track : IDisposable
             {
                 clock.Stop();
                 clock.Seek(Length);
-                timer?.Dispose();
-                timer = null;
+                disarm();
             }
         }
 
@@ -132,8 +136,7 @@ public class Track : IDisposable
         {
             disposed = true;
             clock.Stop();
-            timer?.Dispose();
-            timer = null;
+            disarm();
         }
 
         GC.SuppressFinalize(this);

@@ -1,5 +1,6 @@
-// Stand-in for the engine's resource stores: lookups by name over assemblies, other stores, namespaces and the web.
+// Stand-in for the engine's resource stores: lookups by name over assemblies, other stores and the web.
 using System.Reflection;
+using osu.Framework.Extensions;
 
 namespace osu.Framework.IO.Stores;
 
@@ -42,7 +43,6 @@ public class ResourceStore<T> : IResourceStore<T>
     }
 }
 
-
 /// <summary>Embedded resources of an assembly; "Textures/a.png" matches a manifest name ending in ".Textures.a.png".</summary>
 public class DllResourceStore(Assembly assembly) : IResourceStore<byte[]>
 {
@@ -51,10 +51,7 @@ public class DllResourceStore(Assembly assembly) : IResourceStore<byte[]>
     public byte[] Get(string name)
     {
         using var stream = GetStream(name);
-        if (stream == null) return null!;
-        using var ms = new MemoryStream();
-        stream.CopyTo(ms);
-        return ms.ToArray();
+        return stream?.ReadAllBytesToArray()!;
     }
 
     public Stream GetStream(string name)
