@@ -23,13 +23,7 @@ public partial class DrawSizePreservingFillContainer : Container
     {
         base.Update();
 
-        var ratio = new Vector2(DrawWidth / TargetDrawSize.X, DrawHeight / TargetDrawSize.Y);
-        float scale = Strategy switch
-        {
-            DrawSizePreservationStrategy.Minimum => Math.Min(ratio.X, ratio.Y),
-            DrawSizePreservationStrategy.Maximum => Math.Max(ratio.X, ratio.Y),
-            _ => 1,
-        };
+        float scale = Math.Min(DrawWidth / TargetDrawSize.X, DrawHeight / TargetDrawSize.Y);
         if (scale <= 0 || float.IsNaN(scale) || float.IsInfinity(scale)) return;
 
         content.Scale = new Vector2(scale);
@@ -40,6 +34,4 @@ public partial class DrawSizePreservingFillContainer : Container
 public enum DrawSizePreservationStrategy
 {
     Minimum,
-    Maximum,
-    None,
 }

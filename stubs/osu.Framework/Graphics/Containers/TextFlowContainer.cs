@@ -60,11 +60,8 @@ public partial class TextFlowContainer : FillFlowContainer
     /// <summary>A line break: the flow starts a new row here.</summary>
     public partial class NewLineContainer : Container
     {
-        public readonly bool IndicatesNewParagraph;
-
         public NewLineContainer(bool newParagraph)
         {
-            IndicatesNewParagraph = newParagraph;
         }
     }
 }
