@@ -11,7 +11,6 @@ public readonly struct Colour4 : IEquatable<Colour4>
     public Colour4(float r, float g, float b, float a) { R = r; G = g; B = b; A = a; }
     public Colour4(byte r, byte g, byte b, byte a) : this(r / 255f, g / 255f, b / 255f, a / 255f) { }
 
-    public static Colour4 Transparent => new(1f, 1f, 1f, 0f);
     public static Colour4 White => new(1f, 1f, 1f, 1f);
     public static Colour4 Black => new(0f, 0f, 0f, 1f);
     public static Colour4 Gray => new((byte)128, (byte)128, (byte)128, (byte)255);

@@ -28,10 +28,8 @@ public struct Vector2 : IEquatable<Vector2>
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.X + b.X, a.Y + b.Y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.X - b.X, a.Y - b.Y);
-    public static Vector2 operator -(Vector2 a) => new(-a.X, -a.Y);
     public static Vector2 operator *(Vector2 a, Vector2 b) => new(a.X * b.X, a.Y * b.Y);
     public static Vector2 operator *(Vector2 a, float s) => new(a.X * s, a.Y * s);
-    public static Vector2 operator *(float s, Vector2 a) => new(a.X * s, a.Y * s);
     public static Vector2 operator /(Vector2 a, Vector2 b) => new(a.X / b.X, a.Y / b.Y);
     public static Vector2 operator /(Vector2 a, float s) => new(a.X / s, a.Y / s);
     public static bool operator ==(Vector2 a, Vector2 b) => a.Equals(b);

@@ -15,12 +15,7 @@ public struct RectangleF
         Height = height;
     }
 
-    public readonly float Left => X;
-    public readonly float Top => Y;
     public readonly float Right => X + Width;
     public readonly float Bottom => Y + Height;
-    public readonly Vector2 Size => new(Width, Height);
-    public readonly Vector2 Centre => new(X + Width / 2, Y + Height / 2);
 
-    public readonly bool Contains(Vector2 p) => p.X >= X && p.X < Right && p.Y >= Y && p.Y < Bottom;
 }

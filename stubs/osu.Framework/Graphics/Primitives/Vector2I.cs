@@ -8,7 +8,6 @@ public struct Vector2I : IEquatable<Vector2I>
     public int X;
     public int Y;
 
-    public Vector2I(int value) { X = Y = value; }
     public Vector2I(int x, int y) { X = x; Y = y; }
 
     public static implicit operator Vector2(Vector2I v) => new(v.X, v.Y);
