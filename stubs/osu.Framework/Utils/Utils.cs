@@ -29,9 +29,6 @@ public static class PathApproximator
 {
     private const int points_per_segment = 16;
 
-    public static List<Vector2> BSplineToPiecewiseLinear(Vector2[] controlPoints, int degree) =>
-        BSplineToPiecewiseLinear((ReadOnlySpan<Vector2>)controlPoints, degree);
-
     /// <summary>Samples a clamped uniform B-spline of the given degree over the control points (de Boor).</summary>
     public static List<Vector2> BSplineToPiecewiseLinear(ReadOnlySpan<Vector2> controlPoints, int degree)
     {
