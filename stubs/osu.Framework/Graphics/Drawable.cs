@@ -337,10 +337,7 @@ public abstract class Drawable : IDrawable, IDisposable
     {
     }
 
-    public double LifetimeStart { get; set; } = double.MinValue;
     public double LifetimeEnd { get; set; } = double.MaxValue;
-    public bool RemoveWhenNotAlive { get; set; } = true;
-    public bool IsAlive => Time >= LifetimeStart && Time < LifetimeEnd;
 
     /// <summary>Removes the drawable from its parent once its transforms have finished.</summary>
     public virtual void Expire(bool calculateLifetimeStart = false) => LifetimeEnd = LatestTransformEndTime;

@@ -151,7 +151,7 @@ public abstract class CompositeDrawable : Drawable
         {
             if (c.Parent != this) continue;
             c.UpdateSubTree();
-            if (c.RemoveWhenNotAlive && c.LifetimeEnd != double.MaxValue && c.Time >= c.LifetimeEnd)
+            if (c.LifetimeEnd != double.MaxValue && c.Time >= c.LifetimeEnd)
                 RemoveInternal(c, true);
         }
     }
