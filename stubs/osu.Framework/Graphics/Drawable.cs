@@ -83,7 +83,6 @@ public abstract class Drawable : IDrawable, IDisposable
         }
     }
     public Axes RelativePositionAxes { get => relativePositionAxes; set => set(ref relativePositionAxes, value); }
-    public Axes BypassAutoSizeAxes { get; set; }
     public MarginPadding Margin { get => margin; set => set(ref margin, value); }
     public FillMode FillMode { get => fillMode; set => set(ref fillMode, value); }
     public float FillAspectRatio { get => fillAspectRatio; set => set(ref fillAspectRatio, value); }
@@ -315,7 +314,7 @@ public abstract class Drawable : IDrawable, IDisposable
     {
         if (IsDisposed || LoadState < LoadState.Ready) return false;
 
-        if (customClock != null && ProcessCustomClock) customClock.ProcessFrame();
+        customClock?.ProcessFrame();
 
         if (LoadState == LoadState.Ready)
         {
@@ -372,7 +371,6 @@ public abstract class Drawable : IDrawable, IDisposable
 
     private IFrameBasedClock? customClock;
     internal IFrameBasedClock? RootClock;
-    public bool ProcessCustomClock { get; set; } = true;
 
     public IFrameBasedClock Clock
     {

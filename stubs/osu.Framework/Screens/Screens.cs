@@ -7,7 +7,6 @@ namespace osu.Framework.Screens;
 public interface IScreen : IDrawable
 {
     bool ValidForResume { get; set; }
-    bool ValidForPush { get; set; }
     void OnEntering(ScreenTransitionEvent e);
     bool OnExiting(ScreenExitEvent e);
     void OnSuspending(ScreenTransitionEvent e);
@@ -37,7 +36,6 @@ public class ScreenExitEvent : ScreenTransitionEvent
 public class Screen : CompositeDrawable, IScreen
 {
     public bool ValidForResume { get; set; } = true;
-    public bool ValidForPush { get; set; } = true;
 
     internal ScreenStack? Stack;
 
@@ -111,8 +109,6 @@ public class ScreenStack : CompositeDrawable
         screen.Stack = this;
 
         screen.Load(source is Drawable from && from.LoadState >= LoadState.Ready ? from.Dependencies : Dependencies);
-
-        if (!screen.ValidForPush) return;
 
         if (last != null) last.OnSuspending(new ScreenTransitionEvent(last, screen));
         stack.Add(screen);

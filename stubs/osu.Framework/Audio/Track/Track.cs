@@ -11,7 +11,6 @@ public class Track : IDisposable
 
     public string Name { get; }
     public double Length { get; set; }
-    public bool Looping { get; set; }
     public BindableNumber<double> Volume { get; } = new BindableDouble(1) { MinValue = 0, MaxValue = 1 };
 
     private readonly StopwatchClock clock = new();
@@ -114,17 +113,9 @@ public class Track : IDisposable
                 return;
             }
 
-            if (Looping)
-            {
-                clock.Seek(0);
-                arm();
-            }
-            else
-            {
-                clock.Stop();
-                clock.Seek(Length);
-                disarm();
-            }
+            clock.Stop();
+            clock.Seek(Length);
+            disarm();
         }
 
         Completed?.Invoke();

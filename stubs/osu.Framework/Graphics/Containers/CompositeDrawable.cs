@@ -186,7 +186,7 @@ public abstract class CompositeDrawable : Drawable
         float max = 0;
         foreach (var c in internalChildren)
         {
-            if (!c.IsPresent || (c.BypassAutoSizeAxes & flag) != 0 || (c.RelativeSizeAxes & flag) != 0) continue;
+            if (!c.IsPresent || (c.RelativeSizeAxes & flag) != 0) continue;
             max = Math.Max(max, ExtentOf(c, axis));
         }
 

@@ -27,8 +27,6 @@ public abstract partial class TextBox : Container, IHasCurrentValue<string>, IHa
 
     public bool CommitOnFocusLost { get; set; }
 
-    public bool ReleaseFocusOnCommit { get; set; } = true;
-
     /// <summary>The most characters the text may hold; null for no limit.</summary>
     public int? LengthLimit { get; set; }
 
@@ -147,7 +145,7 @@ public abstract partial class TextBox : Container, IHasCurrentValue<string>, IHa
     {
         bool newText = Text != lastCommitText;
         lastCommitText = Text;
-        if (ReleaseFocusOnCommit && HasFocus) GetContainingInputManager()?.ChangeFocus(null);
+        if (HasFocus) GetContainingInputManager()?.ChangeFocus(null);
         OnCommit?.Invoke(this, newText);
     }
 
