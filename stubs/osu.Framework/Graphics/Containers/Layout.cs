@@ -314,7 +314,6 @@ public class GridContainer : CompositeDrawable
 
 public class CircularContainer : Container
 {
-    public CircularContainer() => Masking = true;
 }
 
 public class ClickableContainer : Container

@@ -33,7 +33,6 @@ public abstract class ScrollContainer<T> : Container<T>
     {
         ScrollDirection = scrollDirection;
         axis = (int)scrollDirection;
-        Masking = true;
         AddInternal(ScrollContent = new Container<T>
         {
             RelativeSizeAxes = scrollDirection == Direction.Vertical ? Axes.X : Axes.Y,

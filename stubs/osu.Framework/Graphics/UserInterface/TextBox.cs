@@ -36,7 +36,6 @@ public abstract partial class TextBox : Container, IHasCurrentValue<string>, IHa
 
     protected TextBox()
     {
-        Masking = true;
         Add(TextContainer = new Container
         {
             RelativeSizeAxes = Axes.Both,
