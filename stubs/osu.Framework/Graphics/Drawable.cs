@@ -1,7 +1,6 @@
 // Stand-in for osu!framework's Drawable: geometry, layout maths, lifecycle, scheduling, transforms and input hooks.
 using System.Reflection;
 using osu.Framework.Allocation;
-using osu.Framework.Development;
 using osu.Framework.Graphics.Colour;
 using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Cursor;
@@ -38,9 +37,6 @@ public abstract class Drawable : IDrawable, IDisposable
 {
     /// <summary>Bumped by every change that can move or resize something; layout caches compare against it.</summary>
     internal static long LayoutVersion;
-
-    private static long childIds;
-    internal readonly long ChildId = Interlocked.Increment(ref childIds);
 
     private Vector2 position, size, scale = Vector2.One;
     private float rotation, alpha = 1, depth, fillAspectRatio = 1;
@@ -87,7 +83,6 @@ public abstract class Drawable : IDrawable, IDisposable
         }
     }
     public Axes RelativePositionAxes { get => relativePositionAxes; set => set(ref relativePositionAxes, value); }
-    public Axes BypassAutoSizeAxes { get; set; }
     public MarginPadding Margin { get => margin; set => set(ref margin, value); }
     public FillMode FillMode { get => fillMode; set => set(ref fillMode, value); }
     public float FillAspectRatio { get => fillAspectRatio; set => set(ref fillAspectRatio, value); }
@@ -150,13 +145,13 @@ public abstract class Drawable : IDrawable, IDisposable
         float s = Of(Size, axis);
         if ((RelativeSizeAxes & AxisFlag(axis)) == 0) return s;
 
-        float factor = Parent?.RelativeFactorAxis(axis) ?? 1;
+        float factor = Parent?.ChildSizeAxis(axis) ?? 1;
         s *= factor;
 
         if (RelativeSizeAxes == Axes.Both && FillMode != FillMode.Stretch && FillAspectRatio > 0)
         {
             int other = 1 - axis;
-            float o = Of(Size, other) * (Parent?.RelativeFactorAxis(other) ?? 1);
+            float o = Of(Size, other) * (Parent?.ChildSizeAxis(other) ?? 1);
             float ratio = axis == 0 ? FillAspectRatio : 1 / FillAspectRatio;
             float fromOther = o * ratio;
             s = FillMode == FillMode.Fit ? Math.Min(s, fromOther) : Math.Max(s, fromOther);
@@ -168,7 +163,6 @@ public abstract class Drawable : IDrawable, IDisposable
     public Vector2 DrawSize => new Vector2(DrawWidth, DrawHeight);
     public float DrawWidth => DrawSizeAxis(0);
     public float DrawHeight => DrawSizeAxis(1);
-    public Vector2 LayoutSize => DrawSize + Margin.Total;
 
     /// <summary>The local point that sits on the anchor (the origin), measured from the top-left of the draw rectangle.</summary>
     internal float OriginAxis(int axis) =>
@@ -185,23 +179,23 @@ public abstract class Drawable : IDrawable, IDisposable
         if (flow != null) return flow.Value + (Of(Margin, axis, false) + OriginAxis(axis)) * Of(Scale, axis);
 
         float pos = Of(Position, axis);
-        if ((RelativePositionAxes & AxisFlag(axis)) != 0) pos *= Parent.RelativeFactorAxis(axis);
+        if ((RelativePositionAxes & AxisFlag(axis)) != 0) pos *= Parent.ChildSizeAxis(axis);
         if (!ignoreAnchor) pos += AnchorFraction(Anchor, axis) * Parent.ChildSizeAxis(axis);
         return pos;
     }
 
     public Vector2 DrawPosition => new Vector2(PlacementAxis(0), PlacementAxis(1));
 
+    private static Vector2 rotate(Vector2 v, float degrees)
+    {
+        if (degrees == 0) return v;
+        float r = MathF.PI * degrees / 180, c = MathF.Cos(r), s = MathF.Sin(r);
+        return new Vector2(v.X * c - v.Y * s, v.X * s + v.Y * c);
+    }
+
     public Vector2 ToParentSpace(Vector2 local)
     {
-        var v = (local - OriginPosition) * Scale;
-        if (Rotation != 0)
-        {
-            float r = MathF.PI * Rotation / 180, c = MathF.Cos(r), s = MathF.Sin(r);
-            v = new Vector2(v.X * c - v.Y * s, v.X * s + v.Y * c);
-        }
-
-        v += DrawPosition;
+        var v = rotate((local - OriginPosition) * Scale, Rotation) + DrawPosition;
         if (Parent != null) v += Parent.ChildOffset;
         return v;
     }
@@ -210,11 +204,7 @@ public abstract class Drawable : IDrawable, IDisposable
     {
         var v = p - DrawPosition;
         if (Parent != null) v -= Parent.ChildOffset;
-        if (Rotation != 0)
-        {
-            float r = -MathF.PI * Rotation / 180, c = MathF.Cos(r), s = MathF.Sin(r);
-            v = new Vector2(v.X * c - v.Y * s, v.X * s + v.Y * c);
-        }
+        v = rotate(v, -Rotation);
 
         return new Vector2(Scale.X == 0 ? 0 : v.X / Scale.X, Scale.Y == 0 ? 0 : v.Y / Scale.Y) + OriginPosition;
     }
@@ -324,7 +314,7 @@ public abstract class Drawable : IDrawable, IDisposable
     {
         if (IsDisposed || LoadState < LoadState.Ready) return false;
 
-        if (customClock != null && ProcessCustomClock) customClock.ProcessFrame();
+        customClock?.ProcessFrame();
 
         if (LoadState == LoadState.Ready)
         {
@@ -346,10 +336,7 @@ public abstract class Drawable : IDrawable, IDisposable
     {
     }
 
-    public double LifetimeStart { get; set; } = double.MinValue;
     public double LifetimeEnd { get; set; } = double.MaxValue;
-    public bool RemoveWhenNotAlive { get; set; } = true;
-    public bool IsAlive => Time >= LifetimeStart && Time < LifetimeEnd;
 
     /// <summary>Removes the drawable from its parent once its transforms have finished.</summary>
     public virtual void Expire(bool calculateLifetimeStart = false) => LifetimeEnd = LatestTransformEndTime;
@@ -384,7 +371,6 @@ public abstract class Drawable : IDrawable, IDisposable
 
     private IFrameBasedClock? customClock;
     internal IFrameBasedClock? RootClock;
-    public bool ProcessCustomClock { get; set; } = true;
 
     public IFrameBasedClock Clock
     {
@@ -412,8 +398,8 @@ public abstract class Drawable : IDrawable, IDisposable
 
     private Scheduler? scheduler, schedulerAfterChildren;
 
-    protected internal Scheduler Scheduler => scheduler ??= new Scheduler(() => ThreadSafety.IsUpdateThread, timeSource);
-    protected internal Scheduler SchedulerAfterChildren => schedulerAfterChildren ??= new Scheduler(() => ThreadSafety.IsUpdateThread, timeSource);
+    protected internal Scheduler Scheduler => scheduler ??= new Scheduler(timeSource);
+    protected internal Scheduler SchedulerAfterChildren => schedulerAfterChildren ??= new Scheduler(timeSource);
 
     protected internal ScheduledDelegate? Schedule(Action action) => Scheduler.Add(action);
     protected internal ScheduledDelegate? Schedule<T>(Action<T> action, T data) => Scheduler.Add(action, data);
@@ -430,12 +416,6 @@ public abstract class Drawable : IDrawable, IDisposable
     internal double TransformStartTime => (absoluteSequenceStart ?? Time) + sequenceDelay;
 
     public double LatestTransformEndTime => transforms.Count == 0 ? TransformStartTime : Math.Max(TransformStartTime, transforms.Max(t => t.EndTime));
-
-    public IDisposable BeginDelayedSequence(double delay)
-    {
-        sequenceDelay += delay;
-        return new Restore(() => sequenceDelay -= delay);
-    }
 
     public IDisposable BeginAbsoluteSequence(double time)
     {
@@ -535,7 +515,6 @@ public abstract class Drawable : IDrawable, IDisposable
 
     public bool IsHovered { get; internal set; }
     public bool HasFocus { get; internal set; }
-    public bool IsDragged { get; internal set; }
 
     public virtual bool AcceptsFocus => false;
     public virtual bool RequestsFocus => false;
@@ -547,12 +526,12 @@ public abstract class Drawable : IDrawable, IDisposable
     private static readonly Dictionary<Type, (bool positional, bool nonPositional)> handlerCache = new Dictionary<Type, (bool, bool)>();
 
     private static readonly string[] positionalHandlers =
-        { nameof(OnClick), nameof(OnDoubleClick), nameof(OnHover), nameof(OnHoverLost), nameof(OnMouseDown), nameof(OnMouseUp), nameof(OnMouseMove), nameof(OnDragStart), nameof(OnDrag), nameof(OnDragEnd), nameof(OnScroll) };
+        { nameof(OnClick), nameof(OnHover), nameof(OnHoverLost), nameof(OnMouseDown), nameof(OnMouseUp), nameof(OnMouseMove), nameof(OnDragStart), nameof(OnDrag), nameof(OnDragEnd), nameof(OnScroll) };
 
     private static readonly string[] nonPositionalHandlers =
     {
-        nameof(OnKeyDown), nameof(OnKeyUp), nameof(OnFocus), nameof(OnFocusLost), nameof(OnJoystickPress), nameof(OnJoystickRelease), nameof(OnJoystickAxisMove), nameof(OnMidiDown), nameof(OnMidiUp),
-        nameof(OnTabletPenButtonPress), nameof(OnTabletPenButtonRelease), nameof(OnTabletAuxiliaryButtonPress), nameof(OnTabletAuxiliaryButtonRelease),
+        nameof(OnKeyDown), nameof(OnKeyUp), nameof(OnFocus), nameof(OnFocusLost), nameof(OnJoystickPress), nameof(OnJoystickRelease), nameof(OnJoystickAxisMove), nameof(OnMidiDown),
+        nameof(OnTabletPenButtonPress), nameof(OnTabletAuxiliaryButtonPress),
     };
 
     private (bool positional, bool nonPositional) handlerInfo
@@ -595,7 +574,6 @@ public abstract class Drawable : IDrawable, IDisposable
         switch (e)
         {
             case ClickEvent c: return OnClick(c);
-            case DoubleClickEvent c: return OnDoubleClick(c);
             case HoverEvent h: return OnHover(h);
             case HoverLostEvent h: OnHoverLost(h); return false;
             case MouseDownEvent m: return OnMouseDown(m);
@@ -613,17 +591,13 @@ public abstract class Drawable : IDrawable, IDisposable
             case JoystickReleaseEvent j: OnJoystickRelease(j); return false;
             case JoystickAxisMoveEvent j: return OnJoystickAxisMove(j);
             case MidiDownEvent m: return OnMidiDown(m);
-            case MidiUpEvent m: OnMidiUp(m); return false;
             case TabletPenButtonPressEvent t: return OnTabletPenButtonPress(t);
-            case TabletPenButtonReleaseEvent t: OnTabletPenButtonRelease(t); return false;
             case TabletAuxiliaryButtonPressEvent t: return OnTabletAuxiliaryButtonPress(t);
-            case TabletAuxiliaryButtonReleaseEvent t: OnTabletAuxiliaryButtonRelease(t); return false;
             default: return false;
         }
     }
 
     protected virtual bool OnClick(ClickEvent e) => false;
-    protected virtual bool OnDoubleClick(DoubleClickEvent e) => false;
     protected virtual bool OnHover(HoverEvent e) => false;
     protected virtual void OnHoverLost(HoverLostEvent e) { }
     protected virtual bool OnMouseDown(MouseDownEvent e) => false;
@@ -641,11 +615,8 @@ public abstract class Drawable : IDrawable, IDisposable
     protected virtual void OnJoystickRelease(JoystickReleaseEvent e) { }
     protected virtual bool OnJoystickAxisMove(JoystickAxisMoveEvent e) => false;
     protected virtual bool OnMidiDown(MidiDownEvent e) => false;
-    protected virtual void OnMidiUp(MidiUpEvent e) { }
     protected virtual bool OnTabletPenButtonPress(TabletPenButtonPressEvent e) => false;
-    protected virtual void OnTabletPenButtonRelease(TabletPenButtonReleaseEvent e) { }
     protected virtual bool OnTabletAuxiliaryButtonPress(TabletAuxiliaryButtonPressEvent e) => false;
-    protected virtual void OnTabletAuxiliaryButtonRelease(TabletAuxiliaryButtonReleaseEvent e) { }
 
     public override string ToString() => string.IsNullOrEmpty(Name) ? GetType().Name : $"{Name} ({GetType().Name})";
 }

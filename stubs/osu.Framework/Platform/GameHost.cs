@@ -76,12 +76,11 @@ namespace osu.Framework.Platform
         public DependencyContainer Dependencies { get; } = new DependencyContainer();
         public TextWriter Output { get; set; } = Console.Out;
 
-        public GameThread UpdateThread { get; } = new GameThread("Update", () => ThreadSafety.IsUpdateThread);
+        public GameThread UpdateThread { get; } = new GameThread("Update");
         public GameThread DrawThread { get; } = new GameThread("Draw");
         public GameThread InputThread { get; } = new GameThread("Input");
         public AudioThread AudioThread { get; } = new AudioThread();
         public double MaximumUpdateHz { get; set; } = 60;
-        public double MaximumDrawHz { get; set; } = 60;
         public double MaximumInactiveHz { get; set; } = 60;
 
         public IEnumerable<InputHandler> AvailableInputHandlers { get; } =
@@ -101,8 +100,6 @@ namespace osu.Framework.Platform
             Directory.CreateDirectory(storagePath);
             Storage = new NativeStorage(storagePath);
             frameClock = new FramedClock(clock);
-            foreach (var t in new[] { UpdateThread, DrawThread, InputThread, AudioThread })
-                t.Clock.Throttling = false;
         }
 
         public virtual void OpenUrlExternally(string url) => Output.WriteLine($"open url: {url}");
@@ -202,7 +199,6 @@ namespace osu.Framework.Platform
 
         private class FrameworkActionContainer : KeyBindingContainer<FrameworkAction>
         {
-            public FrameworkActionContainer() => RelativeSizeAxes = Axes.Both;
             public override IEnumerable<IKeyBinding> DefaultKeyBindings => Array.Empty<IKeyBinding>();
         }
     }

@@ -7,7 +7,6 @@ namespace osu.Framework.Screens;
 public interface IScreen : IDrawable
 {
     bool ValidForResume { get; set; }
-    bool ValidForPush { get; set; }
     void OnEntering(ScreenTransitionEvent e);
     bool OnExiting(ScreenExitEvent e);
     void OnSuspending(ScreenTransitionEvent e);
@@ -37,7 +36,6 @@ public class ScreenExitEvent : ScreenTransitionEvent
 public class Screen : CompositeDrawable, IScreen
 {
     public bool ValidForResume { get; set; } = true;
-    public bool ValidForPush { get; set; } = true;
 
     internal ScreenStack? Stack;
 
@@ -94,8 +92,6 @@ public class ScreenStack : CompositeDrawable
 
     public IScreen? CurrentScreen => stack.Count > 0 ? stack[^1] : null;
 
-    internal List<Screen> Screens => stack;
-
     public void Push(IScreen screen) => Push(null, screen);
 
     /// <summary>Loads the screen with the dependencies of the screen it was pushed from (else the stack's), then shows it.</summary>
@@ -113,8 +109,6 @@ public class ScreenStack : CompositeDrawable
         screen.Stack = this;
 
         screen.Load(source is Drawable from && from.LoadState >= LoadState.Ready ? from.Dependencies : Dependencies);
-
-        if (!screen.ValidForPush) return;
 
         if (last != null) last.OnSuspending(new ScreenTransitionEvent(last, screen));
         stack.Add(screen);
@@ -181,31 +175,6 @@ public static class ScreenExtensions
     }
 
     public static bool IsCurrentScreen(this IScreen screen) => (screen as Screen)?.Stack?.CurrentScreen == screen;
-
-    public static void MakeCurrent(this IScreen screen)
-    {
-        var stack = stackOf(screen);
-        while (stack.CurrentScreen != null && stack.CurrentScreen != screen)
-        {
-            var c = stack.CurrentScreen;
-            stack.Exit(c);
-            if (stack.CurrentScreen == c) return;
-        }
-    }
-
-    public static IScreen? GetParentScreen(this IScreen screen)
-    {
-        var list = (screen as Screen)?.Stack?.Screens;
-        int i = list?.IndexOf((Screen)screen) ?? -1;
-        return i > 0 ? list![i - 1] : null;
-    }
-
-    public static IScreen? GetChildScreen(this IScreen screen)
-    {
-        var list = (screen as Screen)?.Stack?.Screens;
-        int i = list?.IndexOf((Screen)screen) ?? -1;
-        return i >= 0 && i < list!.Count - 1 ? list[i + 1] : null;
-    }
 
     public static Drawable AsDrawable(this IScreen screen) => (Drawable)screen;
 }

@@ -17,17 +17,8 @@ public interface IFrameBasedClock : IClock
     void ProcessFrame();
 }
 
-public interface IAdjustableClock : IClock
-{
-    new double Rate { get; set; }
-    void Reset();
-    void Start();
-    void Stop();
-    bool Seek(double position);
-}
-
 /// <summary>Time in ms from a stopwatch, scaled by Rate from the moment Rate is set.</summary>
-public class StopwatchClock : IAdjustableClock
+public class StopwatchClock : IClock
 {
     private readonly Stopwatch stopwatch = new();
     private double rateChangeElapsed;
@@ -59,18 +50,6 @@ public class StopwatchClock : IAdjustableClock
     public void Start() => stopwatch.Start();
     public void Stop() => stopwatch.Stop();
 
-    public void Reset()
-    {
-        stopwatch.Reset();
-        rateChangeElapsed = rateChangeTime = seekOffset = 0;
-    }
-
-    public void Restart()
-    {
-        Reset();
-        Start();
-    }
-
     public bool Seek(double position)
     {
         seekOffset += position - CurrentTime;
@@ -101,12 +80,6 @@ public class FramedClock : IFrameBasedClock
     public double Rate => Source.Rate;
     public bool IsRunning => Source.IsRunning;
 
-    public void ChangeSource(IClock source)
-    {
-        Source = source;
-        CurrentTime = LastFrameTime = source.CurrentTime;
-    }
-
     public virtual void ProcessFrame()
     {
         if (processSource && Source is IFrameBasedClock framed) framed.ProcessFrame();
@@ -125,24 +98,5 @@ public class FramedClock : IFrameBasedClock
     }
 }
 
-/// <summary>A real-time framed clock whose ProcessFrame sleeps to hold MaximumUpdateHz.</summary>
-public class ThrottledFrameClock : FramedClock
-{
-    public double MaximumUpdateHz = 1000;
-    public bool Throttling = true;
-
-    private readonly Stopwatch realTime = Stopwatch.StartNew();
-    private double lastFrameStart;
-
-    public override void ProcessFrame()
-    {
-        if (Throttling && MaximumUpdateHz > 0)
-        {
-            double wait = 1000 / MaximumUpdateHz - (realTime.Elapsed.TotalMilliseconds - lastFrameStart);
-            if (wait > 0) Thread.Sleep(TimeSpan.FromMilliseconds(wait));
-        }
-
-        lastFrameStart = realTime.Elapsed.TotalMilliseconds;
-        base.ProcessFrame();
-    }
-}
+/// <summary>A thread's framed clock. The hosts run every thread's frame on the update loop, which keeps the pace, so it never waits.</summary>
+public class ThrottledFrameClock : FramedClock;

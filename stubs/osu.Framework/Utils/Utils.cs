@@ -12,8 +12,6 @@ public static class Precision
 
 public static class Interpolation
 {
-    public static double Lerp(double start, double final, double amount) => start + (final - start) * amount;
-
     /// <summary>The colour at <paramref name="time"/>, linear between the start and end times, clamped to them.</summary>
     public static Colour4 ValueAt(double time, Colour4 startColour, Colour4 endColour, double startTime, double endTime)
     {
@@ -30,9 +28,6 @@ public static class Interpolation
 public static class PathApproximator
 {
     private const int points_per_segment = 16;
-
-    public static List<Vector2> BSplineToPiecewiseLinear(Vector2[] controlPoints, int degree) =>
-        BSplineToPiecewiseLinear((ReadOnlySpan<Vector2>)controlPoints, degree);
 
     /// <summary>Samples a clamped uniform B-spline of the given degree over the control points (de Boor).</summary>
     public static List<Vector2> BSplineToPiecewiseLinear(ReadOnlySpan<Vector2> controlPoints, int degree)

@@ -11,7 +11,6 @@ public class Track : IDisposable
 
     public string Name { get; }
     public double Length { get; set; }
-    public bool Looping { get; set; }
     public BindableNumber<double> Volume { get; } = new BindableDouble(1) { MinValue = 0, MaxValue = 1 };
 
     private readonly StopwatchClock clock = new();
@@ -49,8 +48,6 @@ public class Track : IDisposable
         }
     }
 
-    public bool HasCompleted => !IsRunning && CurrentTime >= Length;
-
     public void Start()
     {
         lock (sync)
@@ -68,8 +65,7 @@ public class Track : IDisposable
         {
             clock.Stop();
             clock.Seek(Math.Clamp(clock.CurrentTime, 0, Length));
-            timer?.Dispose();
-            timer = null;
+            disarm();
         }
     }
 
@@ -99,6 +95,12 @@ public class Track : IDisposable
         timer = new Timer(_ => onTimer(), null, TimeSpan.FromMilliseconds(left), Timeout.InfiniteTimeSpan);
     }
 
+    private void disarm()
+    {
+        timer?.Dispose();
+        timer = null;
+    }
+
     private void onTimer()
     {
         lock (sync)
@@ -111,18 +113,9 @@ public class Track : IDisposable
                 return;
             }
 
-            if (Looping)
-            {
-                clock.Seek(0);
-                arm();
-            }
-            else
-            {
-                clock.Stop();
-                clock.Seek(Length);
-                timer?.Dispose();
-                timer = null;
-            }
+            clock.Stop();
+            clock.Seek(Length);
+            disarm();
         }
 
         Completed?.Invoke();
@@ -134,8 +127,7 @@ public class Track : IDisposable
         {
             disposed = true;
             clock.Stop();
-            timer?.Dispose();
-            timer = null;
+            disarm();
         }
 
         GC.SuppressFinalize(this);

@@ -1,6 +1,5 @@
 // Stand-in for osu!framework's CompositeDrawable and Container: an ordered child list with parent links, padding and auto-size.
 using System.Collections;
-using osu.Framework.Allocation;
 using osu.Framework.Graphics.Colour;
 using osu.Framework.Graphics.Effects;
 using osuTK;
@@ -69,8 +68,6 @@ public abstract class CompositeDrawable : Drawable
         }
     }
 
-    public double AutoSizeDuration { get; set; }
-    public Easing AutoSizeEasing { get; set; }
     public bool Masking { get; set; }
     public float CornerRadius { get; set; }
     public float CornerExponent { get; set; } = 2;
@@ -114,8 +111,6 @@ public abstract class CompositeDrawable : Drawable
         foreach (var d in internalChildren.ToList()) RemoveInternal(d, disposeChildren);
     }
 
-    protected internal void ChangeInternalChildDepth(Drawable child, float newDepth) => child.Depth = newDepth;
-
     /// <summary>Keeps children in draw order: higher depth first, then the order they were added.</summary>
     internal void SortInternal()
     {
@@ -125,8 +120,6 @@ public abstract class CompositeDrawable : Drawable
         ChildrenVersion++;
         Invalidate();
     }
-
-    internal long AddOrderOf(Drawable child) => addOrder.GetValueOrDefault(child);
 
     public void LoadComponent<T>(T component) where T : Drawable
     {
@@ -158,7 +151,7 @@ public abstract class CompositeDrawable : Drawable
         {
             if (c.Parent != this) continue;
             c.UpdateSubTree();
-            if (c.RemoveWhenNotAlive && c.LifetimeEnd != double.MaxValue && c.Time >= c.LifetimeEnd)
+            if (c.LifetimeEnd != double.MaxValue && c.Time >= c.LifetimeEnd)
                 RemoveInternal(c, true);
         }
     }
@@ -177,7 +170,6 @@ public abstract class CompositeDrawable : Drawable
     // ---- layout ----
 
     internal float ChildSizeAxis(int axis) => Math.Max(0, DrawSizeAxis(axis) - Of(Padding, axis, false) - Of(Padding, axis, true));
-    internal float RelativeFactorAxis(int axis) => ChildSizeAxis(axis);
 
     public Vector2 ChildSize => new Vector2(ChildSizeAxis(0), ChildSizeAxis(1));
     public Vector2 ChildOffset => new Vector2(Padding.Left, Padding.Top);
@@ -194,7 +186,7 @@ public abstract class CompositeDrawable : Drawable
         float max = 0;
         foreach (var c in internalChildren)
         {
-            if (!c.IsPresent || (c.BypassAutoSizeAxes & flag) != 0 || (c.RelativeSizeAxes & flag) != 0) continue;
+            if (!c.IsPresent || (c.RelativeSizeAxes & flag) != 0) continue;
             max = Math.Max(max, ExtentOf(c, axis));
         }
 

@@ -242,10 +242,11 @@ public class GridContainer : CompositeDrawable
         float total = (AutoSizeAxes & AxisFlag(axis)) != 0 ? 0 : ChildSizeAxis(axis);
         float used = 0;
         int distributed = 0;
+        Dimension dim(int i) => i < dims.Length ? dims[i] : new Dimension();
 
         for (int i = 0; i < n; i++)
         {
-            var d = i < dims.Length ? dims[i] : new Dimension();
+            var d = dim(i);
             switch (d.Mode)
             {
                 case GridSizeMode.Absolute:
@@ -277,8 +278,8 @@ public class GridContainer : CompositeDrawable
         {
             float each = Math.Max(0, total - used) / distributed;
             for (int i = 0; i < n; i++)
-                if ((i < dims.Length ? dims[i] : new Dimension()).Mode == GridSizeMode.Distributed)
-                    result[i] = Math.Clamp(each, (i < dims.Length ? dims[i].MinSize : 0), (i < dims.Length ? dims[i].MaxSize : float.MaxValue));
+                if (dim(i) is { Mode: GridSizeMode.Distributed } d)
+                    result[i] = Math.Clamp(each, d.MinSize, d.MaxSize);
         }
 
         return result;
@@ -313,7 +314,6 @@ public class GridContainer : CompositeDrawable
 
 public class CircularContainer : Container
 {
-    public CircularContainer() => Masking = true;
 }
 
 public class ClickableContainer : Container
@@ -356,7 +356,6 @@ public abstract class VisibilityContainer : Container
 
     public override void Show() => State.Value = Visibility.Visible;
     public override void Hide() => State.Value = Visibility.Hidden;
-    public void ToggleVisibility() => State.Value = State.Value == Visibility.Visible ? Visibility.Hidden : Visibility.Visible;
 
     protected abstract void PopIn();
     protected abstract void PopOut();
@@ -364,8 +363,6 @@ public abstract class VisibilityContainer : Container
 
 public abstract class OverlayContainer : VisibilityContainer
 {
-    protected virtual bool BlockPositionalInput => true;
-    protected virtual bool BlockNonPositionalInput => false;
 }
 
 public class SafeAreaDefiningContainer : Container

@@ -24,7 +24,6 @@ namespace osu.Framework.Graphics.Effects
     public enum EdgeEffectType
     {
         None,
-        Shadow,
         Glow,
     }
 
@@ -33,8 +32,5 @@ namespace osu.Framework.Graphics.Effects
         public EdgeEffectType Type;
         public Colour4 Colour;
         public float Radius;
-        public float Roundness;
-        public bool Hollow;
-        public Vector2 Offset;
     }
 }

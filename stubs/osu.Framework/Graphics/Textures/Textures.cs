@@ -6,14 +6,7 @@ using SixLabors.ImageSharp.PixelFormats;
 
 namespace osu.Framework.Graphics.Textures;
 
-public interface ITextureUpload : IDisposable
-{
-    int Width { get; }
-    int Height { get; }
-    ReadOnlySpan<Rgba32> Data { get; }
-}
-
-public class TextureUpload : ITextureUpload
+public class TextureUpload : IDisposable
 {
     private readonly Image<Rgba32> image;
 
@@ -26,17 +19,6 @@ public class TextureUpload : ITextureUpload
 
     public int Width => image.Width;
     public int Height => image.Height;
-
-    public ReadOnlySpan<Rgba32> Data
-    {
-        get
-        {
-            if (image.DangerousTryGetSinglePixelMemory(out var memory)) return memory.Span;
-            var pixels = new Rgba32[Width * Height];
-            image.CopyPixelDataTo(pixels);
-            return pixels;
-        }
-    }
 
     public void Dispose() => image.Dispose();
 }
@@ -51,13 +33,11 @@ public class Texture : IDisposable
 
     public int Width { get; }
     public int Height { get; }
-    public float DisplayWidth => Width;
-    public float DisplayHeight => Height;
     public bool BypassTextureUploadQueueing { get; set; }
     public bool IsDisposed { get; private set; }
 
     /// <summary>Takes the upload (and disposes it, as the engine does once it is on the GPU).</summary>
-    public void SetData(ITextureUpload upload)
+    public void SetData(TextureUpload upload)
     {
         ObjectDisposedException.ThrowIf(IsDisposed, this);
         upload.Dispose();
@@ -101,8 +81,6 @@ public class TextureStore : IResourceStore<Texture>
         if (store != null) uploads.AddStore(store);
     }
 
-    public void AddTextureSource(IResourceStore<TextureUpload> store) => uploads.AddStore(store);
-
     public virtual Texture Get(string name)
     {
         lock (cache)
@@ -126,6 +104,3 @@ public class TextureStore : IResourceStore<Texture>
     public IEnumerable<string> GetAvailableResources() => uploads.GetAvailableResources();
     public void Dispose() => uploads.Dispose();
 }
-
-/// <summary>A texture store for big images (here the same store).</summary>
-public class LargeTextureStore(IRenderer renderer, IResourceStore<TextureUpload>? store = null) : TextureStore(renderer, store);

@@ -1,7 +1,6 @@
 // Stand-in for osu!framework's transforms: each lands its end value at its end time, no in-between values.
 using System.Reflection;
 using osu.Framework.Graphics.Colour;
-using osu.Framework.Graphics.Containers;
 using osuTK;
 
 namespace osu.Framework.Graphics.Transforms
@@ -67,8 +66,6 @@ namespace osu.Framework.Graphics.Transforms
             return next;
         }
 
-        public TransformSequence<T> Delay(double delay) => new TransformSequence<T>(Target, End + delay);
-
         /// <summary>Repeats every transform of this sequence forever.</summary>
         public TransformSequence<T> Loop(double pause = 0)
         {
@@ -115,12 +112,6 @@ namespace osu.Framework.Graphics.Transforms
 
         public TransformSequence<T> Expire() => Add(null, End - Start, () => Target.Expire());
     }
-
-    public static class TransformSequenceExtensions
-    {
-        public static TransformSequence<T> Append<T>(this TransformSequence<T> s, string? member, double duration, Action apply) where T : Drawable
-            => s.Add(member, duration, apply);
-    }
 }
 
 namespace osu.Framework.Graphics
@@ -130,8 +121,6 @@ namespace osu.Framework.Graphics
     public static class TransformableExtensions
     {
         private static TransformSequence<T> seq<T>(T d) where T : Drawable => new TransformSequence<T>(d);
-
-        public static TransformSequence<T> Delay<T>(this T d, double delay) where T : Drawable => new TransformSequence<T>(d, d.TransformStartTime + delay);
 
         public static TransformSequence<T> FadeTo<T>(this T d, float alpha, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).FadeTo(alpha, duration, easing);
         public static TransformSequence<T> FadeIn<T>(this T d, double duration = 0, Easing easing = Easing.None) where T : Drawable => d.FadeTo(1, duration, easing);
@@ -143,7 +132,6 @@ namespace osu.Framework.Graphics
         public static TransformSequence<T> MoveToY<T>(this T d, float y, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).MoveToY(y, duration, easing);
         public static TransformSequence<T> ScaleTo<T>(this T d, float scale, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ScaleTo(scale, duration, easing);
         public static TransformSequence<T> ScaleTo<T>(this T d, Vector2 scale, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ScaleTo(scale, duration, easing);
-        public static TransformSequence<T> ResizeTo<T>(this T d, float size, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeTo(size, duration, easing);
         public static TransformSequence<T> ResizeTo<T>(this T d, Vector2 size, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeTo(size, duration, easing);
         public static TransformSequence<T> ResizeWidthTo<T>(this T d, float width, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeWidthTo(width, duration, easing);
         public static TransformSequence<T> ResizeHeightTo<T>(this T d, float height, double duration = 0, Easing easing = Easing.None) where T : Drawable => seq(d).ResizeHeightTo(height, duration, easing);
@@ -179,9 +167,6 @@ namespace osu.Framework.Graphics
 
         public static TransformSequence<T> ScaleTo<T>(this TransformSequence<T> s, Vector2 scale, double duration = 0, Easing easing = Easing.None) where T : Drawable
             => s.Add(nameof(Drawable.Scale), duration, () => s.Target.Scale = scale);
-
-        public static TransformSequence<T> ResizeTo<T>(this TransformSequence<T> s, float size, double duration = 0, Easing easing = Easing.None) where T : Drawable
-            => s.ResizeTo(new Vector2(size), duration, easing);
 
         public static TransformSequence<T> ResizeTo<T>(this TransformSequence<T> s, Vector2 size, double duration = 0, Easing easing = Easing.None) where T : Drawable
             => s.Add(nameof(Drawable.Size), duration, () => s.Target.Size = size);

@@ -1,5 +1,6 @@
-// Stand-in for the engine's resource stores: lookups by name over assemblies, other stores, namespaces and the web.
+// Stand-in for the engine's resource stores: lookups by name over assemblies, other stores and the web.
 using System.Reflection;
+using osu.Framework.Extensions;
 
 namespace osu.Framework.IO.Stores;
 
@@ -27,11 +28,6 @@ public class ResourceStore<T> : IResourceStore<T>
         lock (stores) stores.Add(store);
     }
 
-    public virtual void RemoveStore(IResourceStore<T> store)
-    {
-        lock (stores) stores.Remove(store);
-    }
-
     public virtual T Get(string name) => snapshot().Select(s => s.Get(name)).FirstOrDefault(r => r != null)!;
     public virtual Stream GetStream(string name) => snapshot().Select(s => s.GetStream(name)).FirstOrDefault(r => r != null)!;
     public virtual IEnumerable<string> GetAvailableResources() => snapshot().SelectMany(s => s.GetAvailableResources()).Distinct();
@@ -47,17 +43,6 @@ public class ResourceStore<T> : IResourceStore<T>
     }
 }
 
-/// <summary>Looks names up under "<namespace>/".</summary>
-public class NamespacedResourceStore<T>(IResourceStore<T> store, string ns) : ResourceStore<T>(store)
-    where T : class
-{
-    public override T Get(string name) => base.Get($"{ns}/{name}");
-    public override Stream GetStream(string name) => base.GetStream($"{ns}/{name}");
-
-    public override IEnumerable<string> GetAvailableResources() =>
-        base.GetAvailableResources().Where(n => n.StartsWith(ns + "/")).Select(n => n[(ns.Length + 1)..]);
-}
-
 /// <summary>Embedded resources of an assembly; "Textures/a.png" matches a manifest name ending in ".Textures.a.png".</summary>
 public class DllResourceStore(Assembly assembly) : IResourceStore<byte[]>
 {
@@ -66,10 +51,7 @@ public class DllResourceStore(Assembly assembly) : IResourceStore<byte[]>
     public byte[] Get(string name)
     {
         using var stream = GetStream(name);
-        if (stream == null) return null!;
-        using var ms = new MemoryStream();
-        stream.CopyTo(ms);
-        return ms.ToArray();
+        return stream?.ReadAllBytesToArray()!;
     }
 
     public Stream GetStream(string name)
