@@ -79,8 +79,15 @@ public abstract class Drawable : IDrawable, IDisposable
         {
             if ((value & Axes.X) != 0 && (relativeSizeAxes & Axes.X) == 0 && size.X == 0) size.X = 1;
             if ((value & Axes.Y) != 0 && (relativeSizeAxes & Axes.Y) == 0 && size.Y == 0) size.Y = 1;
+            if (relativeSizeAxes == value) return;
             set(ref relativeSizeAxes, value);
+            OnSizingChanged();
         }
+    }
+
+    /// <summary>Called when the relative or auto-sized axes change.</summary>
+    protected virtual void OnSizingChanged()
+    {
     }
     public Axes RelativePositionAxes { get => relativePositionAxes; set => set(ref relativePositionAxes, value); }
     public MarginPadding Margin { get => margin; set => set(ref margin, value); }

@@ -53,8 +53,10 @@ public abstract class CompositeDrawable : Drawable
         get => autoSizeAxes;
         set
         {
+            if (autoSizeAxes == value) return;
             autoSizeAxes = value;
             Invalidate();
+            OnSizingChanged();
         }
     }
 
@@ -161,10 +163,6 @@ public abstract class CompositeDrawable : Drawable
         if (IsDisposed) return;
         base.Dispose(isDisposing);
         foreach (var c in internalChildren.ToList()) c.Dispose();
-    }
-
-    protected virtual void OnSizingChanged()
-    {
     }
 
     // ---- layout ----
