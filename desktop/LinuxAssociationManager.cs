@@ -47,16 +47,7 @@ public class LinuxAssociationManager : IAssociationManager
             $"MimeType={string.Join(';', mime_types)};",
             ""));
 
-        var lines = readOtherDefaults();
-        int section = lines.FindIndex(l => l.Trim() == "[Default Applications]");
-        if (section < 0)
-        {
-            lines.Add("[Default Applications]");
-            section = lines.Count - 1;
-        }
-
-        lines.InsertRange(section + 1, mime_types.Select(m => $"{m}={entry_name}"));
-        writeMimeApps(lines);
+        editDefaults(apps => [entry_name, .. apps.Where(a => a != entry_name)]);
     }
 
     public void Uninstall()
@@ -64,15 +55,41 @@ public class LinuxAssociationManager : IAssociationManager
         if (File.Exists(entryPath))
             File.Delete(entryPath);
         if (File.Exists(mimeAppsPath))
-            writeMimeApps(readOtherDefaults());
+            editDefaults(apps => apps.Where(a => a != entry_name).ToList());
     }
 
-    // The default-application list without the lines that name this program.
-    private static List<string> readOtherDefaults()
-        => File.Exists(mimeAppsPath) ? File.ReadAllLines(mimeAppsPath).Where(l => !mime_types.Any(m => l.Trim() == $"{m}={entry_name}")).ToList() : [];
-
-    private static void writeMimeApps(List<string> lines)
+    /// <summary>
+    /// Hands each type's list of the default-application group to <paramref name="change"/> and writes back what it
+    /// gives, the rest of the file as it was; a list that ends empty loses its line.
+    /// </summary>
+    private static void editDefaults(Func<List<string>, List<string>> change)
     {
+        var lines = File.Exists(mimeAppsPath) ? File.ReadAllLines(mimeAppsPath).ToList() : [];
+        int section = lines.FindIndex(l => l.Trim() == "[Default Applications]");
+        if (section < 0)
+        {
+            // Without the group there is nothing to remove.
+            if (change([]).Count == 0)
+                return;
+            lines.Add("[Default Applications]");
+            section = lines.Count - 1;
+        }
+
+        foreach (string type in mime_types)
+        {
+            // One key stands once in the group, which ends at the next group header.
+            int end = lines.FindIndex(section + 1, l => l.TrimStart().StartsWith('['));
+            int line = lines.FindIndex(section + 1, (end < 0 ? lines.Count : end) - section - 1, l => l.Split('=')[0].Trim() == type);
+            var apps = change(line < 0 ? [] : lines[line][(lines[line].IndexOf('=') + 1)..].Split(';').ToList());
+            string? text = apps.All(string.IsNullOrEmpty) ? null : $"{type}={string.Join(';', apps)}";
+            if (line < 0 && text != null)
+                lines.Insert(section + 1, text);
+            else if (line >= 0 && text == null)
+                lines.RemoveAt(line);
+            else if (line >= 0)
+                lines[line] = text!;
+        }
+
         Directory.CreateDirectory(Path.GetDirectoryName(mimeAppsPath)!);
         File.WriteAllLines(mimeAppsPath, lines);
     }

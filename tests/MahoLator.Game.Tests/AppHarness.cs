@@ -14,14 +14,16 @@ namespace MahoLator.Game.Tests;
 public sealed class AppHarness : IDisposable
 {
     public readonly string Dir = Directory.CreateTempSubdirectory("ml-app").FullName;
-    public readonly HeadlessGameHost Host;
+    public readonly GameHost Host;
     public readonly MahoLatorGame Game;
     public readonly ConsoleCommandInterpreter Console;
     public readonly StringWriter Output = new();
 
-    public AppHarness(string? pendingImport = null, MahoLatorGame? game = null)
+    /// <param name="host">A host of another kind; the headless one, by default, keeps its data under <see cref="Dir"/>.</param>
+    public AppHarness(string? pendingImport = null, MahoLatorGame? game = null, GameHost? host = null)
     {
-        Host = new HeadlessGameHost("app", Path.Combine(Dir, "data")) { Output = Output };
+        Host = host ?? new HeadlessGameHost("app", Path.Combine(Dir, "data"));
+        Host.Output = Output;
         Game = game ?? new MahoLatorGame(pendingImport);
         Host.SetUp(Game);
         Console = new ConsoleCommandInterpreter(Host, Output);

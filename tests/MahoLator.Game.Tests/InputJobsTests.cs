@@ -1,7 +1,10 @@
 using MahoLator.Game.Input;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics.Sprites;
+using osu.Framework.Input.Handlers.Joystick;
+using osu.Framework.Input.Handlers.Keyboard;
 using osu.Framework.Input.Handlers.Midi;
+using osu.Framework.Input.Handlers.Mouse;
 using osu.Framework.Platform;
 using Xunit;
 
@@ -59,6 +62,31 @@ public class InputJobsTests
     }
 
     [Fact]
+    public void SwitchedOffDevicesDeliverNothingAndSettingsSurviveARestart()
+    {
+        using var app = new AppHarness();
+        T handler<T>(GameHost host) => host.AvailableInputHandlers.OfType<T>().Single();
+        // What the devices' checkboxes and the deadzone gauge do.
+        handler<MouseHandler>(app.Host).Enabled.Value = false;
+        Assert.Contains("screen: MenuScreen", app.Run("click Input settings", "wait 300"));
+        handler<MouseHandler>(app.Host).Enabled.Value = true;
+        app.Run("click Input settings", "wait 300", "click Open list", "wait 300", "click Create empty", "wait 300");
+        handler<KeyboardHandler>(app.Host).Enabled.Value = false;
+        handler<JoystickHandler>(app.Host).DeadzoneThreshold.Value = 0.3f;
+        string off = app.Run("type Pad", "key Escape", "wait 300");
+        Assert.Contains("Create", off);
+        Assert.DoesNotContain("Pad", off);
+
+        using var restarted = new HeadlessGameHost("app", app.Host.Storage.GetFullPath(string.Empty));
+        Assert.False(handler<KeyboardHandler>(restarted).Enabled.Value);
+        Assert.True(handler<MouseHandler>(restarted).Enabled.Value);
+        Assert.Equal(handler<JoystickHandler>(app.Host).DeadzoneThreshold.Value, handler<JoystickHandler>(restarted).DeadzoneThreshold.Value);
+
+        handler<KeyboardHandler>(app.Host).Enabled.Value = true;
+        Assert.Contains("Pad", app.Run("type Pad"));
+    }
+
+    [Fact]
     public void LayoutIsCreatedEditedClonedAndDeleted()
     {
         using var app = onLayouts();
@@ -104,5 +132,10 @@ public class InputJobsTests
 
         var group = Assert.Single(stored(app, "Pad").PhysicalLayout!);
         Assert.Equal(new int?[,] { { null, 53 } }, group);
+
+        // A deleted key leaves the grid too, so the designer opens again.
+        Assert.Contains("No button", app.Run($"click {FontAwesome.Solid.TrashAlt.Icon}", "click Change physical layout", "wait 300"));
+        app.Run("click Return back", "wait 300");
+        Assert.Equal(new int?[,] { { null, null } }, Assert.Single(stored(app, "Pad").PhysicalLayout!));
     }
 }

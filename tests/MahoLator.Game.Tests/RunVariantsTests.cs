@@ -31,7 +31,9 @@ public class RunVariantsTests : IDisposable
     {
         app.Run("click RealTime", "wait 300", "click Strict", "wait 300", "key Escape", "wait 500", "rclick Snake", "wait 300", "click RTA mode", "wait 300", "click Start");
         waitFor("RtaRunnerScreen");
-        app.Run("wait 2500", "key Number5", "wait 100", "click Kill JVM", "wait 300", "click Quit", "wait 500", "click Export timeline", "wait 300");
+        app.Run("wait 2500");
+        RunnerJobsTests.hold(app, osu.Framework.Input.Bindings.InputKey.Number5);
+        app.Run("wait 100", "click Kill JVM", "wait 300", "click Quit", "wait 500", "click Export timeline", "wait 300");
         return Directory.GetDirectories(Path.Combine(app.Dir, "data", "exports")).Single();
     }
 
@@ -50,6 +52,24 @@ public class RunVariantsTests : IDisposable
         Assert.Contains("RTA can be started only in strict mode. Please reconfigure the MIDlet.", refused);
         Assert.True(reset < running, $"{reset} after reset, {running} before");
         Assert.Contains("screen: RtaRunnerScreen", waitFor("RtaRunnerScreen"));
+    }
+
+    [Fact]
+    public void StrictClockPassedTimeKeepsStepWithRealTime()
+    {
+        app.Run("click RealTime", "wait 300", "click Strict", "wait 300", "key Escape", "wait 500", "rclick Snake", "wait 300", "click RTA mode", "wait 300", "click Start");
+        waitFor("RtaRunnerScreen");
+        // The JVM starts once the countdown is over.
+        app.Run("wait 2500");
+        var jvm = RunnerJobsTests.find<MahoLator.Game.Ui.Runner.RunnerScreen>(app).Jvm.Jvm;
+        var clock = jvm.Toolkit.Clock;
+        long start = clock.GetPassedClrTicks(jvm.CycleNumber);
+        var real = System.Diagnostics.Stopwatch.StartNew();
+        Thread.Sleep(3000);
+        long passed = clock.GetPassedClrTicks(jvm.CycleNumber) - start;
+
+        // 166667 ticks a bunch: about 60 bunches a second.
+        Assert.InRange(passed, real.Elapsed.Ticks * 0.95, real.Elapsed.Ticks * 1.05);
     }
 
     [Fact]

@@ -1,12 +1,14 @@
 using javax.microedition.lcdui;
 using MahoLator.Game.EventsV2;
 using MahoLator.Game.EventsV2.Trackers;
+using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Lcdui.Screens;
 using MahoLator.Game.Toolkits.Display;
 using MahoLator.Game.Ui.Loader;
 using MahoLator.Game.Ui.Runner;
 using MahoTrans.Handles;
 using MahoTrans.Runtime;
+using osu.Framework.Graphics.Containers;
 using osu.Framework.Input.Bindings;
 using osu.Framework.Testing;
 using osuTK.Input;
@@ -43,12 +45,12 @@ public class RunnerJobsTests
         return app;
     }
 
-    private static T find<T>(AppHarness app) => app.Host.Root.ChildrenOfType<T>().Single();
+    internal static T find<T>(AppHarness app) => app.Host.Root.ChildrenOfType<T>().Single();
 
-    private static EventRouterV2 router(AppHarness app) => find<LoaderScreen>(app).Router;
+    internal static EventRouterV2 router(AppHarness app) => find<LoaderScreen>(app).Router;
 
     /// <summary>Holds a key until the JVM has gone past the step the press is stamped with, as a player does.</summary>
-    private static void hold(AppHarness app, InputKey key)
+    internal static void hold(AppHarness app, InputKey key)
     {
         app.Host.Root.PressKey(key);
         var step = router(app).NextStep;
@@ -208,6 +210,10 @@ public class RunnerJobsTests
         using var app = launch();
         var runner = find<RunnerScreen>(app);
         Assert.Contains("Timeline", app.Run("key Control+T", "wait 300"));
+        // The display keeps clear of the bar and the opened panel from the start.
+        var padding = ((Container<MIDletDisplayContainer>)find<MIDletDisplayContainer>(app).Parent!).Padding;
+        Assert.Equal(runner.GetPaddingForDisplay(), padding);
+        Assert.True(padding.Top == 40 && padding.Bottom > 0, padding.ToString());
 
         string hidden = app.Run("key Escape", "wait 600", "key Control+U", "wait 300");
         Assert.False(runner.UiVisible);
@@ -262,8 +268,10 @@ public class RunnerJobsTests
         Assert.Contains("Such file already exists. Choose another name.", taken);
         // Snapshots of a real-time run hold no timeline; loading only it leaves the run as it is.
         app.Run("rclick (2)", "wait 300", "click Load only timeline", "wait 300");
-        app.Run("rclick (2)", "wait 300", "click Rename", "wait 300", "type  Apple", "click Rename", "wait 300");
-        string deleted = app.Run("rclick (2) Apple", "wait 300", "click Delete", "wait 300");
+        // A character a folder name can't hold is stored as '_', and the entry keeps the stored name, so it loads.
+        Assert.Contains("(2)_Apple", app.Run("rclick (2)", "wait 300", "click Rename", "wait 300", "type /Apple", "click Rename", "wait 300"));
+        Assert.DoesNotContain("(2)_Apple", app.Run("click (2)_Apple", "wait 300"));
+        string deleted = app.Run("key F8", "wait 300", "rclick (2)_Apple", "wait 300", "click Delete", "wait 300");
 
         Assert.DoesNotContain("(2)", deleted);
         Assert.Contains("Storage-based", deleted);

@@ -113,6 +113,20 @@ public class RunnerPanelsTests
     }
 
     [Fact]
+    public void ClockPanelsFirstSpeedCountsOnlyFromItsOpening()
+    {
+        using var app = launch();
+        var jvm = runner(app).Jvm.Jvm;
+        // The JVM has run a while before the panel opens.
+        Thread.Sleep(1000);
+        long opened = jvm.CycleNumber;
+        string dump = app.Run("key Control+I", "wait 1100");
+        long speed = long.Parse(System.Text.RegularExpressions.Regex.Match(dump, @"(\d+)kCpS").Groups[1].Value);
+
+        Assert.InRange(speed * 1024, 0, jvm.CycleNumber - opened);
+    }
+
+    [Fact]
     public void TimelineListsLanesAndCapsZoom()
     {
         using var app = launch();
@@ -130,7 +144,7 @@ public class RunnerPanelsTests
     {
         using var app = launch();
         IReadOnlyTracker key() => app.Game.ChildrenOfType<LoaderScreen>().Single().Router.GetKeyTrackerOrCreate(53);
-        // The console's click presses and releases at once: within one JVM step the two cancel out.
+        // With the JVM suspended no step passes while the console's click holds: within one JVM step the two cancel out.
         until(app, d => d.Contains("(suspended)"), "key Control+K", "key F9", "wait 300");
         app.Run("click 5", "key F5", "wait 100");
         Assert.Equal(0, key().EventsCount);
@@ -142,6 +156,28 @@ public class RunnerPanelsTests
         five.TriggerEvent(new MouseUpEvent(app.Host.Root.CurrentState, MouseButton.Left));
 
         Assert.Contains("Tracked events in total: 2)\n    SpriteText: Key 53", app.Run("key Control+T", "wait 300"));
+    }
+
+    [Fact]
+    public void ConsoleTapsOnTheStartsHostReachTheMIDletEachTime()
+    {
+        // The start's own host runs the console in real time, as the JVM runs.
+        string? xdg = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        var data = Directory.CreateTempSubdirectory("ml-desktop");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", data.FullName);
+        try
+        {
+            using var app = launch(new AppHarness(host: osu.Framework.Host.GetSuitableDesktopHost("MahoLator")));
+            var router = app.Game.ChildrenOfType<LoaderScreen>().Single().Router;
+            app.Run("key 2", "key 2", "key 2", "key 2", "key 2", "key 2", "wait 100");
+
+            Assert.Equal(12, ((IReadOnlyTracker)router.GetKeyTrackerOrCreate(50)).EventsCount);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdg);
+            data.Delete(true);
+        }
     }
 
     [Fact]

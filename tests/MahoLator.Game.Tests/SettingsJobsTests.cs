@@ -94,15 +94,21 @@ public class SettingsJobsTests
         string entry = Path.Combine(app.Dir, "share", "applications", "maholator.desktop"), list = Path.Combine(app.Dir, "config", "mimeapps.list");
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(app.Dir, "share"));
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(app.Dir, "config"));
+        // Another program is the default for one type, none is for the other.
+        const string before = "[Default Applications]\napplication/java-archive=ark.desktop\ntext/plain=gedit.desktop\n";
+        Directory.CreateDirectory(Path.GetDirectoryName(list)!);
+        File.WriteAllText(list, before);
         try
         {
             app.Run("click Global settings", "wait 300", "click Set associations", "wait 100");
             Assert.Contains("MimeType=application/java-archive;application/x-java-archive;", File.ReadAllText(entry));
-            Assert.Contains("application/java-archive=maholator.desktop", File.ReadAllText(list));
+            var lines = File.ReadAllLines(list);
+            Assert.Equal("application/java-archive=maholator.desktop;ark.desktop", Assert.Single(lines, l => l.StartsWith("application/java-archive=")));
+            Assert.Equal("application/x-java-archive=maholator.desktop", Assert.Single(lines, l => l.StartsWith("application/x-java-archive=")));
 
             app.Run("click Remove associations", "wait 100");
             Assert.False(File.Exists(entry));
-            Assert.DoesNotContain("maholator.desktop", File.ReadAllText(list));
+            Assert.Equal(before, File.ReadAllText(list));
         }
         finally
         {

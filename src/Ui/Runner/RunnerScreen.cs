@@ -113,7 +113,8 @@ public abstract class RunnerScreen : Screen
     [Cached]
     private readonly SidePanelsContainer sidePanelsContainer;
 
-    private bool doPaddingsSync;
+    // The screen starts with the UI shown, so the padding follows the panels from the start.
+    private bool doPaddingsSync = true;
 
     private readonly RunnerMenuBarBase runnerBar;
 

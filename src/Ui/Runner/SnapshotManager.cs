@@ -151,9 +151,9 @@ public partial class SnapshotManager
         storage.DeleteDirectory(name);
     }
 
-    public bool RenameSnapshot(string from, string to)
+    public bool RenameSnapshot(string from, ref string to)
     {
-        // Invalid characters become '_', so "a:b" is stored as "a_b".
+        // Invalid characters become '_', so "a:b" is stored as "a_b"; the caller gets that name back.
         foreach (var c in Path.GetInvalidFileNameChars())
             to = to.Replace(c, '_');
         // Refuses to overwrite an existing snapshot; returns false without moving anything.

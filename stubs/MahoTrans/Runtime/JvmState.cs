@@ -24,6 +24,7 @@ public class JvmState : IDisposable
         Toolkit = toolkit;
         ExecutionManner = manner;
         EventQueue = new EventQueue(this);
+        BunchInterval = toolkit.Clock.TicksPerCycleStep;
     }
 
     public ToolkitCollection Toolkit { get; }
@@ -196,8 +197,8 @@ public class JvmState : IDisposable
     /// <summary>Raised on the JVM thread after every bunch of 1024 cycles, with the cycle count reached.</summary>
     public event Action<long>? BetweenBunches;
 
-    /// <summary>Real CLR ticks one bunch takes in <see cref="RunInContinuousMode"/>; 0 runs flat out.</summary>
-    public long BunchInterval { get; set; } = TimeSpan.TicksPerMillisecond;
+    /// <summary>Real CLR ticks one bunch takes in <see cref="RunInContinuousMode"/>: the clock's ticks per bunch unless set; 0 runs flat out.</summary>
+    public long BunchInterval { get; set; }
 
     public bool Running { get; private set; }
 
@@ -215,10 +216,16 @@ public class JvmState : IDisposable
             long bunches = 0;
             while (!stopRequested)
             {
-                bunch();
-                var ahead = ++bunches * BunchInterval - clock.Elapsed.Ticks;
+                // Waits in short sleeps until the bunch is due, so a stop is taken at once.
+                var ahead = bunches * BunchInterval - clock.Elapsed.Ticks;
                 if (ahead > TimeSpan.TicksPerMillisecond)
+                {
                     System.Threading.Thread.Sleep(TimeSpan.FromTicks(Math.Min(ahead, 50 * TimeSpan.TicksPerMillisecond)));
+                    continue;
+                }
+
+                bunch();
+                bunches++;
             }
         }
         finally

@@ -137,11 +137,12 @@ public class InputManager : Container
         }
     }
 
-    /// <summary>Presses the keys in order, then releases them in reverse.</summary>
-    public void PressCombination(IEnumerable<InputKey> keys)
+    /// <summary>Presses the keys in order, runs <paramref name="hold"/> while they are down, then releases them in reverse.</summary>
+    public void PressCombination(IEnumerable<InputKey> keys, Action? hold = null)
     {
         var list = keys.ToList();
         foreach (var k in list) PressKey(k);
+        hold?.Invoke();
         for (int i = list.Count - 1; i >= 0; i--) ReleaseKey(list[i]);
     }
 
@@ -187,8 +188,8 @@ public class InputManager : Container
         return q;
     }
 
-    /// <summary>A full click at the current mouse position: down, focus, up, then a click for the left button.</summary>
-    public void Click(MouseButton button, IEnumerable<Drawable>? targets = null)
+    /// <summary>A full click at the current mouse position: down, focus, <paramref name="hold"/>, up, then a click for the left button.</summary>
+    public void Click(MouseButton button, IEnumerable<Drawable>? targets = null, Action? hold = null)
     {
         var q = targets?.ToList() ?? positionalQueue();
         var pos = CurrentState.Mouse.Position;
@@ -205,6 +206,7 @@ public class InputManager : Container
         if (button == MouseButton.Left)
             ChangeFocus(q.FirstOrDefault(d => d.AcceptsFocus));
 
+        hold?.Invoke();
         CurrentState.Keys.Remove(mouseKey);
         foreach (var d in downQueue)
         {

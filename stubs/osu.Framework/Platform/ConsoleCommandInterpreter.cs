@@ -1,4 +1,5 @@
-// Stand-in for the window: the console commands (dump, click, rclick, hover, key, type, drop, clip, wait, quit) that drive a host.
+// Stand-in for the window: the console commands (dump, click, rclick, hover, key, type, drop, clip, wait, quit) that drive a host,
+// keys and pointer through the keyboard and mouse handlers' switches.
 using System.Globalization;
 using System.Text;
 using osu.Framework.Graphics;
@@ -7,6 +8,9 @@ using osu.Framework.Graphics.Cursor;
 using osu.Framework.Graphics.Sprites;
 using osu.Framework.Input;
 using osu.Framework.Input.Bindings;
+using osu.Framework.Input.Handlers;
+using osu.Framework.Input.Handlers.Keyboard;
+using osu.Framework.Input.Handlers.Mouse;
 using osu.Framework.Localisation;
 using osu.Framework.Screens;
 using osuTK.Input;
@@ -46,16 +50,18 @@ public class ConsoleCommandInterpreter
             case "click":
             case "rclick":
             case "hover":
+                // A switched-off handler delivers no input.
+                if (!enabled<MouseHandler>()) break;
                 if (!Pointer(arg, command == "hover" ? null : command == "click" ? MouseButton.Left : MouseButton.Right))
                     output.WriteLine($"nothing shows \"{arg}\"");
                 break;
 
             case "key":
-                host.Root.PressCombination(ParseKeys(arg));
+                if (enabled<KeyboardHandler>()) host.Root.PressCombination(ParseKeys(arg), hold);
                 break;
 
             case "type":
-                host.Root.TypeText(raw);
+                if (enabled<KeyboardHandler>()) host.Root.TypeText(raw);
                 break;
 
             case "drop":
@@ -82,6 +88,13 @@ public class ConsoleCommandInterpreter
         host.RunFrame();
         return !host.ExitRequested;
     }
+
+    /// <summary>How long a tap holds its key or button down, in the host's time, as a real press lasts some tens of milliseconds.</summary>
+    public const double TAP_MILLISECONDS = 50;
+
+    private void hold() => host.RunFor(TAP_MILLISECONDS);
+
+    private bool enabled<T>() where T : InputHandler => host.AvailableInputHandlers.OfType<T>().All(h => h.Enabled.Value);
 
     /// <summary>Parses "Control+V", "Enter", "F7" or "a" into keys.</summary>
     public static IEnumerable<InputKey> ParseKeys(string combo) =>
@@ -188,7 +201,7 @@ public class ConsoleCommandInterpreter
         var targets = chain(target).Where(c => c.HandlePositionalInput || c == target || c is KeyBindingContainer).ToList();
 
         host.Root.MoveMouseTo(target.ScreenSpaceDrawQuad.Centre, targets);
-        if (button != null) host.Root.Click(button.Value, targets);
+        if (button != null) host.Root.Click(button.Value, targets, hold);
         return true;
     }
 }

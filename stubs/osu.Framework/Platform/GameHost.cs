@@ -1,6 +1,8 @@
 // Stand-in for osu!framework's game hosts: a frame loop on the real clock (desktop, commands from stdin) or on a stepped clock (headless).
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using osu.Framework.Allocation;
 using osu.Framework.Audio;
 using osu.Framework.Bindables;
@@ -100,6 +102,33 @@ namespace osu.Framework.Platform
             Directory.CreateDirectory(storagePath);
             Storage = new NativeStorage(storagePath);
             frameClock = new FramedClock(clock);
+            loadInputConfig();
+        }
+
+        private const string input_config = "input.json";
+
+        /// <summary>Reads the handlers' settings from input.json, then writes them back there on every change.</summary>
+        private void loadInputConfig()
+        {
+            if (Storage.Exists(input_config))
+            {
+                foreach (var (name, settings) in JObject.Parse(File.ReadAllText(Storage.GetFullPath(input_config))))
+                {
+                    var handler = AvailableInputHandlers.FirstOrDefault(h => h.GetType().Name == name);
+                    if (handler != null && settings != null)
+                        JsonConvert.PopulateObject(settings.ToString(), handler);
+                }
+            }
+
+            void save() => File.WriteAllText(Storage.GetFullPath(input_config),
+                JsonConvert.SerializeObject(AvailableInputHandlers.ToDictionary(h => h.GetType().Name), Formatting.Indented));
+
+            foreach (var handler in AvailableInputHandlers)
+            {
+                handler.Enabled.ValueChanged += _ => save();
+                if (handler is JoystickHandler joystick)
+                    joystick.DeadzoneThreshold.ValueChanged += _ => save();
+            }
         }
 
         public virtual void OpenUrlExternally(string url) => Output.WriteLine($"open url: {url}");

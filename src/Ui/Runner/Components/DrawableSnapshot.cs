@@ -90,8 +90,8 @@ namespace MahoLator.Game.Ui.Runner.Components
                 return;
 
             // A false result is taken to mean the name is taken. The local name and label change
-            // only on success.
-            if (snapshotManager.RenameSnapshot(name, text))
+            // only on success, to the name the folder was stored under.
+            if (snapshotManager.RenameSnapshot(name, ref text))
             {
                 name = text;
                 nameText.Text = text;

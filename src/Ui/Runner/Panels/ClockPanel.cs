@@ -83,7 +83,8 @@ namespace MahoLator.Game.Ui.Runner.Panels
         {
             // Samples the cycle counter every 1000 ms, repeating, and keeps the difference as a
             // per-second rate. Update reads that stored rate each frame instead of computing it
-            // from frame timing.
+            // from frame timing. The first sample counts from the cycle the sampling starts at.
+            lastCycles = jvm.Jvm.CycleNumber;
             Scheduler.AddDelayed(() =>
             {
                 var cycles = jvm.Jvm.CycleNumber;

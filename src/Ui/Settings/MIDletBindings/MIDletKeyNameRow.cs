@@ -96,9 +96,14 @@ public partial class MIDletKeyNameRow : FillFlowContainer
 				Icon = FontAwesome.Solid.TrashAlt,
 				Action = () =>
 				{
-					// Removes the key from the layout and then drops this row, so the handlers
-					// above are not left pointing at a missing entry.
+					// Removes the key from the layout and its physical grid cells and then drops
+					// this row, so neither the handlers above nor the keypads point at a missing entry.
 					layout.Keys.Remove(Key);
+					foreach (var group in layout.PhysicalLayout ?? [])
+						for (int y = 0; y < group.GetLength(0); y++)
+							for (int x = 0; x < group.GetLength(1); x++)
+								if (group[y, x] == Key)
+									group[y, x] = null;
 					Expire();
 				},
 			});

@@ -1,11 +1,16 @@
 // Stand-in for osu!framework's input handlers: settings holders, no devices are read.
+using Newtonsoft.Json;
 using osu.Framework.Bindables;
 
 namespace osu.Framework.Input.Handlers
 {
+    /// <summary>The properties marked <see cref="JsonPropertyAttribute"/> are the settings the host keeps in input.json.</summary>
+    [JsonObject(MemberSerialization.OptIn)]
     public abstract class InputHandler
     {
         public virtual string Description => GetType().Name.Replace("Handler", string.Empty);
+
+        [JsonProperty]
         public BindableBool Enabled { get; } = new BindableBool(true);
         public virtual bool IsActive => true;
     }
@@ -43,6 +48,7 @@ namespace osu.Framework.Input.Handlers.Joystick
 {
     public class JoystickHandler : InputHandler
     {
+        [JsonProperty]
         public BindableFloat DeadzoneThreshold { get; } = new BindableFloat(0.1f) { MinValue = 0, MaxValue = 0.95f, Precision = 0.005f };
     }
 }
