@@ -82,12 +82,15 @@ public class LinuxAssociationManager : IAssociationManager
             int line = lines.FindIndex(section + 1, (end < 0 ? lines.Count : end) - section - 1, l => l.Split('=')[0].Trim() == type);
             var apps = change(line < 0 ? [] : lines[line][(lines[line].IndexOf('=') + 1)..].Split(';').ToList());
             string? text = apps.All(string.IsNullOrEmpty) ? null : $"{type}={string.Join(';', apps)}";
-            if (line < 0 && text != null)
-                lines.Insert(section + 1, text);
-            else if (line >= 0 && text == null)
+            if (line < 0)
+            {
+                if (text != null)
+                    lines.Insert(section + 1, text);
+            }
+            else if (text == null)
                 lines.RemoveAt(line);
-            else if (line >= 0)
-                lines[line] = text!;
+            else
+                lines[line] = text;
         }
 
         Directory.CreateDirectory(Path.GetDirectoryName(mimeAppsPath)!);
