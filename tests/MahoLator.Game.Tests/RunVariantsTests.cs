@@ -26,12 +26,19 @@ public class RunVariantsTests : IDisposable
 
     private static long cycle(string dump) => long.Parse(dump[..dump.IndexOf("\n    TextFlowContainer: Current cycle", StringComparison.Ordinal)].Split(' ')[^1]);
 
-    /// <summary>Sets the strict clock, starts an RTA attempt, presses a key, quits and exports; returns the export folder.</summary>
-    private string rtaRunExported()
+    /// <summary>Sets the strict clock on the setup screen, starts an RTA attempt and waits out its countdown.</summary>
+    private void startStrictRta()
     {
         app.Run("click RealTime", "wait 300", "click Strict", "wait 300", "key Escape", "wait 500", "rclick Snake", "wait 300", "click RTA mode", "wait 300", "click Start");
         waitFor("RtaRunnerScreen");
+        // The JVM starts once the countdown is over.
         app.Run("wait 2500");
+    }
+
+    /// <summary>Starts a strict RTA attempt, presses a key, quits and exports; returns the export folder.</summary>
+    private string rtaRunExported()
+    {
+        startStrictRta();
         RunnerJobsTests.hold(app, osu.Framework.Input.Bindings.InputKey.Number5);
         app.Run("wait 100", "click Kill JVM", "wait 300", "click Quit", "wait 500", "click Export timeline", "wait 300");
         return Directory.GetDirectories(Path.Combine(app.Dir, "data", "exports")).Single();
@@ -57,10 +64,7 @@ public class RunVariantsTests : IDisposable
     [Fact]
     public void StrictClockPassedTimeKeepsStepWithRealTime()
     {
-        app.Run("click RealTime", "wait 300", "click Strict", "wait 300", "key Escape", "wait 500", "rclick Snake", "wait 300", "click RTA mode", "wait 300", "click Start");
-        waitFor("RtaRunnerScreen");
-        // The JVM starts once the countdown is over.
-        app.Run("wait 2500");
+        startStrictRta();
         var jvm = RunnerJobsTests.find<MahoLator.Game.Ui.Runner.RunnerScreen>(app).Jvm.Jvm;
         var clock = jvm.Toolkit.Clock;
         long start = clock.GetPassedClrTicks(jvm.CycleNumber);
