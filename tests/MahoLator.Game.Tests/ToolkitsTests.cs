@@ -1,11 +1,18 @@
 using MahoLator.Game.Audio;
+using MahoLator.Game.EventsV2;
 using MahoLator.Game.Models;
 using MahoLator.Game.Toolkits.Display;
+using MahoLator.Game.Toolkits.Media;
 using MahoLator.Game.Toolkits.Skia;
+using MahoLator.Game.Toolkits.System;
 using MahoLator.Game.Ui.Runner;
+using MahoTrans;
 using MahoTrans.Abstractions;
 using MahoTrans.Handles;
 using MahoTrans.Runtime;
+using MahoTrans.Runtime.Config;
+using MahoTrans.ToolkitImpls.Clocks;
+using MahoTrans.ToolkitImpls.Rms;
 using Newtonsoft.Json;
 using osu.Framework.Audio;
 using osu.Framework.Bindables;
@@ -174,5 +181,71 @@ public class ToolkitsTests
         store.JvmRunning.Value = true;
         Assert.True(playing.IsRunning);
         Assert.False(idle.IsRunning);
+    }
+
+    /// <summary>
+    /// A media toolkit wired as LoaderScreen does; in strict mode its clock gives 10 ms a bunch.
+    /// </summary>
+    private static (JvmState, BassMediaToolkit) mediaToolkit(bool strict)
+    {
+        var audio = new AudioManager();
+        var clock = new StrictClock(10 * TimeSpan.TicksPerMillisecond, DateTime.UnixEpoch.Ticks);
+        var media = new BassMediaToolkit(new MMAPIAudioStore(audio, audio.TrackMixer), strict ? clock : null!);
+        var jvm = new JvmState(new ToolkitCollection(new RealSystem(), clock, null!, null!, null!, new VirtualRms(), media), ExecutionManner.Interpreted);
+        media.Jvm = jvm;
+        media.Router = new EventRouterV2(null!);
+        return (jvm, media);
+    }
+
+    [Fact]
+    public void StrictMediaTimeKeepsThroughRepeatedStartAndStop()
+    {
+        var (jvm, media) = mediaToolkit(true);
+        using var store = media.Store;
+        var player = media.Create(new sbyte[64], "audio/midi", Reference.Null);
+        media.Start(player);
+        jvm.ExecuteBunch();
+        media.Start(player);
+        jvm.ExecuteBunch();
+        Assert.Equal(20_000, media.GetTime(player));
+
+        media.Stop(player);
+        media.Stop(player);
+        jvm.ExecuteBunch();
+        Assert.Equal(20_000, media.GetTime(player));
+    }
+
+    [Fact]
+    public void MediaSnapshotRestoreLeavesOnlyItsPlayers()
+    {
+        var (_, media) = mediaToolkit(false);
+        using var store = media.Store;
+        var kept = media.Create(new sbyte[64], "audio/midi", Reference.Null);
+        using var snapshot = new MemoryStream();
+        media.TakeSnapshot(snapshot);
+        media.Create(new sbyte[64], "audio/midi", Reference.Null);
+
+        snapshot.Position = 0;
+        media.RestoreSnapshot(snapshot, false);
+        Assert.Equal([kept.Id], media.Tracks.Keys);
+    }
+
+    [Fact]
+    public void PlayerCreatedAfterRestoreInFreshSessionGetsNewId()
+    {
+        var (_, saved) = mediaToolkit(false);
+        using var savedStore = saved.Store;
+        saved.Create(new sbyte[64], "audio/midi", Reference.Null);
+        saved.Create(new sbyte[64], "audio/midi", Reference.Null);
+        using var snapshot = new MemoryStream();
+        saved.TakeSnapshot(snapshot);
+
+        var (_, fresh) = mediaToolkit(false);
+        using var freshStore = fresh.Store;
+        snapshot.Position = 0;
+        fresh.RestoreSnapshot(snapshot, false);
+        var created = fresh.Create(new sbyte[64], "audio/midi", Reference.Null);
+        Assert.Equal(3, created.Id);
+        Assert.Equal(3, fresh.Tracks.Count);
     }
 }

@@ -140,6 +140,7 @@ public class BassMediaToolkit : IMedia
     {
 		foreach (var t in Tracks.Values)
 			t.Dispose();
+		Tracks.Clear();
 	}
 
 	public void TakeSnapshot(Stream s)
@@ -176,8 +177,9 @@ public class BassMediaToolkit : IMedia
 		{
 			var l = br.ReadInt32();
 			var snap = new MediaModelSnapshot(br.ReadBytes(l));
-			// Tracks keep their saved handle IDs; the next-ID counter is not moved forward here.
+			// Tracks keep their saved handle IDs; the next-ID counter moves past them.
 			Tracks[snap.HandleId] = new MediaModel(this, snap);
+			_nextId = Math.Max(_nextId, snap.HandleId + 1);
 		}
 		
 		EnsureBound();
@@ -355,15 +357,19 @@ public class MediaModel : IDisposable
 	
 	public void Start()
 	{
-		captureClockStartTime();
+		// Starting a playing track keeps its clock reference, so its played time is not lost.
+		if (!StrictPlaying)
+			captureClockStartTime();
 		StrictPlaying = true;
 		Track.Start();
 	}
 
 	public void Stop()
 	{
+		// Only a playing track adds its played time; stopping a stopped one keeps the media time.
+		if (StrictPlaying)
+			captureTimeOnStop();
 		StrictPlaying = false;
-		captureTimeOnStop();
 		Track.Stop();
 	}
 
