@@ -332,7 +332,7 @@ namespace MahoLator.Game
             try
             {
                 using var http = new HttpClient();
-                var response = await http.GetAsync("https://updates.example/dl/ml/version.txt");
+                using var response = await http.GetAsync("https://updates.example/dl/ml/version.txt");
                 if (!response.IsSuccessStatusCode)
                 {
                     if (!silent)

@@ -121,15 +121,15 @@ public class StorageRms : ISnapshotableRecordStore
 	{
 		if (id < 0)
 			return false;
-		// IDs above the next ID are rejected; passing exactly the next ID advances the counter
-		// even though the write then fails for lack of a file.
+		// IDs above the next ID are rejected, and so is an ID with no record, before the counter
+		// is touched; only an existing record at exactly the next ID advances it.
 		var nextId = GetNextId(name);
 		if (id > nextId)
 			return false;
-		if (id == nextId)
-			writeNextId(name, nextId + 1);
 		if (!store(name).Exists(id.ToString()))
 			return false;
+		if (id == nextId)
+			writeNextId(name, nextId + 1);
 
 		using var stream = store(name).GetStream(id.ToString(), FileAccess.Write, FileMode.Create);
 		stream?.Write(data);

@@ -70,10 +70,13 @@ public sealed class SkiaBitmap : ISkiaImage, IDisposable
         var info = new SKImageInfo(width, height, SKColorType.Bgra8888, alphaType);
         var pixmap = new SKPixmap(info, ptr, info.RowBytes);
         if(convertColorspace) {
-            pixmap = pixmap.WithColorType(SKColorType.Rgba8888);
+            var converted = pixmap.WithColorType(SKColorType.Rgba8888);
+            pixmap.Dispose();
+            pixmap = converted;
         }
         // The pixels are copied, so the pointer only needs to stay valid until this returns.
         Image = SKImage.FromPixelCopy(pixmap);
+        pixmap.Dispose();
         PremultipliedAlpha = false;
         Width = Image.Width;
         Height = Image.Height;

@@ -34,9 +34,9 @@ public sealed class SkiaCanvas : ISkiaImage, IDisposable
         byte g = (byte)((colour >>  8) & 0xFF);
         byte r = (byte)((colour >> 16) & 0xFF);
         byte a = (byte)((colour >> 24) & 0xFF);
-        // Arguments are passed in the order b, g, r, a, so the red and blue bytes reach the
-        // SKColor constructor swapped.
-        Canvas.Clear(new(b, g, r, a));
+        // Where the platform keeps BGRA, red and blue reach the SKColor constructor swapped, so
+        // the canvas bytes read as RGBA, as in SkiaGraphics.
+        Canvas.Clear(SKImageInfo.PlatformColorType == SKColorType.Bgra8888 ? new(b, g, r, a) : new(r, g, b, a));
     }
 
     public void Dispose()
