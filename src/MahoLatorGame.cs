@@ -312,7 +312,7 @@ namespace MahoLator.Game
             {
                 // Unexpected failures keep the full exception only in the log; the toast just
                 // points there.
-                Logger.Error(invalid, "MIDlet import", LoggingTarget.Network);
+                Logger.Error(invalid, "MIDlet import", LoggingTarget.Runtime);
                 toastsContainer.Push(ToastType.Error, $"MahoTrans could not load this JAR package. Check logs for more info.");
             }
         }
