@@ -140,6 +140,32 @@ public class RunnerPanelsTests
     }
 
     [Fact]
+    public void TimelineLaneTakesAResizeRecordedRightAfterATimelineLoad()
+    {
+        using var app = launch();
+        var router = app.Game.ChildrenOfType<LoaderScreen>().Single().Router;
+        void load(MemoryStream s)
+        {
+            s.Position = 0;
+            router.LoadSnapshot(s);
+            router.SyncAfterLoad();
+        }
+        MemoryStream empty = new(), rotated = new();
+        router.TakeSnapshot(empty);
+        router.ResizeDisplay(320, 240);
+        router.TakeSnapshot(rotated);
+        load(empty);
+        app.Run("key Control+T", "wait 300");
+
+        // The open lane gets a whole new list and, before its next frame, one more event.
+        load(rotated);
+        router.ResizeDisplay(240, 320);
+        string dump = app.Run("wait 100");
+
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Count(dump, "DrawableEvent: \\(tooltip: Width"));
+    }
+
+    [Fact]
     public void KeypadPressIsRecorded()
     {
         using var app = launch();

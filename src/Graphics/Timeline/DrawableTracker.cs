@@ -184,6 +184,10 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 		// thread in arrival order.
 		Scheduler.Add(() =>
 		{
+			// A pending full rebuild reads the tracker's current list, this event included.
+			if (!eventsValid.IsValid)
+				return;
+
 			var drawable = new DrawableEvent<T>(ev);
 			localEventsList.Insert(i, drawable);
 
@@ -195,6 +199,9 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 	{
 		Scheduler.Add(() =>
 		{
+			if (!eventsValid.IsValid)
+				return;
+
 			var drawable = localEventsList[i];
 			localEventsList.RemoveAt(i);
 
@@ -210,6 +217,9 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 	{
 		Scheduler.Add(e =>
 		{
+			if (!eventsValid.IsValid)
+				return;
+
 			localEventsList[i].EventModel = e;
 			displayValid.Invalidate();
 		}, Tracker.Events[i], false);
