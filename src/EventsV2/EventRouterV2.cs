@@ -83,6 +83,9 @@ public class EventRouterV2 : IDisposable
             // Pointers are unspecified at this point, reset them
             commandTracker.NextEvent = 0;
             commandTracker.Events.Clear();
+            // Key trackers are gone by now, so only the never-active fixed trackers are left.
+            foreach (var tracker in GetAllTrackers())
+                tracker.ClearAllEvents();
         }
     }
 

@@ -57,6 +57,22 @@ public class JvmTests
     }
 
     [Fact]
+    public void RouterResetClearsEveryTracker()
+    {
+        var router = new EventRouterV2(null!);
+        router.KeyPress(53);
+        router.Touch(10, 20, TouchState.Pressed);
+        router.ChoiceSingleSelect(7, 1);
+        router.TextChange(7, "ab");
+        router.ChangeMIDletState(MIDletStateChange.Pause);
+        router.ResizeDisplay(320, 240);
+
+        router.Reset();
+
+        Assert.All(router.GetAllTrackers(), t => Assert.Equal(0, t.EventsCount));
+    }
+
+    [Fact]
     public void StorageRmsSnapshotKeepsIdsAndDeletedRecordsThroughTheRecordStoreFile()
     {
         var root = Directory.CreateTempSubdirectory().FullName;
