@@ -380,13 +380,13 @@ public class EventRouterV2 : IDisposable
 
             var ch = (INativeChoice)jvm.ResolveObject(ev.Choice);
 
-            // The choice may have gained items since recording; the recorded flags are used as
-            // given and any extra items are padded as unselected. With 5 items and 3 recorded
-            // flags, 2 false entries are appended.
+            // The choice may have gained or lost items since recording; the recorded flags are
+            // cut to the item count and any extra items are padded as unselected. With 5 items
+            // and 3 recorded flags, 2 false entries are appended.
             if (ch.ItemsCount <= ev.Selection.Length)
             {
                 ch.SelectedIndexes.Clear();
-                ch.SelectedIndexes.AddRange(ev.Selection);
+                ch.SelectedIndexes.AddRange(ev.Selection[..ch.ItemsCount]);
             }
             else
             {

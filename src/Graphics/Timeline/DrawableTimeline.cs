@@ -43,7 +43,7 @@ public partial class DrawableTimeline : CompositeDrawable
                 {
                     // Bottom padding leaves room for the 62px zoom and autoscroll controls
                     // anchored below.
-                    Padding = new osu.Framework.Graphics.MarginPadding { Bottom = 60 },
+                    Padding = new osu.Framework.Graphics.MarginPadding { Bottom = 62 },
                     RelativeSizeAxes = osu.Framework.Graphics.Axes.Both,
                     Child = captionsScroll = new MLScrollContainer(osu.Framework.Graphics.Direction.Vertical)
                     {
@@ -130,10 +130,9 @@ public partial class DrawableTimeline : CompositeDrawable
         {
             var tracker = router.GetKeyTrackerOrDefault(key);
 
-            // This returns rather than skipping, so a missing key tracker also drops the remaining
-            // key lanes and all the fixed trackers below.
+            // A missing key tracker skips only its own lane.
             if (tracker == null)
-                return;
+                continue;
 
             addTracker(tracker);
         }

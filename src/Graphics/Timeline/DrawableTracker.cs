@@ -132,6 +132,8 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 	private void recreateAllEvents()
 	{
 		eventsContainer.Clear();
+		foreach (var e in localEventsList)
+			e.Dispose();
 		localEventsList.Clear();
 		localEventsList.EnsureCapacity(Tracker.Events.Count);
 
