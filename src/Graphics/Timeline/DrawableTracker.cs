@@ -132,6 +132,8 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 	private void recreateAllEvents()
 	{
 		eventsContainer.Clear();
+		foreach (var e in localEventsList)
+			e.Dispose();
 		localEventsList.Clear();
 		localEventsList.EnsureCapacity(Tracker.Events.Count);
 
@@ -184,6 +186,10 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 		// thread in arrival order.
 		Scheduler.Add(() =>
 		{
+			// A pending full rebuild reads the tracker's current list, this event included.
+			if (!eventsValid.IsValid)
+				return;
+
 			var drawable = new DrawableEvent<T>(ev);
 			localEventsList.Insert(i, drawable);
 
@@ -195,6 +201,9 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 	{
 		Scheduler.Add(() =>
 		{
+			if (!eventsValid.IsValid)
+				return;
+
 			var drawable = localEventsList[i];
 			localEventsList.RemoveAt(i);
 
@@ -210,6 +219,9 @@ public partial class DrawableTracker<T> : DrawableTrackerBase where T : ITracker
 	{
 		Scheduler.Add(e =>
 		{
+			if (!eventsValid.IsValid)
+				return;
+
 			localEventsList[i].EventModel = e;
 			displayValid.Invalidate();
 		}, Tracker.Events[i], false);
