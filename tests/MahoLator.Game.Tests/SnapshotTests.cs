@@ -13,6 +13,7 @@ using MahoLator.Game.Toolkits.Skia;
 using MahoLator.Game.Toolkits.System;
 using MahoLator.Game.Ui.Runner;
 using MahoLator.Game.Ui.Runner.Default;
+using MahoLator.Game.Ui.Runner.Snapshots;
 using MahoLator.Game.Utils;
 using MahoTrans;
 using MahoTrans.Runtime;
@@ -143,6 +144,19 @@ public class SnapshotTests
         rt.Snapshots.LoadSnapshotFromStorage(rt.Snapshots.GetSnapshots()[0].Item1, false);
 
         Assert.Equal(1, invalidations);
+        Assert.True(rt.Jvm.JvmRunning.Value);
+    }
+
+    [Fact]
+    public void FailedSnapshotWriteLeavesRunningJvmRunning()
+    {
+        using var rt = new Runtime();
+        var folder = rt.Host.Storage.GetStorageForDirectory("failed");
+        // A folder in the place of the media stream's file makes its write fail.
+        Directory.CreateDirectory(folder.GetFullPath("media.bin"));
+        rt.Jvm.RunUnmanaged();
+
+        Assert.ThrowsAny<Exception>(() => rt.Snapshots.TakeSnapshot(new StorageSnapshot(folder)));
         Assert.True(rt.Jvm.JvmRunning.Value);
     }
 

@@ -84,43 +84,49 @@ public partial class SnapshotManager
 
             bool jvmRunning = jvm.JvmRunning.Value;
             // The VM is halted so every stream below captures one consistent moment; it is resumed
-            // only if it was running before.
+            // only if it was running before, also when a write throws.
             if (jvmRunning)
                 jvm.StopBlocking();
-            using (var stream = data.WriteStream(SnapshotStream.Jvm))
-                jvm.Jvm.Snapshot(stream);
-            data.WriteData(SnapshotStream.Skia, SkiaSnapshoter.Take((SkiaImageToolkit)toolkit.Images));
-            using (var stream = data.WriteStream(SnapshotStream.Display))
-                DisplaySnapshoter.Take(displayManager, stream);
-            using (var stream = data.WriteStream(SnapshotStream.Media))
-                ((BassMediaToolkit)toolkit.Media).TakeSnapshot(stream);
-            // The record store is saved as a VirtualRms, either directly or through its snapshot
-            // copy; any other implementation aborts the snapshot.
-            using (var stream = data.WriteStream(SnapshotStream.Records))
-                VirtualRmsUtils.Write((toolkit.RecordStore as VirtualRms) ?? ((toolkit.RecordStore as ISnapshotableRecordStore)?.TakeSnapshot() ?? throw new Exception("Unexpected RMS implementation")), stream);
-            data.WriteData(SnapshotStream.Callbacks, router.CallbackQueue.TakeSnapshot());
-            // The event timeline is written only when the VM is not interpreted; other snapshots
-            // hold no timeline stream.
-            if (jvm.Jvm.ExecutionManner != MahoTrans.Runtime.Config.ExecutionManner.Interpreted)
+            try
             {
-                using var stream = data.WriteStream(SnapshotStream.Timeline);
-                router.TakeSnapshot(stream);
-            }
-
-            data.WriteData(SnapshotStream.Info, System.Text.Encoding.UTF8.GetBytes(midlet.Capture().ToString()));
-
-            // The preview is optional; when the current screen is not a canvas no screenshot
-            // stream is written.
-            using (var img = takeScreenshot())
-            {
-                if (img is not null)
+                using (var stream = data.WriteStream(SnapshotStream.Jvm))
+                    jvm.Jvm.Snapshot(stream);
+                data.WriteData(SnapshotStream.Skia, SkiaSnapshoter.Take((SkiaImageToolkit)toolkit.Images));
+                using (var stream = data.WriteStream(SnapshotStream.Display))
+                    DisplaySnapshoter.Take(displayManager, stream);
+                using (var stream = data.WriteStream(SnapshotStream.Media))
+                    ((BassMediaToolkit)toolkit.Media).TakeSnapshot(stream);
+                // The record store is saved as a VirtualRms, either directly or through its snapshot
+                // copy; any other implementation aborts the snapshot.
+                using (var stream = data.WriteStream(SnapshotStream.Records))
+                    VirtualRmsUtils.Write((toolkit.RecordStore as VirtualRms) ?? ((toolkit.RecordStore as ISnapshotableRecordStore)?.TakeSnapshot() ?? throw new Exception("Unexpected RMS implementation")), stream);
+                data.WriteData(SnapshotStream.Callbacks, router.CallbackQueue.TakeSnapshot());
+                // The event timeline is written only when the VM is not interpreted; other snapshots
+                // hold no timeline stream.
+                if (jvm.Jvm.ExecutionManner != MahoTrans.Runtime.Config.ExecutionManner.Interpreted)
                 {
-                    using var stream = data.WriteStream(SnapshotStream.Screenshot);
-                    img.SaveAsPng(stream);
+                    using var stream = data.WriteStream(SnapshotStream.Timeline);
+                    router.TakeSnapshot(stream);
+                }
+
+                data.WriteData(SnapshotStream.Info, System.Text.Encoding.UTF8.GetBytes(midlet.Capture().ToString()));
+
+                // The preview is optional; when the current screen is not a canvas no screenshot
+                // stream is written.
+                using (var img = takeScreenshot())
+                {
+                    if (img is not null)
+                    {
+                        using var stream = data.WriteStream(SnapshotStream.Screenshot);
+                        img.SaveAsPng(stream);
+                    }
                 }
             }
-            if (jvmRunning)
-                jvm.RunUnmanaged();
+            finally
+            {
+                if (jvmRunning)
+                    jvm.RunUnmanaged();
+            }
         }
         return true;
     }
