@@ -2,11 +2,13 @@ using System.Text;
 using MahoLator.Game.EventsV2;
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Timeline;
+using MahoLator.Game.Toolkits.Media;
 using MahoLator.Game.Toolkits.System;
 using MahoLator.Game.Ui.Loader;
 using MahoLator.Game.Ui.Runner;
 using MahoLator.Game.Ui.Runner.Panels.Log;
 using MahoLator.Game.Ui.Runner.Windows;
+using MahoLator.Game.Ui.Runner.Windows.WatcherComponents;
 using MahoTrans.Runtime;
 using MahoTrans.Runtime.Exceptions;
 using osu.Framework.Graphics.Sprites;
@@ -208,6 +210,40 @@ public class RunnerPanelsTests
         Assert.Contains("ObjectWatcher: Instance fields", watched);
         Assert.DoesNotContain("deleted", watched);
         Assert.Contains("Object was deleted from the heap.", deleted);
+    }
+
+    [Fact]
+    public void MediaWatcherListsEachPlayerOnceAfterAReloadOffTheUpdateThread()
+    {
+        using var app = launch();
+        var jvm = runner(app).Jvm.Jvm;
+        var media = (BassMediaToolkit)jvm.Toolkit.Media;
+        until(app, d => d.Contains("(suspended)"), "key Control+U", "wait 300", "click Media watcher", "key F9", "wait 300");
+        // Off the update thread a player is created, then a snapshot holding it is loaded, before the watcher's next frame.
+        var snapshot = new MemoryStream();
+        var thread = new Thread(() =>
+        {
+            using (new JvmContext(jvm))
+                media.Create([1, 2, 3], "audio/x-wav", default);
+            media.TakeSnapshot(snapshot);
+            snapshot.Position = 0;
+            media.RestoreSnapshot(snapshot, false);
+        });
+        thread.Start();
+        thread.Join();
+        app.Run("wait 100");
+
+        Assert.Single(app.Game.ChildrenOfType<AudioEntry>());
+    }
+
+    [Fact]
+    public void PanelReopenedInAWindowFillsIt()
+    {
+        using var app = launch();
+        app.Run("key Control+L", "wait 300", "rclick Log filters", "wait 300", "click Move to window", "wait 300", "key Control+L", "wait 300", "key Control+L", "wait 300");
+        var panel = app.Game.ChildrenOfType<MahoLator.Game.Ui.Runner.Panels.LogPanel>().Single();
+
+        Assert.Equal(panel.Parent!.ChildSize, panel.DrawSize);
     }
 
     [Fact]

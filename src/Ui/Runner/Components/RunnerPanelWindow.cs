@@ -35,6 +35,7 @@ public partial class RunnerPanelWindow : RunnerWindowBase
     public override void Add(Drawable drawable)
     {
         drawable.RelativePositionAxes = Axes.Both;
+        drawable.RelativeSizeAxes = Axes.Both;
         drawable.Y = 0;
         drawable.X = 0;
         drawable.Size = new Vector2(1);

@@ -78,12 +78,17 @@ public partial class AudioWatcher : RunnerStandaloneWindow
     {
         lock (media)
         {
-            // A reload replaces the whole list with the current tracks.
-            list.Clear();
-            foreach (var pair in media.Tracks)
+            // A reload replaces the whole list with the tracks current at the reload; like the
+            // other events it is deferred, after the adds and removes scheduled before it.
+            var tracks = media.Tracks.ToArray();
+            Scheduler.Add(() =>
             {
-                list.Add(new AudioEntry(pair.Key, pair.Value));
-            }
+                list.Clear();
+                foreach (var pair in tracks)
+                {
+                    list.Add(new AudioEntry(pair.Key, pair.Value));
+                }
+            }, false);
         }
     }
 
