@@ -139,11 +139,11 @@ public class RunnerJobsTests
         using (new JvmContext(jvm))
         {
             var box = jvm.Allocate<TextBox>();
-            (box.MaxSize, box.Content) = (20, "Zed");
+            (box.MaxSize, box.Content) = (20, "Zoe");
             display.SetCurrent(display.Register(box.This));
         }
 
-        Assert.Contains("ZedBob", app.Run("wait 100", "click Zed", "type Bob", "wait 100"));
+        Assert.Contains("ZoeBob", app.Run("wait 100", "click Zoe", "type Bob", "wait 100"));
         Assert.Equal(1, ((IReadOnlyTracker)events.TextChangeEventTracker).EventsCount);
     }
 
@@ -209,6 +209,10 @@ public class RunnerJobsTests
     {
         using var app = launch();
         var runner = find<RunnerScreen>(app);
+#if DEBUG
+        // A non-optimized build is flagged in the bar.
+        Assert.Contains("(tooltip: Non-optimized (debug) emulator build)", app.Run("wait 10"));
+#endif
         Assert.Contains("Timeline", app.Run("key Control+T", "wait 300"));
         // The display keeps clear of the bar and the opened panel from the start.
         var padding = ((Container<MIDletDisplayContainer>)find<MIDletDisplayContainer>(app).Parent!).Padding;

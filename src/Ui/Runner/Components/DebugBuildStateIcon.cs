@@ -10,7 +10,9 @@ public class DebugBuildStateIcon : StateIcon
         : base(FontAwesome.Solid.Code, "Non-optimized (debug) emulator build")
     {
         Colour = Colour4.OrangeRed;
-        // Expire(false) with no transforms removes this icon once its lifetime ends.
+        // In an optimized build, Expire(false) with no transforms removes this icon at once.
+#if !DEBUG
         Expire(false);
+#endif
     }
 }
