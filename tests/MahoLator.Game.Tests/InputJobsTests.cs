@@ -122,8 +122,11 @@ public class InputJobsTests
     {
         using var app = onLayouts();
         Assert.Contains("This layout is read-only.", app.Run("click Edit", "wait 300", "click Change physical layout", "wait 300"));
+        // Leaving the read-only designer keeps the built-in keypad.
+        app.Run("click Return back", "wait 300");
+        Assert.Equal(2, RunnerJobsTests.find<MahoLator.Game.Ui.Settings.MIDletBindings.LayoutSetupScreen>(app).Layout.PhysicalLayout?.Length);
 
-        app.Run("click Return back", "wait 300", "click Return back", "wait 300");
+        app.Run("click Return back", "wait 300");
         addPad(app);
         // Sizes of 0 add nothing; the height field is the front-most "0", then the width one.
         Assert.DoesNotContain("No button", app.Run("click Change physical layout", "wait 300", "click Add group", "wait 300"));

@@ -178,10 +178,14 @@ public partial class PhysicalLayoutScreen : ScreenWithHeader
 
     /// <summary>
     /// Saving happens here rather than per edit, so any exit from this screen commits the current
-    /// groups and their order.
+    /// groups and their order, unless the layout is read-only.
     /// </summary>
     public override bool OnExiting(ScreenExitEvent e)
     {
+        // A locked layout was never loaded into groups, so its own groups stay.
+        if (layout.Locked)
+            return base.OnExiting(e);
+
         // An empty list is stored as null instead of an empty array, matching how load treats
         // null.
         if (groups.Count == 0)
