@@ -112,9 +112,9 @@ public partial class AdvancedRunScreen : ScreenWithHeader
                     return;
                 }
 
-                // The imported store instance is passed as is; launching twice from this screen
-                // hands the same object to both runs.
-                intent.RecordStore = recordStore;
+                // Each run gets a copy of the imported store, so a second run from this screen
+                // starts from the dump as imported.
+                intent.RecordStore = recordStore.TakeSnapshot();
                 break;
 
             default:
