@@ -109,6 +109,7 @@ namespace MahoLator.Game.Ui.About
             });
             screenBackground.Add(new Components.RotatingCog()
             {
+                Anchor = Anchor.BottomCentre,
                 Y = 1700,
                 X = +100,
                 Scale = new Vector2(2),

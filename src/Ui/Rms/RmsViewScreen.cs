@@ -184,9 +184,9 @@ public partial class RmsViewScreen : ScreenWithHeader
         var exportStorage = Host.Storage.GetStorageForDirectory(@"exports");
         using Stream outStream = exportStorage.GetStream(fileName, FileAccess.Write, FileMode.Create);
 
-        // The archive is opened with leaveOpen set to true, and outStream is closed by its own
-        // using declaration.
-        using (var zipArchive = new ZipArchive(outStream, ZipArchiveMode.Create, true, Encoding.UTF8))
+        // The archive closes outStream when it is disposed, so the file is complete before it is
+        // shown.
+        using (var zipArchive = new ZipArchive(outStream, ZipArchiveMode.Create, false, Encoding.UTF8))
         {
             // Each store directory becomes a zip folder named after its decoded store name, and
             // files keep their names; readme.txt is left out of the archive.

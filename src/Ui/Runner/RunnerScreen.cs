@@ -389,7 +389,7 @@ public abstract class RunnerScreen : Screen
     {
         // Without a window, for example when headless, there is no icon to set.
         if (host.Window == null) return;
-        var stream = localImagesStore.GetMIDletStream(midletInfo);
+        using var stream = localImagesStore.GetMIDletStream(midletInfo);
         if (stream == null) return;
         using var img = Image.Load<Rgba32>(stream);
         // Images larger than 128 pixels are shrunk to fit inside 128×128 keeping aspect ratio; for
@@ -409,7 +409,6 @@ public abstract class RunnerScreen : Screen
         // Rewinds the stream so the window reads the PNG from its start.
         memoryStream.Position = 0;
         host.Window.SetIconFromStream(memoryStream);
-        stream.Dispose();
     }
 
     public void UpdateWindowTitle(ValueChangedEvent<string> e)

@@ -6,7 +6,7 @@ namespace MahoLator.Game.Ui.Runner;
 
 public class StdoutManager
 {
-    private readonly char[] buffer = new char[65536];
+    private char[] buffer = new char[65536];
     private readonly byte[] tempInputBuf = new byte[1];
     private readonly Decoder decoder = Encoding.UTF8.GetDecoder();
     private int charsCount;
@@ -18,6 +18,9 @@ public class StdoutManager
     public void OnNewByte(byte b)
     {
         tempInputBuf[0] = b;
+        // A line longer than the buffer grows it, so the decoder always has room for its chars.
+        if (charsCount + decoder.GetCharCount(tempInputBuf, 0, 1) > buffer.Length)
+            Array.Resize(ref buffer, buffer.Length * 2);
         // The decoder keeps partial multibyte UTF-8 sequences between calls, so result is 0 until
         // a character completes.
         var result = decoder.GetChars(tempInputBuf, 0, 1, buffer, charsCount);

@@ -91,7 +91,8 @@ public partial class LogPanel : RunnerPanel
                                 flow.Clear();
                                 // Clearing the logger's list as well stops a later filter change
                                 // from bringing the cleared entries back.
-                                logger.List.Clear();
+                                lock (logger)
+                                    logger.List.Clear();
                             }
                         }
                     }
