@@ -1,4 +1,8 @@
 using System.IO.Compression;
+using MahoLator.Game.Graphics.Belle.Buttons;
+using MahoLator.Game.Graphics.Belle.Files;
+using osu.Framework.Testing;
+using osuTK;
 using Xunit;
 
 namespace MahoLator.Game.Tests;
@@ -114,7 +118,8 @@ public class LibraryJobsTests
         using var app = new AppHarness();
         string jar = import(app);
 
-        app.Run("rclick Snake", "wait 300", "click Go to JAR file", "wait 300", "rclick Snake", "wait 300", "click Settings", "wait 300");
+        // The second tap lands while the closed menu still fades out.
+        app.Run("rclick Snake", "wait 300", "click Go to JAR file", "click Go to JAR file", "wait 300", "rclick Snake", "wait 300", "click Settings", "wait 300");
         app.Run("key Down", "type  II", "click Copy SHA1", "key Escape", "key Escape", "wait 300");
 
         Assert.Contains($"present file: {jar}", app.Output.ToString());

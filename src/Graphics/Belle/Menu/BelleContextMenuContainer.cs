@@ -183,9 +183,9 @@ namespace MahoLator.Game.Graphics.Belle.Menu
             blocker.ClearTransforms();
             blocker.Alpha = 0;
             proxyContainer.Clear();
-            // Clears the proxy reference on the old target; menuTarget may be null here when no
-            // menu was open.
-            proxyField.SetValue(menuTarget, null);
+            // Clears the proxy reference on the old target; there is none when no menu was open.
+            if (menuTarget != null)
+                proxyField.SetValue(menuTarget, null);
             menuTarget = null;
         }
 
