@@ -135,6 +135,7 @@ public class LibraryJobsTests
         string jar = import(app);
 
         Assert.Contains("Forget this MIDlet?", app.Run("rclick Snake", "wait 300", "click Forget this MIDlet", "wait 300"));
+        Assert.Equal(new Vector2(218, 50), app.Host.Root.ChildrenOfType<OkBelleButton>().Single().DrawSize);
         Assert.Contains("Snake", app.Run("click Cancel", "wait 300"));
         string dump = app.Run("rclick Snake", "wait 300", "click Forget this MIDlet", "wait 300", "click Ok", "wait 300");
         Assert.Contains("No MIDlets are loaded", dump);

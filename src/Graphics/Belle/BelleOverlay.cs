@@ -151,7 +151,7 @@ namespace MahoLator.Game.Graphics.Belle
                     topLevelButton.Padding = new MarginPadding { Horizontal = 1 };
 
                     topLevelButton.Height = BUTTON_HEIGHT;
-                    topLevelButton.RelativeSizeAxes = Axes.Y;
+                    topLevelButton.RelativeSizeAxes = Axes.X;
                     topLevelButton.RelativePositionAxes = Axes.X;
 
                     // With 3 buttons, each slot is 0.333 wide, placed at X = 0, 0.333 and 0.667 in
