@@ -51,6 +51,16 @@ public class LibraryJobsTests
     }
 
     [Fact]
+    public void ImportDialogGivesTheFilePickerRoomAndCancels()
+    {
+        using var app = new AppHarness();
+        app.Run("click Import a file", "wait 300");
+
+        Assert.True(app.Host.Root.ChildrenOfType<BelleFileSelector>().Single().DrawHeight > 100);
+        Assert.DoesNotContain("Acceptable files", app.Run("click Cancel", "wait 300"));
+    }
+
+    [Fact]
     public void FailedDownloadShowsTheNoNetworkBadgeAndLeaves()
     {
         using var app = new AppHarness();

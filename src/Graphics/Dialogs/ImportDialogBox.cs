@@ -51,7 +51,7 @@ namespace MahoLator.Game.Graphics.Dialogs {
 						RelativeSizeAxes = Axes.Both,
 						Padding = new MarginPadding(10),
 						RowDimensions = new[] {
-							new Dimension(GridSizeMode.AutoSize),
+							new Dimension(GridSizeMode.Distributed),
 							new Dimension(GridSizeMode.Distributed),
 							new Dimension(GridSizeMode.Distributed),
 							new Dimension(GridSizeMode.Distributed),
