@@ -42,7 +42,7 @@ namespace MahoLator.Game.Graphics.Dialogs {
 			}
 
 			// Passing false to the global key bindings is kept the same in all three dialogs.
-			InternalChild = new GlobalKeyBindings(false) {
+			AddInternal(new GlobalKeyBindings(false) {
 				RelativeSizeAxes = Axes.Both,
 				Padding = new MarginPadding(50),
 				Children = new Drawable[] {
@@ -80,7 +80,7 @@ namespace MahoLator.Game.Graphics.Dialogs {
 						}
 					}
 				}
-			};
+			});
 		}
 
 		private void onSelectionChange(ValueChangedEvent<FileInfo> e) {

@@ -13,7 +13,7 @@ namespace MahoLator.Game.Graphics.Dialogs {
 	/// </summary>
 	internal class SimpleDialogBox : DialogBoxBase {
 		public SimpleDialogBox(string title, string text, Action action, string yes, string no) {
-			InternalChild = new GlobalKeyBindings(false) {
+			AddInternal(new GlobalKeyBindings(false) {
 				RelativeSizeAxes = Axes.Both,
 				Child = new BelleOverlay {
 					Text = title,
@@ -44,7 +44,7 @@ namespace MahoLator.Game.Graphics.Dialogs {
 						}
 					]
 				}
-			};
+			});
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace MahoLator.Game.Graphics.Dialogs {
 				RelativeSizeAxes = osu.Framework.Graphics.Axes.X,
 				Text = text
 			};
-			InternalChild = new GlobalKeyBindings(false) {
+			AddInternal(new GlobalKeyBindings(false) {
 				RelativeSizeAxes = osu.Framework.Graphics.Axes.Both,
 				Child = new BelleOverlay {
 					Text = title,
@@ -40,7 +40,7 @@ namespace MahoLator.Game.Graphics.Dialogs {
 						}
 					]
 				}
-			};
+			});
 		}
 
 		protected override void LoadComplete() {
