@@ -1,9 +1,11 @@
 using MahoLator.Game.Graphics;
 using MahoLator.Game.Graphics.Belle;
+using MahoLator.Game.Graphics.Belle.Lists;
 using MahoLator.Game.Graphics.Belle.Options;
 using MahoLator.Game.Graphics.Lists;
 using MahoLator.Game.Input;
 using MahoLator.Game.Input.Binding;
+using MahoLator.Game.Models;
 using osu.Framework.Allocation;
 using osu.Framework.Graphics;
 using osu.Framework.Graphics.Containers;
@@ -139,6 +141,32 @@ public class BelleTests : IDisposable
         console.Execute("click Beta");
         Assert.Equal("Beta", dropdown.Current.Value);
         Assert.DoesNotContain(host.Root.ChildrenOfType<BellePopover>(), p => p.State.Value == Visibility.Visible);
+    }
+
+    [Fact]
+    public void DropdownShowsTheLastListWhenItemsAreReplacedTwiceInAFrame()
+    {
+        var dropdown = new BelleDropdown<string> { Items = ["Alpha", "Beta"], Width = 200 };
+        start(new ControlsGame(dropdown));
+
+        dropdown.Items = ["Gamma", "Delta"];
+        dropdown.Items = ["Epsilon"];
+        console.Execute("wait 100");
+
+        Assert.Equal("Epsilon", dropdown.Current.Value);
+        Assert.Contains("Epsilon", console.Dump());
+    }
+
+    [Fact]
+    public void ItemAddedBeforeTheSelectedOneLeavesOneMarked()
+    {
+        var list = new BelleOptionsList { ItemsList = [new MLMenuItem("One"), new MLMenuItem("Two")] };
+        start(new ControlsGame(list));
+
+        list.SelectedItem.Value = 1;
+        list.Items.Insert(0, new MLMenuItem("Zero"));
+
+        Assert.Equal(["One"], list.Children.Where(x => x.Selected.Value).Select(x => x.Model.Text));
     }
 
     /// <summary>

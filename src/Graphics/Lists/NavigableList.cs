@@ -101,9 +101,9 @@ namespace MahoLator.Game.Graphics.Lists
 					SelectedItem.Value = 0;
 
 				// After an add or remove, the drawable at the selected index may be a different
-				// one that was never marked, so the flag is set here without changing the index.
-				if (!Children[SelectedItem.Value].Selected.Value)
-					Children[SelectedItem.Value].Selected.Value = true;
+				// one that was never marked, so the flags are set here without changing the index.
+				for (int i = 0; i < Children.Count; i++)
+					Children[i].Selected.Value = i == SelectedItem.Value;
 			}
 		}
 

@@ -97,7 +97,7 @@ public partial class BelleDropdown<T> : BelleClickableBase,IHasBellePopover
         
         // Scheduled so the label updates on the update thread even if the bindable changes
         // elsewhere; runs once immediately to show the initial value.
-        current.BindValueChanged(e => Schedule(selectionChanged, e.NewValue), true);
+        current.BindValueChanged(_ => Schedule(() => selectionChanged(current.Value)), true);
     }
 
     protected override void SelectAction() {
