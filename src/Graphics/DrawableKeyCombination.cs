@@ -108,8 +108,8 @@ public partial class DrawableKeyCombination : CompositeDrawable, IHasTooltip
         AddInternal(new Container
         {
             AutoSizeAxes = Axes.X,
-            Anchor = Anchor.CentreRight,
-            Origin = Anchor.CentreRight,
+            Anchor = Anchor.CentreLeft,
+            Origin = Anchor.CentreLeft,
             Height = 28,
             X = HEIGHT,
             Margin = new MarginPadding { Right = 2 },

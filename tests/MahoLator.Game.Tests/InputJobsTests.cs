@@ -1,11 +1,15 @@
+using MahoLator.Game.Graphics;
 using MahoLator.Game.Input;
 using osu.Framework.Allocation;
+using osu.Framework.Graphics.Containers;
 using osu.Framework.Graphics.Sprites;
 using osu.Framework.Input.Handlers.Joystick;
 using osu.Framework.Input.Handlers.Keyboard;
 using osu.Framework.Input.Handlers.Midi;
 using osu.Framework.Input.Handlers.Mouse;
 using osu.Framework.Platform;
+using osu.Framework.Testing;
+using osuTK;
 using Xunit;
 
 namespace MahoLator.Game.Tests;
@@ -39,7 +43,16 @@ public class InputJobsTests
     {
         using var app = new AppHarness();
         // The front-most Add belongs to the last LCDUI action, CommandRight.
-        Assert.Contains("BelleOverlay: CommandRight", app.Run("click Input settings", "wait 300", "click Add", "wait 300"));
+        app.Run("click Input settings", "wait 300");
+        // Each key pill sits inside its chip, right of the device icon.
+        foreach (var chip in app.Host.Root.ChildrenOfType<DrawableKeyCombination>())
+        {
+            var pill = chip.ChildrenOfType<FillFlowContainer>().Single().Parent!;
+            Assert.InRange(pill.ToSpaceOfOtherDrawable(Vector2.Zero, chip).X, 28, chip.DrawWidth);
+            Assert.InRange(pill.ToSpaceOfOtherDrawable(pill.DrawSize, chip).X, 28, chip.DrawWidth);
+        }
+
+        Assert.Contains("BelleOverlay: CommandRight", app.Run("click Add", "wait 300"));
         Assert.Contains("Left mouse button is not bindable.", app.Run("click Press key combination", "wait 100"));
         app.Run("key F4", "wait 300", "click F3", "wait 300", "click Remove this bind", "wait 300", "click Return back", "wait 300");
 
