@@ -120,7 +120,7 @@ public partial class BelleAppBarButton : CompositeDrawable, IAppBarButton
 		// Adding after load lets the tooltip read Text and TooltipAnchor set through the object
 		// initializer.
 		AddInternal(tooltip);
-		tooltip.Hide();
+		updateTooltip();
 	}
 
 	/// <summary>
