@@ -1,4 +1,8 @@
 using System.IO.Compression;
+using MahoLator.Game.Graphics.Belle.Buttons;
+using MahoLator.Game.Graphics.Belle.Files;
+using osu.Framework.Testing;
+using osuTK;
 using Xunit;
 
 namespace MahoLator.Game.Tests;
@@ -44,6 +48,16 @@ public class LibraryJobsTests
 
         Assert.Contains("Can't import this file.", dump);
         Assert.Contains("No MIDlets are loaded", dump);
+    }
+
+    [Fact]
+    public void ImportDialogGivesTheFilePickerRoomAndCancels()
+    {
+        using var app = new AppHarness();
+        app.Run("click Import a file", "wait 300");
+
+        Assert.True(app.Host.Root.ChildrenOfType<BelleFileSelector>().Single().DrawHeight > 100);
+        Assert.DoesNotContain("Acceptable files", app.Run("click Cancel", "wait 300"));
     }
 
     [Fact]
@@ -114,7 +128,8 @@ public class LibraryJobsTests
         using var app = new AppHarness();
         string jar = import(app);
 
-        app.Run("rclick Snake", "wait 300", "click Go to JAR file", "wait 300", "rclick Snake", "wait 300", "click Settings", "wait 300");
+        // The second tap lands while the closed menu still fades out.
+        app.Run("rclick Snake", "wait 300", "click Go to JAR file", "click Go to JAR file", "wait 300", "rclick Snake", "wait 300", "click Settings", "wait 300");
         app.Run("key Down", "type  II", "click Copy SHA1", "key Escape", "key Escape", "wait 300");
 
         Assert.Contains($"present file: {jar}", app.Output.ToString());
@@ -130,6 +145,7 @@ public class LibraryJobsTests
         string jar = import(app);
 
         Assert.Contains("Forget this MIDlet?", app.Run("rclick Snake", "wait 300", "click Forget this MIDlet", "wait 300"));
+        Assert.Equal(new Vector2(218, 50), app.Host.Root.ChildrenOfType<OkBelleButton>().Single().DrawSize);
         Assert.Contains("Snake", app.Run("click Cancel", "wait 300"));
         string dump = app.Run("rclick Snake", "wait 300", "click Forget this MIDlet", "wait 300", "click Ok", "wait 300");
         Assert.Contains("No MIDlets are loaded", dump);
