@@ -152,15 +152,18 @@ public class RunnerPanelsTests
             router.LoadSnapshot(s);
             router.SyncAfterLoad();
         }
-        MemoryStream empty = new(), rotated = new();
+        MemoryStream empty = new(), resized = new();
         router.TakeSnapshot(empty);
         router.ResizeDisplay(320, 240);
-        router.TakeSnapshot(rotated);
+        // The resize is dispatched, then the JVM is suspended, as a snapshot load does, so no dispatch waits for the update thread this test drives.
+        until(app, _ => router.GetAllTrackers().Last().PointerAtEnd, "wait 100");
+        until(app, d => d.Contains("(suspended)"), "key F9", "wait 300");
+        router.TakeSnapshot(resized);
         load(empty);
         app.Run("key Control+T", "wait 300");
 
-        // The open lane gets a whole new list and, before its next frame, one more event.
-        load(rotated);
+        // The open lane gets a whole new list and, before its next frame, one more event after it.
+        load(resized);
         router.ResizeDisplay(240, 320);
         string dump = app.Run("wait 100");
 
