@@ -256,10 +256,10 @@ namespace MahoLator.Game
         {
             try
             {
-                string name = path.Split('.').Last();
+                string extension = path.Split('.').Last();
                 // The random name means a new wallpaper never overwrites an earlier file, and the
                 // source extension is kept.
-                string newName = $"bg_{Guid.NewGuid()}.{name}";
+                string newName = $"bg_{Guid.NewGuid()}.{extension}";
 
                 using (FileStream src = File.Open(path, FileMode.Open, FileAccess.Read))
                 using (Stream dst = Host.Storage.GetStorageForDirectory("wallpapers").GetStream(newName, FileAccess.Write, FileMode.Create))
