@@ -134,14 +134,12 @@ namespace MahoLator.Game
             // Starts in low-Hz mode, which also sets the first frame limits before any change
             // event fires.
             ExitHighHzMode();
+            if (Config.Get<bool>(MLGlobalSetting.CheckUpdates))
             {
-                if (Config.Get<bool>(MLGlobalSetting.CheckUpdates))
+                Scheduler.AddDelayed(() =>
                 {
-                    Scheduler.AddDelayed(() =>
-                    {
-                        CheckUpdates(true);
-                    }, 4000);
-                }
+                    CheckUpdates(true);
+                }, 4000);
             }
         }
 
