@@ -263,7 +263,7 @@ public class EventRouterV2 : IDisposable
         if (current == null)
             return;
 
-        var currentModel = display.Screens[(int)current.Value];
+        var currentModel = display.Screens[current.Value];
         if (!DisplayManager.NeedsTouchEvents(currentModel.Type))
             return;
 
@@ -664,7 +664,7 @@ public class EventRouterV2 : IDisposable
         if (current == null)
             return;
 
-        var currentModel = display.Screens[(int)current.Value];
+        var currentModel = display.Screens[current.Value];
         if (!DisplayManager.NeedsKeyEvents(currentModel.Type))
             return;
 

@@ -105,7 +105,7 @@ public sealed class ChoiceMultipleSelectTracker : Tracker<ChoiceMultipleSelectEv
             var flagCount = r.ReadInt32();
             // Each byte is reinterpreted as a bool without validation.
             var arr = MemoryMarshal.Cast<byte, bool>(r.ReadBytes(flagCount).AsSpan()).ToArray();
-            Events.Add(new ChoiceMultipleSelectEvent((Reference)chId, ImmutableArray.Create(arr), tick));
+            Events.Add(new ChoiceMultipleSelectEvent(chId, ImmutableArray.Create(arr), tick));
         }
 
         // One bulk notification replaces per-item add events after the list is rebuilt.

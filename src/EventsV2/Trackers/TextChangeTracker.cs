@@ -73,7 +73,7 @@ public sealed class TextChangeTracker : Tracker<TextChangeEvent>
             var tick = r.ReadUInt64();
             var boxId = r.ReadInt32();
             var text = r.ReadString();
-            Events.Add(new TextChangeEvent((Reference )boxId, text, tick));
+            Events.Add(new TextChangeEvent(boxId, text, tick));
         }
 
         // One bulk notification after the rebuild.
