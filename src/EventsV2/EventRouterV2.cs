@@ -392,10 +392,10 @@ public class EventRouterV2 : IDisposable
             {
                 // This is the count of items beyond the recorded selection, not the previous
                 // count.
-                var oldItemsCount = ch.ItemsCount - ev.Selection.Length;
+                var extraItemsCount = ch.ItemsCount - ev.Selection.Length;
                 ch.SelectedIndexes.Clear();
                 ch.SelectedIndexes.AddRange(ev.Selection);
-                for (var i = 0; i < oldItemsCount; i++)
+                for (var i = 0; i < extraItemsCount; i++)
                     ch.SelectedIndexes.Add(false);
             }
 
@@ -438,14 +438,14 @@ public class EventRouterV2 : IDisposable
                 break;
             }
 
-            var ch = (HasText)jvm.ResolveObject(ev.TextBox);
+            var textBox = (HasText)jvm.ResolveObject(ev.TextBox);
             var text = ev.Text;
             // Recorded text longer than the field's current MaxSize is cut to fit, e.g. 12
             // characters into a size-8 box keeps the first 8.
-            if (text.Length > ch.MaxSize)
-                text = text[..ch.MaxSize];
+            if (text.Length > textBox.MaxSize)
+                text = text[..textBox.MaxSize];
 
-            ch.Text = text;
+            textBox.Text = text;
 
             textChangeEventTracker.NextEvent++;
         }
