@@ -19,31 +19,31 @@ public static class BuiltinLayouts
 
             // Negative codes are the vendor-specific soft and navigation key codes; their values
             // must match what the game receives for these keys.
-            layout.Keys.Add(-1, new KeyDescription("DPAD Up", FontAwesome.Solid.ChevronUp));
-            layout.Keys.Add(-2, new KeyDescription("DPAD Down", FontAwesome.Solid.ChevronDown));
-            layout.Keys.Add(-3, new KeyDescription("DPAD Left", FontAwesome.Solid.ChevronLeft));
-            layout.Keys.Add(-4, new KeyDescription("DPAD Right", FontAwesome.Solid.ChevronRight));
-            layout.Keys.Add(-5, new KeyDescription("OK key", "OK"));
-            layout.Keys.Add(-6, new KeyDescription("Left soft key", "L"));
-            layout.Keys.Add(-7, new KeyDescription("Right soft key", "R"));
-            layout.Keys.Add(-8, new KeyDescription("Clear (\"C\" key)", "C"));
-            layout.Keys.Add(-10, new KeyDescription("Call button ( \uF095 )", FontAwesome.Solid.Phone));
-            layout.Keys.Add(-12, new KeyDescription("Symbian ^3 menu", FontAwesome.Solid.Bars));
+            layout.Keys.Add(MIDletActionV2.NokiaUp, new KeyDescription("DPAD Up", FontAwesome.Solid.ChevronUp));
+            layout.Keys.Add(MIDletActionV2.NokiaDown, new KeyDescription("DPAD Down", FontAwesome.Solid.ChevronDown));
+            layout.Keys.Add(MIDletActionV2.NokiaLeft, new KeyDescription("DPAD Left", FontAwesome.Solid.ChevronLeft));
+            layout.Keys.Add(MIDletActionV2.NokiaRight, new KeyDescription("DPAD Right", FontAwesome.Solid.ChevronRight));
+            layout.Keys.Add(MIDletActionV2.NokiaFire, new KeyDescription("OK key", "OK"));
+            layout.Keys.Add(MIDletActionV2.NokiaSoft1, new KeyDescription("Left soft key", "L"));
+            layout.Keys.Add(MIDletActionV2.NokiaSoft2, new KeyDescription("Right soft key", "R"));
+            layout.Keys.Add(MIDletActionV2.NokiaClear, new KeyDescription("Clear (\"C\" key)", "C"));
+            layout.Keys.Add(MIDletActionV2.NokiaAccept, new KeyDescription("Call button ( \uF095 )", FontAwesome.Solid.Phone));
+            layout.Keys.Add(MIDletActionV2.NokiaSoft3, new KeyDescription("Symbian ^3 menu", FontAwesome.Solid.Bars));
 
             // Digit, star and pound keys use their action values as key codes, so the enum values
             // must equal those codes.
-            layout.Keys.Add((int)MIDletActionV2.One, new KeyDescription("Number 1", "1"));
-            layout.Keys.Add((int)MIDletActionV2.Two, new KeyDescription("Number 2", "2"));
-            layout.Keys.Add((int)MIDletActionV2.Three, new KeyDescription("Number 3", "3"));
-            layout.Keys.Add((int)MIDletActionV2.Four, new KeyDescription("Number 4", "4"));
-            layout.Keys.Add((int)MIDletActionV2.Five, new KeyDescription("Number 5", "5"));
-            layout.Keys.Add((int)MIDletActionV2.Six, new KeyDescription("Number 6", "6"));
-            layout.Keys.Add((int)MIDletActionV2.Seven, new KeyDescription("Number 7", "7"));
-            layout.Keys.Add((int)MIDletActionV2.Eight, new KeyDescription("Number 8", "8"));
-            layout.Keys.Add((int)MIDletActionV2.Nine, new KeyDescription("Number 9", "9"));
-            layout.Keys.Add((int)MIDletActionV2.Star, new KeyDescription("Number *", "*"));
-            layout.Keys.Add((int)MIDletActionV2.Zero, new KeyDescription("Number 0", "0"));
-            layout.Keys.Add((int)MIDletActionV2.Pound, new KeyDescription("Number #", "#"));
+            layout.Keys.Add(MIDletActionV2.One, new KeyDescription("Number 1", "1"));
+            layout.Keys.Add(MIDletActionV2.Two, new KeyDescription("Number 2", "2"));
+            layout.Keys.Add(MIDletActionV2.Three, new KeyDescription("Number 3", "3"));
+            layout.Keys.Add(MIDletActionV2.Four, new KeyDescription("Number 4", "4"));
+            layout.Keys.Add(MIDletActionV2.Five, new KeyDescription("Number 5", "5"));
+            layout.Keys.Add(MIDletActionV2.Six, new KeyDescription("Number 6", "6"));
+            layout.Keys.Add(MIDletActionV2.Seven, new KeyDescription("Number 7", "7"));
+            layout.Keys.Add(MIDletActionV2.Eight, new KeyDescription("Number 8", "8"));
+            layout.Keys.Add(MIDletActionV2.Nine, new KeyDescription("Number 9", "9"));
+            layout.Keys.Add(MIDletActionV2.Star, new KeyDescription("Number *", "*"));
+            layout.Keys.Add(MIDletActionV2.Zero, new KeyDescription("Number 0", "0"));
+            layout.Keys.Add(MIDletActionV2.Pound, new KeyDescription("Number #", "#"));
 
             // ToList copies the shared static array, so edits to a layout's bindings leave
             // NokiaDefaultBinds unchanged.
