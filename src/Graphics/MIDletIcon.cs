@@ -8,13 +8,13 @@ using osuTK;
 
 namespace MahoLator.Game.Graphics;
 
-public partial class MIDletIcon(MIDletInfo ms) : CompositeDrawable
+public partial class MIDletIcon(MIDletInfo midlet) : CompositeDrawable
 {
     [BackgroundDependencyLoader]
     private void load(LocalImagesStore iconsStore)
     {
         // Without an icon name, fall back to the Java glyph.
-        if (ms.IconName == null)
+        if (midlet.IconName == null)
         {
             AddInternal(new SpriteIcon
             {
@@ -28,7 +28,7 @@ public partial class MIDletIcon(MIDletInfo ms) : CompositeDrawable
         // Fit keeps the icon's aspect ratio inside the square and centres it.
         AddInternal(new Sprite
         {
-            Texture = iconsStore.GetMIDletIcon(ms),
+            Texture = iconsStore.GetMIDletIcon(midlet),
             RelativeSizeAxes = Axes.Both,
             FillMode = FillMode.Fit,
             Size = new Vector2(1f),
