@@ -10,19 +10,19 @@ namespace MahoLator.Game.Graphics.Debugger;
 /// </summary>
 public class DrawableInstruction : DebuggerItem
 {
-    private readonly int _i;
-    private readonly JavaMethodBody _method;
+    private readonly int index;
+    private readonly JavaMethodBody method;
     
     public DrawableInstruction(JavaMethodBody method, int index) : base(index)
     {
-        _method = method;
-        _i = index;
+        this.method = method;
+        this.index = index;
     }
     
     [BackgroundDependencyLoader]
     private void load(JvmWrapper jvm)
     {
-        Icon = _method.Code[_i].Opcode.GetIcon();
-        Text = _method.PrettyPrintInstruction(_i, jvm.Jvm);
+        Icon = method.Code[index].Opcode.GetIcon();
+        Text = method.PrettyPrintInstruction(index, jvm.Jvm);
     }
 }
