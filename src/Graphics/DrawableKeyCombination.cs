@@ -214,8 +214,8 @@ public partial class DrawableKeyCombination : CompositeDrawable, IHasTooltip
     {
         // Tablet buttons are numbered from 1 relative to the start of their range, e.g.
         // FirstTabletPenButton + 2 shows "P3".
-        if (key >= InputKey.FirstTabletAuxiliaryButton) return asText($"A{(int)(key - InputKey.FirstTabletAuxiliaryButton) + 1}");
-        if (key >= InputKey.FirstTabletPenButton) return asText($"P{(int)(key - InputKey.FirstTabletPenButton) + 1}");
+        if (key >= InputKey.FirstTabletAuxiliaryButton) return asText($"A{key - InputKey.FirstTabletAuxiliaryButton + 1}");
+        if (key >= InputKey.FirstTabletPenButton) return asText($"P{key - InputKey.FirstTabletPenButton + 1}");
         // Strips the "Midi" prefix from the enum name and writes sharps as "#", e.g. MidiA0 shows
         // as "A0".
         if (key >= InputKey.MidiA0)
@@ -226,39 +226,39 @@ public partial class DrawableKeyCombination : CompositeDrawable, IHasTooltip
         {
             // n is 1-based. Only the first hat gets an arrow glyph; the next one reads as text,
             // e.g. FirstJoystickHatRightButton + 1 gives "DPAD 2 Right".
-            var n = (int)(key - InputKey.FirstJoystickHatRightButton) + 1;
+            var n = key - InputKey.FirstJoystickHatRightButton + 1;
             if (n == 1) return asIcon("right");
             return asText($"DPAD {n} Right");
         }
 
         if (key >= InputKey.FirstJoystickHatLeftButton)
         {
-            var n = (int)(key - InputKey.FirstJoystickHatLeftButton) + 1;
+            var n = key - InputKey.FirstJoystickHatLeftButton + 1;
             if (n == 1) return asIcon("left");
             return asText($"DPAD {n} Left");
         }
 
         if (key >= InputKey.FirstJoystickHatDownButton)
         {
-            var n = (int)(key - InputKey.FirstJoystickHatDownButton) + 1;
+            var n = key - InputKey.FirstJoystickHatDownButton + 1;
             if (n == 1) return asIcon("down");
             return asText($"DPAD {n} Down");
         }
 
         if (key >= InputKey.FirstJoystickHatUpButton)
         {
-            var n = (int)(key - InputKey.FirstJoystickHatUpButton) + 1;
+            var n = key - InputKey.FirstJoystickHatUpButton + 1;
             if (n == 1) return asIcon("up");
             return asText($"DPAD {n} Up");
         }
 
         if (key >= InputKey.FirstJoystickAxisPositiveButton)
-            return asText($"Axis {(int)(key - InputKey.FirstJoystickAxisPositiveButton) + 1} +");
+            return asText($"Axis {key - InputKey.FirstJoystickAxisPositiveButton + 1} +");
         if (key >= InputKey.FirstJoystickAxisNegativeButton)
-            return asText($"Axis {(int)(key - InputKey.FirstJoystickAxisNegativeButton) + 1} -");
+            return asText($"Axis {key - InputKey.FirstJoystickAxisNegativeButton + 1} -");
         // Button index is passed 1-based, so the first joystick button is 1 in the style tables
         // below.
-        if (key >= InputKey.FirstJoystickButton) return getGamepadButtonName((int)(key - InputKey.FirstJoystickButton) + 1, gamepadKind.Value);
+        if (key >= InputKey.FirstJoystickButton) return getGamepadButtonName(key - InputKey.FirstJoystickButton + 1, gamepadKind.Value);
         switch (key)
         {
             // None produces no drawable; onChange skips nulls, so an empty binding shows only the

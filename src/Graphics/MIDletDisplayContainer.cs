@@ -92,7 +92,7 @@ public sealed partial class MIDletDisplayContainer : Container
                 else
                 {
                     Content.Scale = new Vector2(visualDisplayScale.Value);
-                    Content.Rotation = (float)((int)physicalRotation.Value * 90);
+                    Content.Rotation = (int)physicalRotation.Value * 90;
                 }
                 break;
 

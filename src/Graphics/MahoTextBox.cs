@@ -117,7 +117,7 @@ namespace MahoLator.Game.Graphics
             {
                 // Starts from the current colour at zero opacity and fades back to it over 120 ms.
                 var colour = (Color4)base.Colour;
-                this.FadeColour(((Color4)colour).Opacity(0)).FadeColour(colour, 120, Easing.Out);
+                this.FadeColour(colour.Opacity(0)).FadeColour(colour, 120, Easing.Out);
             }
 
             public override void Hide()

@@ -56,5 +56,5 @@ public partial class DrawableTrackerCaption : CompositeDrawable, IHasTooltip
 	/// <summary>
 	/// Read when the tooltip is shown, so the count is current at hover time.
 	/// </summary>
-	public LocalisableString TooltipText => (string)$"Tracked events in total: {Tracker.EventsCount}";
+	public LocalisableString TooltipText => $"Tracked events in total: {Tracker.EventsCount}";
 }
