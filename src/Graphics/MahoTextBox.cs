@@ -57,9 +57,8 @@ namespace MahoLator.Game.Graphics
         protected override void OnFocus(FocusEvent e)
         {
             base.OnFocus(e);
-            var makeVisibleColour = Colour4.White;
             // Animates the whole border to solid white over 200 ms.
-            this.TransformTo(nameof(BorderColour), (ColourInfo)makeVisibleColour, 200d);
+            this.TransformTo(nameof(BorderColour), (ColourInfo)Colour4.White, 200d);
         }
 
         protected override void OnFocusLost(FocusLostEvent e)

@@ -160,8 +160,7 @@ namespace MahoLator.Game.Graphics
             {
                 // The texture is fetched from the store during the background load and may be
                 // null, which the loader callback checks for.
-                var tex = ts.Get(url);
-                Texture = tex;
+                Texture = ts.Get(url);
             }
         }
     }
