@@ -175,8 +175,8 @@ namespace MahoLator.Game.Graphics.Lcdui
 
 			currentScreen.ScreenMenu.UpdateCommands(commands);
 
-			if (currentScreen is IHasImplicitSelect iImplicitSelect)
-				iImplicitSelect.ImplicitSelectCommand = selectCommand;
+			if (currentScreen is IHasImplicitSelect hasImplicitSelect)
+				hasImplicitSelect.ImplicitSelectCommand = selectCommand;
 		}
 
 		public DrawableScreenMenu? ScreenMenu => GetCurrentOrNull()?.ScreenMenu;

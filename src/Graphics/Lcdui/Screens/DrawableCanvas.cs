@@ -72,7 +72,7 @@ public class DrawableCanvas : DrawableDisplayable
 
         // Schedule moves the menu change onto the update thread; true runs it once at once for the
         // current value.
-        Fullscreen.BindValueChanged(ee => Schedule(updateFullscreenState, ee), true);
+        Fullscreen.BindValueChanged(e => Schedule(updateFullscreenState, e), true);
         fullscreenSize.BindValueChanged(recreateFrontBuffer, true);
     }
 

@@ -111,7 +111,7 @@ public class DrawableForm : DrawableDisplayable
     protected static List<Drawable> SplitWords(string text)
     {
         var result = new List<Drawable>();
-        var thisResult = new System.Text.StringBuilder();
+        var currentWord = new System.Text.StringBuilder();
 
         for (int i = 0; i < text.Length; i++)
         {
@@ -119,28 +119,28 @@ public class DrawableForm : DrawableDisplayable
             // line.
             if (text[i] == '\n')
             {
-                if (thisResult.Length != 0)
-                    result.Add(new SpriteText { Text = thisResult.ToString() });
+                if (currentWord.Length != 0)
+                    result.Add(new SpriteText { Text = currentWord.ToString() });
 
-                thisResult.Clear();
+                currentWord.Clear();
                 result.Add(new TextFlowContainer.NewLineContainer(false) { Height = 20 });
             }
             else
             {
                 if (i == 0 || char.IsSeparator(text[i - 1]) || char.IsControl(text[i - 1]))
                 {
-                    if (thisResult.Length != 0)
-                        result.Add(new SpriteText { Text = thisResult.ToString() });
+                    if (currentWord.Length != 0)
+                        result.Add(new SpriteText { Text = currentWord.ToString() });
 
-                    thisResult.Clear();
+                    currentWord.Clear();
                 }
 
-                thisResult.Append(text[i]);
+                currentWord.Append(text[i]);
             }
         }
 
-        if (thisResult.Length != 0)
-            result.Add(new SpriteText { Text = thisResult.ToString() });
+        if (currentWord.Length != 0)
+            result.Add(new SpriteText { Text = currentWord.ToString() });
 
         return result;
     }
