@@ -62,7 +62,7 @@ internal partial class BelleCaret : Caret
         {
             // Regular caret
             this.MoveTo(new Vector2(position.X - 1, position.Y), caret_move_time, Easing.Out);
-            this.ResizeWidthTo(2, caret_move_time, Easing.Out);
+            this.ResizeWidthTo(CARET_WIDTH, caret_move_time, Easing.Out);
             this.FadeColour(Colour4.Black.Opacity(0.8f), 200, Easing.Out);
         }
     }
