@@ -132,13 +132,13 @@ namespace MahoLator.Game.Graphics.Belle.Options.Dropdown
                 int pos = 0;
                 foreach (char c in needle)
                 {
-                    int c1 = System.Globalization.CultureInfo.InvariantCulture.CompareInfo.IndexOf(haystack, c, pos,
+                    int index = System.Globalization.CultureInfo.InvariantCulture.CompareInfo.IndexOf(haystack, c, pos,
                         System.Globalization.CompareOptions.OrdinalIgnoreCase);
-                    if (c1 < 0)
+                    if (index < 0)
                         return false;
                     // Searching resumes after the matched character, so a repeated letter like
                     // "oo" needs two separate 'o's.
-                    pos = c1 + 1;
+                    pos = index + 1;
                 }
 
                 return true;
