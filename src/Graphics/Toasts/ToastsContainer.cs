@@ -44,11 +44,11 @@ public partial class ToastsContainer : Container, IToastsContainer
         Scheduler.Add(push, (type, message), false);
     }
 
-    private void push((ToastType type, string message) message)
+    private void push((ToastType type, string message) toast)
     {
-        Logger.Log("Toast shown: " + message.message, LoggingTarget.Network);
+        Logger.Log("Toast shown: " + toast.message, LoggingTarget.Network);
         // Inserted at index 0 so newest toasts land at the top.
-        stack.Insert(0, new Notification(message.type, message.message));
+        stack.Insert(0, new Notification(toast.type, toast.message));
     }
 
     public void Confirm(Drawable on)
