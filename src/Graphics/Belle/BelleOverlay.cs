@@ -137,7 +137,7 @@ namespace MahoLator.Game.Graphics.Belle
             // clears the row and never reaches the division.
             set
             {
-                float i = 0;
+                float x = 0;
                 var topLevelButtons = new List<Container<BelleButton>>();
 
                 for (int c = 0; c < value.Count; c++)
@@ -158,9 +158,9 @@ namespace MahoLator.Game.Graphics.Belle
                     // relative units.
                     float width = 1f / value.Count;
                     topLevelButton.Width = width;
-                    topLevelButton.X = i;
+                    topLevelButton.X = x;
 
-                    i += width;
+                    x += width;
 
                     topLevelButtons.Add(topLevelButton);
                 }
