@@ -164,20 +164,19 @@ public sealed partial class ClockSection : Container<BelleSection>
         {
             // The value is read as DateTime ticks of 100 ns since 0001-01-01; a negative or too
             // large value makes the DateTime constructor throw.
-            string formatted = new DateTime(e.NewValue).ToString("dd.MM.yyyy HH:mm:ss");
-            startTimePrint.Text = formatted;
+            startTimePrint.Text = new DateTime(e.NewValue).ToString("dd.MM.yyyy HH:mm:ss");
         }, true);
 
         ticksPerBunch.BindValueChanged(e =>
         {
             // TicksPerMillisecond is 10000, so 166667 ticks per 1024 cycles shows as 16.67ms.
-            double t1 = e.NewValue / (double)TimeSpan.TicksPerMillisecond;
-            tickRatePrint.Text = $"{t1:F2}ms".ToString();
+            double milliseconds = e.NewValue / (double)TimeSpan.TicksPerMillisecond;
+            tickRatePrint.Text = $"{milliseconds:F2}ms";
 
             // TicksPerSecond is 10000000, so 166667 gives 60.0 bunches per second; a value of zero
             // gives infinity rather than an exception because the division is in double.
             double frequency = TimeSpan.TicksPerSecond / (double)e.NewValue;
-            bunchRatePrint.Text = $"{frequency:F1}".ToString();
+            bunchRatePrint.Text = $"{frequency:F1}";
         }, true);
     }
 }
