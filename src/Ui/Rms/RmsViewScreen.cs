@@ -86,8 +86,8 @@ public partial class RmsViewScreen : ScreenWithHeader
 
                 for (int i = 1; i < nextId; i++)
                 {
-                    byte[]? db = store.GetRecord(s, i);
-                    string size = db is null ? "deleted" : $"{db.Length} bytes";
+                    byte[]? record = store.GetRecord(s, i);
+                    string size = record is null ? "deleted" : $"{record.Length} bytes";
                     section.Add(new SpriteText { Text = $"Slot #{i}: {size}" });
                 }
 
@@ -194,14 +194,14 @@ public partial class RmsViewScreen : ScreenWithHeader
             {
                 string realDir = dir.DecodeBase64();
 
-                var storage2 = storage.GetStorageForDirectory(dir);
+                var storeStorage = storage.GetStorageForDirectory(dir);
 
-                foreach (string file in storage2.GetFiles(""))
+                foreach (string file in storeStorage.GetFiles(""))
                 {
                     if (file == "readme.txt")
                         continue;
 
-                    using var inStream = storage2.GetStream(file, FileAccess.Read, FileMode.Open);
+                    using var inStream = storeStorage.GetStream(file, FileAccess.Read, FileMode.Open);
                     var entry = zipArchive.CreateEntry(Path.Combine(realDir, file), CompressionLevel.Optimal);
                     // Entries get rw-rw-rw- permissions, so extracted files are readable and
                     // writable on Unix.
