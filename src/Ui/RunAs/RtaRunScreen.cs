@@ -125,21 +125,21 @@ public partial class RtaRunScreen(DatabasedMIDletInfo midlet) : ScreenWithHeader
             var storage = Host.Storage.GetStorageForDirectory("exports");
             // Each export goes to its own folder whose name ends in the current tick count, so
             // repeated exports of the same MIDlet get separate folders.
-            var storage2 = storage.GetStorageForDirectory($"RTA_{midlet.DisplayableName.Value}_{DateTime.Now.Ticks}");
+            var runStorage = storage.GetStorageForDirectory($"RTA_{midlet.DisplayableName.Value}_{DateTime.Now.Ticks}");
 
             // Writes the record store as it was at run start, then as it is now, then the input
             // timeline; all three assume a run has been pushed, because loader is dereferenced
             // unchecked.
-            using (var stream = storage2.GetStream("rs_before.mlrs", FileAccess.Write, FileMode.Create))
+            using (var stream = runStorage.GetStream("rs_before.mlrs", FileAccess.Write, FileMode.Create))
                 VirtualRmsUtils.Write(loader!.RecordStoreOnStart.TakeSnapshot(), stream);
 
-            using (var stream = storage2.GetStream("rs_after.mlrs", FileAccess.Write, FileMode.Create))
+            using (var stream = runStorage.GetStream("rs_after.mlrs", FileAccess.Write, FileMode.Create))
                 VirtualRmsUtils.Write(((ISnapshotableRecordStore)loader!.RecordStore).TakeSnapshot(), stream);
 
-            using (var stream = storage2.GetStream("timeline.mltl", FileAccess.Write, FileMode.Create))
+            using (var stream = runStorage.GetStream("timeline.mltl", FileAccess.Write, FileMode.Create))
                 loader.Router.TakeSnapshot(stream);
 
-            storage2.PresentExternally();
+            runStorage.PresentExternally();
         }, 100);
     }
 
