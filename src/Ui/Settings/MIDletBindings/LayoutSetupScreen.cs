@@ -83,7 +83,7 @@ public partial class LayoutSetupScreen : ScreenWithHeader
                     Children =
                     [
                         keysFlow,
-                        createAddBtnBtn()
+                        createAddButton()
                     ]
                 },
                 new BelleSection
@@ -148,7 +148,7 @@ public partial class LayoutSetupScreen : ScreenWithHeader
         base.OnResuming(e);
     }
 
-    private Drawable createAddBtnBtn()
+    private Drawable createAddButton()
     {
         if (Layout.Locked)
             return new SpriteText
