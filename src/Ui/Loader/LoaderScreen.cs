@@ -703,9 +703,9 @@ public class LoaderScreen : ScreenWithHeader, ILoadLogger, IToolkit
                 midlets.SaveList();
 
                 // Try to re-run
-                var tobj = oldDb.FirstOrDefault(x => x.MIDletName == midlet.MIDletName);
+                var rerunMidlet = oldDb.FirstOrDefault(x => x.MIDletName == midlet.MIDletName);
                 
-                if (tobj is null)
+                if (rerunMidlet is null)
                 {
                     toasts.Push(ToastType.Warning, "Could not determine what MIDlet to run. Try again manually.");
                     this.Exit();
@@ -716,7 +716,7 @@ public class LoaderScreen : ScreenWithHeader, ILoadLogger, IToolkit
                 // flags; the replay blob and RTA mode are not carried over.
                 performer.RunFromMenu((x) => x.Push(
                     new LoaderScreen(
-                        new MIDletIntent(tobj.Detach())
+                        new MIDletIntent(rerunMidlet.Detach())
                         {
                             AutoJvmRun = intent.AutoJvmRun,
                             HeapTracing = intent.HeapTracing,
