@@ -17,7 +17,7 @@ public partial class StaffSection : FillFlowContainer
         AutoSizeAxes = Axes.Y;
         Direction = FillDirection.Vertical;
         Spacing = new(20);
-        Drawable[] row =
+        Drawable[] panels =
         [
             // Контрибьюторы
             new MajorContributorPanel("Nordwind", "Ilan Vesper", altNames: null, avatar: "sh.png",
@@ -68,6 +68,6 @@ public partial class StaffSection : FillFlowContainer
         ];
         // Children is assigned once after the whole array is built, so the flow lays out every
         // panel in array order.
-        Children = row;
+        Children = panels;
     }
 }
