@@ -97,7 +97,7 @@ public interface IRecordStore : IToolkit
 
 public interface ILoadLogger : IToolkit
 {
-    void Log(LoadIssueType level, string className, string message);
+    void Log(LoadIssueType type, string className, string message);
     void ReportLinkProgress(int num, int total, string name);
     void ReportCompileProgress(int num, int total, string name);
 }

@@ -175,7 +175,7 @@ namespace MahoTrans.ToolkitImpls.Stub
     /// <summary>Discards every load message.</summary>
     public class StubLogger : ILoadLogger
     {
-        public void Log(LoadIssueType level, string className, string message)
+        public void Log(LoadIssueType type, string className, string message)
         {
         }
 

@@ -728,11 +728,11 @@ public class LoaderScreen : ScreenWithHeader, ILoadLogger, IToolkit
         };
     }
 
-    public void Log(LoadIssueType level, string className, string message)
+    public void Log(LoadIssueType type, string className, string message)
     {
         // Called by the class loader during loading, possibly from the loader thread; entries are
         // read only after loading ends.
-        log.Add(new LogMsg(level, className, message));
+        log.Add(new LogMsg(type, className, message));
     }
 
     public void ReportLinkProgress(int num, int total, string name) => setState(name, num, total);
