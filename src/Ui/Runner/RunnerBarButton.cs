@@ -16,7 +16,7 @@ namespace MahoLator.Game.Ui.Runner
             Size = new Vector2(30f);
             CornerRadius = 10f;
             // Places the tooltip below the 30-unit button, at the 40-unit bar height.
-            TooltipY = 40;
+            TooltipY = RunnerMenuBarBase.HEIGHT;
             Text = binding.GetLocalisableDescription();
         }
     }

@@ -170,7 +170,7 @@ public abstract class RunnerScreen : Screen
                                             RelativeSizeAxes = Axes.Both,
                                             Padding = new MarginPadding
                                             {
-                                                Top = 40
+                                                Top = RunnerMenuBarBase.HEIGHT
                                             }
                                         }
                                     }
@@ -197,7 +197,7 @@ public abstract class RunnerScreen : Screen
         // can change height every frame.
         sidePanelsContainer.Padding = new MarginPadding
         {
-            Top = 40,
+            Top = RunnerMenuBarBase.HEIGHT,
             Bottom = BottomPanelsHeight
         };
 
@@ -222,7 +222,7 @@ public abstract class RunnerScreen : Screen
         var right = sidePanelsContainer.Right * DrawWidth;
         return new MarginPadding
         {
-            Top = 40,
+            Top = RunnerMenuBarBase.HEIGHT,
             Bottom = BottomPanelsHeight,
             Left = left,
             Right = right
@@ -243,7 +243,7 @@ public abstract class RunnerScreen : Screen
             displayContainer.ClearTransforms();
             runnerBar.ClearTransforms();
 
-            runnerBar.MoveToY(-40, 500, Easing.OutQuint);
+            runnerBar.MoveToY(-RunnerMenuBarBase.HEIGHT, 500, Easing.OutQuint);
             // Panels are scaled to zero only after the fade ends, so they stay visible while
             // fading but then stop taking input and layout space.
             uiContainer.FadeOut(500, Easing.OutQuint).Then().OnComplete(_ =>
