@@ -53,7 +53,7 @@ public abstract partial class RunnerStandaloneWindow : RunnerWindowBase, IHasTex
 			RelativeSizeAxes = Axes.X,
 			Y = HEADER_HEIGHT,
 			Height = 1,
-			Padding = new MarginPadding { Horizontal = 6 },
+			Padding = new MarginPadding { Horizontal = CONTROLS_PADDING },
 			Child = new Box
 			{
 				RelativeSizeAxes = Axes.Both,
@@ -83,7 +83,7 @@ public abstract partial class RunnerStandaloneWindow : RunnerWindowBase, IHasTex
 		AddInternal(Body = new Container
 		{
 			RelativeSizeAxes = Axes.Both,
-			Padding = new MarginPadding { Horizontal = 20, Top = 55, Bottom = 10 },
+			Padding = new MarginPadding { Horizontal = 20, Top = 55, Bottom = CONTENT_PADDING },
 			Child = Content
 		});
 	}
