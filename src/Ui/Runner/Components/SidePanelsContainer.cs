@@ -31,7 +31,7 @@ public partial class SidePanelsContainer : Container<RunnerPanel>
         drawable.Origin = Anchor.TopLeft;
         // Starts the panel above the visible area, at the left column (x 0) or the right one (x
         // 0.8), so RefreshPositioning can animate it into place.
-        drawable.Position = new Vector2((int)manager.GetPositionFor(drawable).Value == 0 ? 0 : 0.8f, -0.5f);
+        drawable.Position = new Vector2(manager.GetPositionFor(drawable).Value == PanelPosition.Left ? 0 : 0.8f, -0.5f);
         drawable.Size = new Vector2(columns_width, 0.5f);
 
         base.Add(drawable);
@@ -52,7 +52,7 @@ public partial class SidePanelsContainer : Container<RunnerPanel>
         var columns = new List<RunnerPanel>[2] { new(), new() };
         foreach (var draw in Content)
         {
-            var i = (int)manager.GetPositionFor(draw).Value == 0 ? 0 : 1;
+            var i = manager.GetPositionFor(draw).Value == PanelPosition.Left ? 0 : 1;
             columns[i].Add(draw);
         }
 
