@@ -63,19 +63,18 @@ public partial class SidePanelsContainer : Container<RunnerPanel>
 
         for (var i = 0; i < columns.Length; i++)
         {
-            var cc = columns[i];
+            var column = columns[i];
             var posX = i == 0 ? 0 : 0.8f;
             // Panels split the column height evenly. Example: three panels get about 0.333 each,
             // at y 0, 0.333 and 0.667. An empty column skips the loop, so the division by zero is
             // never used.
-            var h = 1f / cc.Count;
+            var h = 1f / column.Count;
             var p = 0f;
-            foreach (var panel in cc)
+            foreach (var panel in column)
             {
-                var ph = h;
-                panel.ResizeTo(new Vector2(columns_width, ph), 500, Easing.OutQuint);
+                panel.ResizeTo(new Vector2(columns_width, h), 500, Easing.OutQuint);
                 panel.MoveTo(new Vector2(posX, p), 500, Easing.OutQuint);
-                p += ph;
+                p += h;
             }
         }
     }
