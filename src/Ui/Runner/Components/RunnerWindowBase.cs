@@ -28,9 +28,9 @@ public partial class RunnerWindowBase : Container<Drawable>
 		base.Update();
 
 		// Runs every frame, so the window shrinks to fit whenever the parent gets smaller than it.
-		var parentSize = Parent.ChildSize.X;
+		var maxWidth = Parent.ChildSize.X;
 		var maxHeight = Parent.ChildSize.Y;
-		if (Width > parentSize) Width = parentSize;
+		if (Width > maxWidth) Width = maxWidth;
 		if (Height > maxHeight) Height = maxHeight;
 	}
 
