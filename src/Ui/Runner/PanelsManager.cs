@@ -56,8 +56,8 @@ namespace MahoLator.Game.Ui.Runner
         {
             // Each panel type gets one position bindable, seeded with its default dock side;
             // ToDictionary throws if AvailablePanels repeats a type or an action.
-            positions = AvailablePanels.ToDictionary(x => x.Item1, x => new Bindable<PanelPosition>(x.Item4)).AsSlimReadOnly();
-            panelsBinds = AvailablePanels.ToDictionary(x => x.Item3, x => x.Item1).AsSlimReadOnly();
+            positions = AvailablePanels.ToDictionary(x => x.Panel, x => new Bindable<PanelPosition>(x.Position)).AsSlimReadOnly();
+            panelsBinds = AvailablePanels.ToDictionary(x => x.Action, x => x.Panel).AsSlimReadOnly();
 
             // Moving a panel is done by setting its bindable, so every position change goes
             // through onPanelMove.

@@ -43,7 +43,7 @@ public partial class PanelToggleButton : BelleClickableBase
 
         // First throws if panelType is absent from AvailablePanels, so every toggled panel type
         // must be registered there; the third tuple item is its action.
-        var action = panels.AvailablePanels.First(x => x.Item1 == panelType).Item3;
+        var action = panels.AvailablePanels.First(x => x.Panel == panelType).Action;
 
         AddInternal(new SpriteText
         {

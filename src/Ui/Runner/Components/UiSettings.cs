@@ -31,7 +31,7 @@ public partial class UiSettings : NavigableForm
             Text = "General UI",
             RelativeSizeAxes = Axes.X,
             AutoSizeAxes = Axes.Y,
-            Child = new FillFlowContainer { RelativeSizeAxes = Axes.X, AutoSizeAxes = Axes.Y, Direction = FillDirection.Vertical, ChildrenEnumerable = panels.AvailablePanels.Select(x => new PanelToggleButton(x.Item2, x.Item1)) }
+            Child = new FillFlowContainer { RelativeSizeAxes = Axes.X, AutoSizeAxes = Axes.Y, Direction = FillDirection.Vertical, ChildrenEnumerable = panels.AvailablePanels.Select(x => new PanelToggleButton(x.Icon, x.Panel)) }
         });
 
         // The watcher window buttons appear only when the panels manager permits state-view tools;
