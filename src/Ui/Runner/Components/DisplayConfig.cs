@@ -50,7 +50,7 @@ namespace MahoLator.Game.Ui.Runner.Components
         };
 
         [Resolved]
-        private RuntimeMIDletInfo ms { get; set; }
+        private RuntimeMIDletInfo midlet { get; set; }
 
         [Resolved]
         private DisplayManager displayManager { get; set; }
@@ -94,7 +94,7 @@ namespace MahoLator.Game.Ui.Runner.Components
         {
             // Binds two-way to the MIDlet's behaviour, so choosing an option in this panel changes
             // the running MIDlet.
-            behaviour.BindTo(ms.DisplayBehaviour);
+            behaviour.BindTo(midlet.DisplayBehaviour);
             config.BindWith(MLGlobalSetting.AutosizeMIDlet, autoscale);
             config.BindWith(MLGlobalSetting.MIDletScale, midletScale);
 
@@ -145,7 +145,7 @@ namespace MahoLator.Game.Ui.Runner.Components
             Add(nativeScaleField = new BelleFloatGauge(-1)
             {
                 Label = "Display scale",
-                Current = ms.DisplayScale
+                Current = midlet.DisplayScale
             });
 
             Add(autoscaleToggle = new()
@@ -242,8 +242,8 @@ namespace MahoLator.Game.Ui.Runner.Components
                 width.Value = e.NewValue.X;
                 height.Value = e.NewValue.Y;
                 // Keeps the MIDlet's recorded screen size equal to the actual display size.
-                ms.ScreenWidth.Value = e.NewValue.X;
-                ms.ScreenHeight.Value = e.NewValue.Y;
+                midlet.ScreenWidth.Value = e.NewValue.X;
+                midlet.ScreenHeight.Value = e.NewValue.Y;
 
             }, true);
 
