@@ -57,7 +57,7 @@ public partial class NumericKeypad : RunnerPanel
         // give 150.
         var flow = new FillFlowContainer
         {
-            Width = layout.PhysicalLayout.Max(x1 => x1.GetLength(1)) * 50,
+            Width = layout.PhysicalLayout.Max(x => x.GetLength(1)) * 50,
             Direction = FillDirection.Vertical,
             Anchor = Anchor.Centre,
             Origin = Anchor.Centre

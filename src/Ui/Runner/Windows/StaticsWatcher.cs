@@ -57,8 +57,8 @@ public partial class StaticsWatcher : RunnerStandaloneWindow
                 AutoSizeAxes = Axes.Y,
                 Direction = FillDirection.Vertical,
                 Spacing = new(5),
-                ChildrenEnumerable = pairs.GroupBy(x1 => x1.Item1).OrderBy(x2 => x2.Key).SelectMany(x3 => x3)
-                    .Select(x4 => x4.Item2)
+                ChildrenEnumerable = pairs.GroupBy(x => x.Item1).OrderBy(g => g.Key).SelectMany(g => g)
+                    .Select(x => x.Item2)
             }
         };
     }
