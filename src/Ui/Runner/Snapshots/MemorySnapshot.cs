@@ -11,11 +11,11 @@ public class MemorySnapshot : ISnapshotDataProvider{
     private readonly byte[][] _storage;
 
     public MemorySnapshot(){
-        var stream_q = from stream in Enum.GetValues<SnapshotStream>()
+        var streams = from stream in Enum.GetValues<SnapshotStream>()
             select (int)stream;
         // Sized from the largest enum value plus one, so every stream value has a slot even if
         // values are sparse.
-        _storage = new byte[stream_q.Max()+1][];
+        _storage = new byte[streams.Max()+1][];
     }
 
     public Stream ReadStream(SnapshotStream stream){

@@ -25,12 +25,12 @@ public class StorageSnapshot : ISnapshotDataProvider{
     /// FileNotFoundException.
     /// </summary>
     public byte[] ReadData(SnapshotStream stream){
-        using var streamh = _storage.OpenRead(stream.GetFileName());
-        return streamh.ReadAllBytesToArray();
+        using var file = _storage.OpenRead(stream.GetFileName());
+        return file.ReadAllBytesToArray();
     }
 
     public void WriteData(SnapshotStream stream, byte[] data){
-        using var streamh = _storage.GetStream(stream.GetFileName(), FileAccess.Write, FileMode.Create);
-        streamh.Write(data, 0, data.Length);
+        using var file = _storage.GetStream(stream.GetFileName(), FileAccess.Write, FileMode.Create);
+        file.Write(data, 0, data.Length);
     }
 }
