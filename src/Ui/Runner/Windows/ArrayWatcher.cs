@@ -33,7 +33,7 @@ public partial class ArrayWatcher : RunnerStandaloneWindow
     [BackgroundDependencyLoader]
     private void load()
     {
-        Text = $"Array ({obj.This.Index})".ToString();
+        Text = $"Array ({obj.This.Index})";
 
         // The element type is taken from the first character after the leading '[' of the class
         // name, e.g. "[[I" gives 'I'.
@@ -78,10 +78,10 @@ public partial class ArrayWatcher : RunnerStandaloneWindow
         for (int i = 0; i < lines.Length; i++)
         {
             var line = lines[i];
-            var object_ = obj.BaseArray.GetValue(i);
+            var element = obj.BaseArray.GetValue(i);
             // Primitives are widened to long, references show their heap index, and null or other
             // values show 0.
-            line.Value = object_ is null ? 0 : object_ is IConvertible convertible ? convertible.ToInt64(CultureInfo.InvariantCulture) : object_ is Reference reference ? (long)reference.Index : 0;
+            line.Value = element is null ? 0 : element is IConvertible convertible ? convertible.ToInt64(CultureInfo.InvariantCulture) : element is Reference reference ? reference.Index : 0;
         }
     }
 }
