@@ -90,24 +90,24 @@ public partial class ObjectWatcher : RunnerStandaloneWindow
             return;
         }
 
-        foreach (var (tf, entry) in lines)
+        foreach (var (javaField, entry) in lines)
         {
-            var nativeField = tf.NativeField;
+            var nativeField = javaField.NativeField;
             // Fields with no native backing have nothing to read, so their entries keep their last
             // value.
             if (nativeField is null)
                 continue;
 
-            object? valueO = nativeField.IsStatic
+            object? rawValue = nativeField.IsStatic
                 ? nativeField.GetValue(null)
                 : nativeField.GetValue(obj);
 
             // Every value is shown as a long: primitives are widened and references show their
             // heap index. For example, a reference at index 42 shows 42.
-            long value = valueO switch
+            long value = rawValue switch
             {
                 null => 0,
-                System.IConvertible convertable => convertable.ToInt64(CultureInfo.InvariantCulture),
+                System.IConvertible convertible => convertible.ToInt64(CultureInfo.InvariantCulture),
                 Reference reference => reference.Index,
                 _ => 0
             };
