@@ -319,10 +319,10 @@ public abstract class RunnerScreen : Screen
             // Turns the dotted class name from the MIDlet info into the slash form the JVM uses
             // for class names.
             var midletClass = midletInfo.MIDletClass.Replace('.', '/');
-            var midlet = jvm.Allocate<StartupThread>();
-            midlet.Manifest = jarPackage.Manifest;
-            midlet.MidletClassName = midletClass;
-            midlet.start();
+            var startupThread = jvm.Allocate<StartupThread>();
+            startupThread.Manifest = jarPackage.Manifest;
+            startupThread.MidletClassName = midletClass;
+            startupThread.start();
         }
 
         // The clock is initialised after the startup thread has been queued.
