@@ -48,11 +48,7 @@ public partial class ObjectWatcher : RunnerStandaloneWindow
     {
         Text = $"Instance fields ({obj.This.Index})";
 
-        lines = obj.JavaClass.GetAllFieldsRecursive().Select(x =>
-        {
-            var entry = new WatcherEntry(x);
-            return (x, entry);
-        }).ToArray();
+        lines = obj.JavaClass.GetAllFieldsRecursive().Select(x => (x, new WatcherEntry(x))).ToArray();
 
         Child = new MLScrollContainer(Direction.Vertical)
         {
@@ -104,15 +100,13 @@ public partial class ObjectWatcher : RunnerStandaloneWindow
 
             // Every value is shown as a long: primitives are widened and references show their
             // heap index. For example, a reference at index 42 shows 42.
-            long value = rawValue switch
+            entry.Value = rawValue switch
             {
                 null => 0,
                 System.IConvertible convertible => convertible.ToInt64(CultureInfo.InvariantCulture),
                 Reference reference => reference.Index,
                 _ => 0
             };
-
-            entry.Value = value;
         }
     }
 }

@@ -38,11 +38,7 @@ public partial class StaticsWatcher : RunnerStandaloneWindow
 
     private void createList()
     {
-        var pairs = jvm.Jvm.StaticFieldsOwners.Select(x =>
-        {
-            var entry = new WatcherEntry(x);
-            return (x.ClassName, entry);
-        }).ToArray();
+        var pairs = jvm.Jvm.StaticFieldsOwners.Select(x => (x.ClassName, new WatcherEntry(x))).ToArray();
 
         // Entries keep owner-list order here so that index i lines up with StaticFields[i]; only
         // the displayed order is grouped.
