@@ -111,7 +111,7 @@ public partial class LogPanel : RunnerPanel
                                 new Container
                                 {
                                     RelativeSizeAxes = Axes.X,
-                                    Height = 32,
+                                    Height = BelleCheckBox.HEIGHT,
                                     Children =
                                     [
                                         new BelleCheckBox

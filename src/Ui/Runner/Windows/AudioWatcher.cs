@@ -44,7 +44,7 @@ public partial class AudioWatcher : RunnerStandaloneWindow
         Add(new Container
         {
             RelativeSizeAxes = Axes.X,
-            Height = 32,
+            Height = BelleCheckBox.HEIGHT,
             Anchor = Anchor.BottomCentre,
             Origin = Anchor.BottomCentre,
             Child = new BelleCheckBox
