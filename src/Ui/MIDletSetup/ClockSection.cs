@@ -17,7 +17,7 @@ public sealed partial class ClockSection : Container<BelleSection>
     /// constructor.
     /// </summary>
     [Resolved]
-    private DatabasedMIDletInfo ms { get; set; } = null!;
+    private DatabasedMIDletInfo midlet { get; set; } = null!;
 
     /// <summary>
     /// Local bindables are bound to the model in load(), so edits here write straight into the
@@ -79,9 +79,9 @@ public sealed partial class ClockSection : Container<BelleSection>
     {
         // Binding must happen before the controls below take these bindables as Current, or they
         // would show the defaults instead of the stored values.
-        clock.BindTo(ms.Clock);
-        startTime.BindTo(ms.StartingTick);
-        ticksPerBunch.BindTo(ms.TicksPerCycle);
+        clock.BindTo(midlet.Clock);
+        startTime.BindTo(midlet.StartingTick);
+        ticksPerBunch.BindTo(midlet.TicksPerCycle);
 
         Child = new BelleSection
         {

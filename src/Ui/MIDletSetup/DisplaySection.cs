@@ -23,11 +23,11 @@ public sealed partial class DisplaySection : Container<BelleSection>
     /// the local behaviour bindable instead.
     /// </summary>
     [BackgroundDependencyLoader]
-    private void load(DatabasedMIDletInfo ms)
+    private void load(DatabasedMIDletInfo midlet)
     {
         // Bound before the radio group takes a bound copy, so the group starts on the stored
         // value.
-        behaviour.BindTo(ms.DisplayBehaviour);
+        behaviour.BindTo(midlet.DisplayBehaviour);
 
         RelativeSizeAxes = Axes.X;
         AutoSizeAxes = Axes.Y;
@@ -65,7 +65,7 @@ public sealed partial class DisplaySection : Container<BelleSection>
                                     // typing a value changes the stored setting with no confirm
                                     // step.
                                     Width = 80,
-                                    CurrentNumber = ms.ScreenWidth,
+                                    CurrentNumber = midlet.ScreenWidth,
                                 },
                                 new SpriteText
                                 {
@@ -79,17 +79,17 @@ public sealed partial class DisplaySection : Container<BelleSection>
                                 new BelleIntegerField
                                 {
                                     Width = 80,
-                                    CurrentNumber = ms.ScreenHeight,
+                                    CurrentNumber = midlet.ScreenHeight,
                                 },
                                 new BelleButtonTabbableWrapper("Swap", () =>
                                 {
                                     // Both values are read first because writing width before
                                     // reading height would lose the original width.
-                                    int w = ms.ScreenWidth.Value;
-                                    int h = ms.ScreenHeight.Value;
+                                    int w = midlet.ScreenWidth.Value;
+                                    int h = midlet.ScreenHeight.Value;
 
-                                    ms.ScreenWidth.Value = h;
-                                    ms.ScreenHeight.Value = w;
+                                    midlet.ScreenWidth.Value = h;
+                                    midlet.ScreenHeight.Value = w;
                                 })
                                 {
                                     Width = 80,
@@ -110,7 +110,7 @@ public sealed partial class DisplaySection : Container<BelleSection>
                     scaleField = new BelleFloatGauge(-1)
                     {
                         Label = "Scale",
-                        Current = ms.DisplayScale,
+                        Current = midlet.DisplayScale,
                     },
                     new BelleLabelWrapper
                     {
@@ -118,13 +118,13 @@ public sealed partial class DisplaySection : Container<BelleSection>
                         Child = new BelleIntegerField
                         {
                             Width = 200,
-                            CurrentNumber = ms.SoftKeysPanelHeight,
+                            CurrentNumber = midlet.SoftKeysPanelHeight,
                         },
                     },
                 },
                 RightChildren = new Drawable[]
                 {
-                    new BelleRadioGroup<LcduiFont>(ms.Font.GetBoundCopy(), false)
+                    new BelleRadioGroup<LcduiFont>(midlet.Font.GetBoundCopy(), false)
                     {
                         Label = "Font",
                     },
@@ -141,17 +141,17 @@ public sealed partial class DisplaySection : Container<BelleSection>
                                 new BelleIntegerField
                                 {
                                     Width = 80,
-                                    CurrentNumber = ms.FontSizeLarge,
+                                    CurrentNumber = midlet.FontSizeLarge,
                                 },
                                 new BelleIntegerField
                                 {
                                     Width = 80,
-                                    CurrentNumber = ms.FontSizeMedium,
+                                    CurrentNumber = midlet.FontSizeMedium,
                                 },
                                 new BelleIntegerField
                                 {
                                     Width = 80,
-                                    CurrentNumber = ms.FontSizeSmall,
+                                    CurrentNumber = midlet.FontSizeSmall,
                                 },
                             },
                         },
@@ -161,7 +161,7 @@ public sealed partial class DisplaySection : Container<BelleSection>
                         Label = "Working with graphics objects",
                         Child = new BelleEnumDropdown<GraphicsFlow>
                         {
-                            Current = ms.GraphicsFlow,
+                            Current = midlet.GraphicsFlow,
                             Width = 400,
                         },
                     },

@@ -25,7 +25,7 @@ public class InputSection : BelleSection
         // If the stored layout id matches none, a placeholder with an empty Guid is shown and
         // prepended so the dropdown has a valid current item.
         var items = layouts.GetAll();
-        var found = items.Where(x => x.Id == ms.Layout.Value).ToList();
+        var found = items.Where(x => x.Id == midlet.Layout.Value).ToList();
 
         if (found.Count != 0)
         {
@@ -61,7 +61,7 @@ public class InputSection : BelleSection
         {
             // Choosing the placeholder leaves the stored layout untouched.
             if (e.NewValue.Id != Guid.Empty)
-                ms.Layout.Value = e.NewValue.Id;
+                midlet.Layout.Value = e.NewValue.Id;
         };
     }
 
@@ -69,5 +69,5 @@ public class InputSection : BelleSection
     /// Used in load(), which runs after dependency resolution, so the property is set by then.
     /// </summary>
     [Resolved]
-    private DatabasedMIDletInfo ms { get; set; } = null!;
+    private DatabasedMIDletInfo midlet { get; set; } = null!;
 }

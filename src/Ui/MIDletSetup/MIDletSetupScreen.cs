@@ -28,7 +28,7 @@ namespace MahoLator.Game.Ui.MIDletSetup
         /// Cached so the child sections (StrictSection, RmsSection, preset buttons and the rest)
         /// can resolve this same MIDlet instance and write their settings straight into it.
         /// </summary>
-        [Cached] private readonly DatabasedMIDletInfo ms;
+        [Cached] private readonly DatabasedMIDletInfo midlet;
 
         [Resolved] private MIDletManager midlets { get; set; } = null!;
 
@@ -40,9 +40,9 @@ namespace MahoLator.Game.Ui.MIDletSetup
         /// The screen edits this instance in place; its changes are persisted only when the list is
         /// saved on exit or suspend.
         /// </summary>
-        public MIDletSetupScreen(DatabasedMIDletInfo ms)
+        public MIDletSetupScreen(DatabasedMIDletInfo midlet)
         {
-            this.ms = ms;
+            this.midlet = midlet;
         }
 
         [BackgroundDependencyLoader]
@@ -50,8 +50,8 @@ namespace MahoLator.Game.Ui.MIDletSetup
             // An unset layout is replaced with the first known layout before any control binds to
             // it. First() throws if the layouts manager returns none, so at least one layout must
             // exist.
-            if (ms.Layout.Value == Guid.Empty) {
-                ms.Layout.Value = layouts.GetAll().First().Id;
+            if (midlet.Layout.Value == Guid.Empty) {
+                midlet.Layout.Value = layouts.GetAll().First().Id;
             }
 
             // Left panel holds read-only details plus strict and clock sections; right panel holds
@@ -68,38 +68,38 @@ namespace MahoLator.Game.Ui.MIDletSetup
                                         Label = "Name",
                                         Child = new BelleTextField {
                                             Width = 200,
-                                            Current = ms.DisplayableName,
+                                            Current = midlet.DisplayableName,
                                         },
                                     },
                                     new BelleLabelledLine {
                                         Label = "Path to MIDlet JAR",
-                                        Text = ms.JarPath,
+                                        Text = midlet.JarPath,
                                     },
-                                    new BelleButtonTabbableWrapper("View in file manager", () => Host.PresentFileExternally(ms.JarPath)) {
+                                    new BelleButtonTabbableWrapper("View in file manager", () => Host.PresentFileExternally(midlet.JarPath)) {
                                         RelativeSizeAxes = Axes.X,
                                         Height = 35,
                                     },
                                     new BelleLabelledLine {
                                         Label = "JAR file SHA1",
-                                        Text = ms.JarSHA1,
+                                        Text = midlet.JarSHA1,
                                     },
                                 },
                                 RightChildren = new Drawable[] {
                                     new BelleLabelledLine {
                                         Label = "Vendor",
-                                        Text = ms.Vendor,
+                                        Text = midlet.Vendor,
                                     },
                                     new BelleLabelledLine {
                                         Label = "Version",
-                                        Text = ms.Version,
+                                        Text = midlet.Version,
                                     },
                                     new BelleLabelledLine {
                                         Label = "MIDlet name",
-                                        Text = ms.MIDletName,
+                                        Text = midlet.MIDletName,
                                     },
                                     new BelleLabelledLine {
                                         Label = "Java class",
-                                        Text = ms.MIDletClass,
+                                        Text = midlet.MIDletClass,
                                     },
                                 },
                             },
@@ -118,11 +118,11 @@ namespace MahoLator.Game.Ui.MIDletSetup
                                 new BelleLabelWrapper {
                                     Label = "When MIDlet runs out of heap slots",
                                     Child = new BelleEnumDropdown<AllocatorBehaviourOnOverflow>() {
-                                        Current = ms.OnOverflow,
+                                        Current = midlet.OnOverflow,
                                         Width = 350,
                                     },
                                 },
-                                new BelleRadioGroup<CompilationMode>(ms.Compilation.GetBoundCopy()) {
+                                new BelleRadioGroup<CompilationMode>(midlet.Compilation.GetBoundCopy()) {
                                     Label = "Compilation mode",
                                 },
                             },
@@ -144,25 +144,25 @@ namespace MahoLator.Game.Ui.MIDletSetup
             Header.Add(new BelleAppBarButton() {
                 Icon = FontAwesome.Solid.PlayCircle,
                 Text = "Run",
-                Action = () => this.Push(new LoaderScreen(new(ms.Detach()))),
+                Action = () => this.Push(new LoaderScreen(new(midlet.Detach()))),
             });
             // Advanced run gets the live instance rather than a detached copy.
             Header.Add(new BelleAppBarButton() {
                 Icon = FontAwesome.Solid.Cogs,
                 Text = "Advanced run options",
-                Action = () => this.Push(new AdvancedRunScreen(ms)),
+                Action = () => this.Push(new AdvancedRunScreen(midlet)),
             });
             Header.Add(new BelleAppBarButton() {
                 Text = "Copy SHA1",
                 Icon = FontAwesome.Regular.Clone,
-                Action = () => clipboard.SetText(ms.JarSHA1),
+                Action = () => clipboard.SetText(midlet.JarSHA1),
             });
         }
 
         /// <summary>
         /// The data directory is resolved against the host's storage for this MIDlet.
         /// </summary>
-        private void openDataFolder() => ms.GetDirectory(Host).PresentExternally();
+        private void openDataFolder() => midlet.GetDirectory(Host).PresentExternally();
 
         protected override string Title => "MIDlet settings";
 

@@ -12,7 +12,7 @@ namespace MahoLator.Game.Ui.MIDletSetup
         private BelleLabelledLine status = null!;
 
         [Resolved]
-        private DatabasedMIDletInfo ms { get; set; } = null!;
+        private DatabasedMIDletInfo midlet { get; set; } = null!;
 
         public StrictSection() {
             RelativeSizeAxes = Axes.X;
@@ -44,8 +44,8 @@ namespace MahoLator.Game.Ui.MIDletSetup
         /// </summary>
         protected override void Update() {
             base.Update();
-            status.Text = ms.StrictMode ? "Enabled" : "Not activated";
-            status.Child.Colour = ms.StrictMode ? Colour4.Lime : Colour4.White;
+            status.Text = midlet.StrictMode ? "Enabled" : "Not activated";
+            status.Child.Colour = midlet.StrictMode ? Colour4.Lime : Colour4.White;
         }
     }
 }
