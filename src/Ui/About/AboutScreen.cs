@@ -131,14 +131,14 @@ namespace MahoLator.Game.Ui.About
             // The background moves at half the scroll speed, which gives a parallax effect behind
             // the content.
             screenBackground.Y = -scroll.Current / 2;
-            // wp is how far the scroll can go past the wallpaper's height. When it is zero or
+            // extraScroll is how far the scroll can go past the wallpaper's height. When it is zero or
             // less, the wallpaper stays put, which also avoids dividing by zero.
-            var wp = scroll.AvailableContent - wallpaper.DrawHeight;
-            if (wp > 0)
+            var extraScroll = scroll.AvailableContent - wallpaper.DrawHeight;
+            if (extraScroll > 0)
             {
                 // Scroll progress from 0 to 1 is scaled to an offset of at most 0.2. For example,
                 // scrolling halfway gives Y = -0.1.
-                var offset = Math.Clamp(scroll.Current, 0, wp) / wp * 0.2f;
+                var offset = Math.Clamp(scroll.Current, 0, extraScroll) / extraScroll * 0.2f;
                 wallpaper.Y = -offset;
             }
         }
