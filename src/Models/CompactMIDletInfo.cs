@@ -65,7 +65,7 @@ namespace MahoLator.Game.Models
                                                        SoftHeight == other.SoftHeight &&
                                                        RealTimeClock == other.RealTimeClock;
 
-        public override bool Equals(object? obj) => obj is CompactMIDletInfo cnfg && Equals(cnfg);
+        public override bool Equals(object? obj) => obj is CompactMIDletInfo other && Equals(other);
 
         /// <summary>
         /// Only the hash is used, so records for the same archive with different settings share a
